@@ -1,0 +1,71 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CameraEffects : MonoBehaviour {
+	public float targetFOV = 90;
+	public float cameraDistortionFactor = .006f;
+	public float maxFOV = 140;
+	public bool starStreaks;
+	public float starStreakThreshold = 1.4f;	//the FOV value at which the stars will begin streaking, if they're enabled.
+	public ParticleEmitter stars;
+	public int numStars = 100;
+	public LineRenderer streaks;
+	
+	public Camera targetCamera;
+	
+	private bool winkingOut = false;
+	private float winkOutVelocity = 0;
+	public float winkOutAcceleration = 1;
+	
+	public virtual void Start()
+	{
+		targetCamera = camera;
+	}
+	
+	public virtual void SetFOV(float speed) {
+		// FOV grows with the square of speed, clamped between targetFOV and maxFOV; speed 100
+		// gives 90 × 1.36 = 122.4.
+		camera.fieldOfView = Mathf.Clamp(targetFOV*(1+cameraDistortionFactor*speed*cameraDistortionFactor*speed), targetFOV, maxFOV);	
+	}
+	
+	public virtual void DeathWinkout()
+	{
+		// Runs only after the camera lost its target; when FOV nears 180 nothing is drawn.
+		if(((targetCamera.GetComponent(typeof(CameraScript)) as CameraScript).target==null))
+		{
+			winkOutVelocity+=Time.deltaTime*winkOutAcceleration;
+			if(camera.fieldOfView<179.99f) camera.fieldOfView+=Time.deltaTime*winkOutVelocity; else camera.cullingMask = 0;
+			winkingOut = true;
+		}
+	}
+	// Update is called once per frame
+	public virtual void Update () {
+		// Star updates stop for good once winking out starts.
+		if(winkingOut) return;
+		
+		if(targetCamera.fieldOfView>=starStreakThreshold && starStreaks && stars!=null)
+		{
+			stars.emit=true;
+			stars.renderer.enabled=true;
+			// Star count scales with FOV squared relative to the base, and life shrinks as FOV
+			// widens.
+			stars.maxEmission = targetCamera.fieldOfView/targetFOV*targetCamera.fieldOfView/targetFOV*numStars;
+			stars.maxEnergy = targetFOV/targetCamera.fieldOfView*7;
+
+			GameObject target = (targetCamera.GetComponent(typeof(CameraScript)) as CameraScript).target;
+			if(target==null) return;
+
+			if(stars.transform.parent != target.transform)stars.transform.parent = target.transform;
+			stars.transform.localPosition = new Vector3(0,0,60);
+			stars.transform.rotation = target.transform.rotation;
+			// Stars sit 60 units ahead of the target but at the camera's height.
+			stars.transform.position = new Vector3(stars.transform.position.x,transform.position.y,stars.transform.position.z);
+		}
+		else
+		{
+			if(stars==null) return;
+			stars.emit=false;	
+			stars.renderer.enabled=false;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+[System.Serializable]
+public class EdgeDetectEffectNormals : ImageEffectBase {
+	public bool start;
+	
+/// <summary>
+/// Draws the whole screen through the base class material each frame.
+/// </summary>
+void OnRenderImage (RenderTexture source, RenderTexture destination) {
+	ImageEffects.BlitWithMaterial (material, source, destination);
+}
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+public static partial class AyUtil
+{
+	private static MonoBehaviour _dummyBehaviour = null;
+
+	public static MonoBehaviour dummyBehaviour
+	{
+		get
+		{
+			if (_dummyBehaviour == null)
+			{
+				GameObject go = new GameObject("AyUtil.DummyBehaviour");
+				_dummyBehaviour = go.AddComponent<MonoBehaviour>();
+				GameObject.DontDestroyOnLoad(go);
+			}
+			return _dummyBehaviour;
+		}
+	}
+
+	public static void CallLater(float delay, System.Action callback)
+	{
+		dummyBehaviour.StartCoroutine(DelayCallback(delay, callback));
+	}
+
+	public static void CallLater<TArg>(float delay, System.Action<TArg> callback, TArg arguement)
+	{
+		System.Action anon = delegate
+		{
+			callback(arguement);
+		};
+		dummyBehaviour.StartCoroutine(DelayCallback(delay, anon));
+	}
+
+
+	public static void CallNext(System.Action callback)
+	{
+		dummyBehaviour.StartCoroutine(NextCallback(callback));
+	}
+
+	private static IEnumerator DelayCallback(float delay, System.Action callback)
+	{
+		yield return new WaitForSeconds(delay);
+		callback();
+	}
+
+	private static IEnumerator NextCallback(System.Action callback)
+	{
+		yield return null;
+		callback();
+	}
+}

@@ -1,0 +1,19 @@
+public class LSDatabase
+{
+	public LSDatabase()
+	{
+	}
+
+	public void ProcessDiff()
+	{
+
+	}
+
+	public int bits
+	{
+		get
+		{
+			return 0;
+		}
+	}
+}

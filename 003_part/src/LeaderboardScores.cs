@@ -1,0 +1,124 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// A local high-score table kept in PlayerPrefs under keys "&lt;i&gt;LeaderBoard" and
+/// "&lt;i&gt;HighScoreName", sorted from highest value to lowest.
+/// </summary>
+public class LeaderboardScores {
+	
+	public int newTime;
+	
+	private int scoreTableContentNumber = 500;
+	
+	public string name;
+
+	public LeaderboardScores() {
+	}
+		
+		
+	/// <summary>
+	/// Insertion sort in storage: the new entry swaps into the first slot holding a smaller value,
+	/// and the displaced entry moves down one slot at a time.
+	/// </summary>
+	public void AddScore(string name, float newTime)
+	{
+		float oldTime = newTime;
+		string oldName = name;
+
+	 	for(int i = 0; i < scoreTableContentNumber; i++)
+	 	{
+			string playerRankValue = i + "LeaderBoard";
+			string playerName = i.ToString( ) + "HighScoreName";
+			
+			if (PlayerPrefs.HasKey(playerRankValue))
+			{
+				if (PlayerPrefs.GetFloat(playerRankValue) < oldTime)
+				{
+					float tempNum = PlayerPrefs.GetFloat(playerRankValue);
+					string tempName = PlayerPrefs.GetString(playerName);
+					
+					PlayerPrefs.SetFloat(playerRankValue, oldTime);
+					PlayerPrefs.SetString(playerName, oldName);
+					
+				 	oldTime = tempNum;
+					oldName = tempName;
+				
+				}
+			}
+			else
+			{
+				PlayerPrefs.SetFloat(playerRankValue, oldTime);
+				PlayerPrefs.SetString(playerName, oldName);
+				
+				// Once an empty slot is filled, zero is carried forward, which writes a zero entry
+				// into each remaining empty slot.
+				oldTime = 0;
+				oldName = string.Empty;
+			}
+		}
+	}
+		
+	public List<TimeList> PrintScores()
+	{
+		List<TimeList> idx = new List<TimeList>();
+
+ 	 	for(int i = 0; i <= scoreTableContentNumber; i++)
+	 	{
+			// Zero-valued slots are treated as empty and skipped.
+			if (PlayerPrefs.GetFloat(i + "LeaderBoard") == 0f)
+			{
+				continue;
+			}
+			
+			else
+			{
+				idx.Add(new TimeList( PlayerPrefs.GetFloat(i + "LeaderBoard"), PlayerPrefs.GetString(i.ToString( ) + "HighScoreName")));
+			}
+		}
+		
+		return (idx);
+	}
+		
+	/// <summary>
+	/// Returns up to two entries either side of each entry matching totalScoreTime, with each name
+	/// prefixed by its 1-based rank, e.g. a match at index 3 gives ranks 2 to 6.
+	/// </summary>
+	public List<TimeList> OrganizeScores(float totalScoreTime)
+	{
+		List<TimeList> idx = PrintScores();
+		List<TimeList> organizeHighScores = new List<TimeList>();
+
+		for (int i = 0; i < idx.Count; i++)
+		{
+			if (idx[i].time == totalScoreTime)
+			{
+				int startIdx = Mathf.Max(0 , (i - 2));
+				int endIdx = Mathf.Min( (i + 2), idx.Count - 1);
+				int orgIdx = 0;
+
+				for (int j = startIdx; j <= endIdx; j++)
+				{
+					organizeHighScores.Add(idx[j]);
+					organizeHighScores[orgIdx].playerName = ((j + 1) + organizeHighScores[orgIdx].playerName);
+					
+					orgIdx++;
+				}
+			}
+		}
+		
+		return (organizeHighScores);
+	}
+}
+	
+public class TimeList 
+{
+	public float time;
+	public string playerName;
+	
+	public TimeList(float t_, string name)
+	{
+		time = t_;
+		playerName = name;
+	}
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Missile that lives 3 seconds and is destroyed on its first trigger contact.
+/// </summary>
+public class MissileProjectile : AyProjectile
+{
+    private float timeLeft;
+
+    /// <summary>
+    /// Hides the base Start rather than overriding it.
+    /// </summary>
+    private void Start()
+    {
+        this.timeLeft = 3.0f;
+    }
+
+    public override void Update()
+    {
+        base.Update ();
+
+        this.timeLeft -= Time.deltaTime;
+
+        if(this.timeLeft <= 0.0f)
+        {
+            GameObject.Destroy(this.gameObject);
+        }
+    }
+
+    public void OnTriggerEnter(Collider obj)
+    {
+        GameObject.Destroy (this.gameObject);
+    }
+}
