@@ -20,7 +20,7 @@ namespace SelraLin {
         private static DatabaseReady onDatabaseReady; 
 
         public static JSObject db = null;
-        private static string fileName;
+        private static string fileName = AyIO.FullPath("DataStorage.json");
         public static bool savingDB = false;
         private static bool isReady = false;
 
@@ -38,7 +38,6 @@ namespace SelraLin {
             string tmp = db.ToJSON();
             StreamWriter writer = null;
 
-            // The file name must be set before the first save.
             writer = File.CreateText(fileName);
 
             if (writer == null) {
