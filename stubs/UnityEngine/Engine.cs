@@ -262,6 +262,7 @@ namespace UnityEngine {
 
         /// <summary>Copies an object tree with its components; references inside the tree point at the copies.</summary>
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation) {
+            if (!(original is Component) && !(original is GameObject)) return original.Copy();
             GameObject srcRoot = original is Component ? ((Component)original).gameObject : (GameObject)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
             List<Component> created = new List<Component>();

@@ -10,10 +10,16 @@ namespace UnityEngine {
         static int nextId = 1;
         internal bool destroyed;
         string _name;
-        readonly int id = nextId++;
+        int id = nextId++;
 
         public virtual string name { get { return _name; } set { _name = value; } }
         public int GetInstanceID() { return id; }
+        /// <summary>Instantiate of an asset (material, ...): a copy with its own id.</summary>
+        internal virtual Object Copy() {
+            Object o = (Object)MemberwiseClone();
+            o.id = nextId++;
+            return o;
+        }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }

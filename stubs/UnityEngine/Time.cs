@@ -55,11 +55,15 @@ namespace UnityEngine {
 
     public static class Debug {
         public static void Log(object message) { Log(message, null); }
-        public static void Log(object message, Object context) { Console.WriteLine(message); }
+        public static void Log(object message, Object context) { Console.WriteLine(message); Application.Logged("" + message, null, LogType.Log); }
         public static void LogWarning(object message) { LogWarning(message, null); }
-        public static void LogWarning(object message, Object context) { Console.WriteLine("Warning: " + message); }
+        public static void LogWarning(object message, Object context) { Console.WriteLine("Warning: " + message); Application.Logged("" + message, null, LogType.Warning); }
         public static void LogError(object message) { LogError(message, null); }
-        public static void LogError(object message, Object context) { Console.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
+        public static void LogError(object message, Object context) { Console.WriteLine("Error: " + message); Application.Logged("" + message, null, LogType.Error); }
+        public static void LogException(Exception e) {
+            Console.WriteLine("Exception: " + e);
+            Application.Logged(e.GetType().Name + ": " + e.Message, e.StackTrace ?? "", LogType.Exception);
+        }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 }
