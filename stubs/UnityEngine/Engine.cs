@@ -240,6 +240,8 @@ namespace UnityEngine {
             pendingLevel = -1;
             Application.quitRequested = false;
             Time.Reset();
+            Input.Reset();
+            GUI.Reset();
         }
 
         internal static Type TypeByName(string name) {

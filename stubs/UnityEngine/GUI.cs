@@ -38,6 +38,12 @@ namespace UnityEngine {
         /// <summary>From the next frame on, the index-th TextField drawn in a frame (0-based) returns this text, once.</summary>
         public static void Type(int index, string text) { typed[index] = text; }
 
+        internal static void Reset() {
+            clicks.Clear();
+            typed.Clear();
+            LastFrame = new List<Drawn>().AsReadOnly();
+        }
+
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Hook() {
             Engine.BeforeGUI += BeginFrame;

@@ -35,6 +35,12 @@ namespace UnityEngine {
         }
         static bool Held<K>(Dictionary<K, State> map, K name) { State s; return map.TryGetValue(name, out s) && s.down; }
 
+        internal static void Reset() {
+            buttons.Clear(); keys.Clear(); axes.Clear();
+            setTouches = new Touch[0];
+            mousePosition = Vector3.zero;
+        }
+
         public static void SetButton(string name, bool down) { Set(buttons, name, down); }
         public static void SetKey(KeyCode key, bool down) { Set(keys, key, down); }
         public static void SetAxis(string name, float value) { axes[name] = value; }
