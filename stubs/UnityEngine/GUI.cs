@@ -91,9 +91,8 @@ namespace UnityEngine {
             return true;
         }
 
-        public static void Label(Rect position, string text) { Label(position, new GUIContent(text)); }
-        public static void Label(Rect position, GUIContent content) { Record("Label", position, content); }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { Label(position, content); }
+        public static void Label(Rect position, string text) { Record("Label", position, new GUIContent(text)); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, content); }
         public static void Box(Rect position, string text) { Record("Box", position, new GUIContent(text)); }
         public static void DrawTexture(Rect position, Texture image) { Record("DrawTexture", position, new GUIContent(image)); }
 
