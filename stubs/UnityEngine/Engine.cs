@@ -18,6 +18,7 @@ namespace UnityEngine {
         public static Action<int> SceneBuilder;
         /// <summary>Called once per frame after FixedUpdate (physics) and after OnGUI (GUI); set by parts of the stand-in.</summary>
         public static Action PhysicsStep, BeforeGUI, AfterGUI;
+        public static Action NetworkStep;
 
         internal sealed class Invocation {
             internal readonly string method; internal float at; internal readonly float repeat;
@@ -134,6 +135,7 @@ namespace UnityEngine {
 
         /// <summary>One frame of the player loop.</summary>
         public static void Step() {
+            if (NetworkStep != null) NetworkStep();
             Time.Advance();
             if (Time.timeScale > 0) {
                 foreach (MonoBehaviour b in Running()) if (b.enabled && !b.destroyed) Call(b, "FixedUpdate", null);
