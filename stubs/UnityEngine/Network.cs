@@ -153,8 +153,7 @@ namespace UnityEngine {
             // A stopped server leaves the master server's list (a choice: nobody could join it).
             if (isServer) MasterServer.UnregisterHost();
             foreach (Peer p in peers) if (p.joined) Send(p, Pack(Tag.Bye, w => { }));
-            End();
-            if (connected) Engine.Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+            End(connected ? "OnDisconnectedFromServer" : null, NetworkDisconnection.Disconnected);
         }
 
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) {
@@ -255,7 +254,7 @@ namespace UnityEngine {
                     Engine.Broadcast("OnConnectedToServer");
                     break;
                 case Tag.Refused:
-                    End();
+                    End(null, null);
                     Engine.Broadcast("OnFailedToConnect", (NetworkConnectionError)r.ReadInt32());
                     break;
                 case Tag.Bye:
@@ -304,10 +303,9 @@ namespace UnityEngine {
             if (isServer) {
                 Left(p);
             } else if (isClient) {
-                End();
-                Engine.Broadcast("OnDisconnectedFromServer", reason);
+                End("OnDisconnectedFromServer", reason);
             } else {
-                End();
+                End(null, null);
                 Engine.Broadcast("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
             }
         }
@@ -319,12 +317,15 @@ namespace UnityEngine {
             Engine.Broadcast("OnPlayerDisconnected", p.player);
         }
 
-        static void End() {
+        /// <summary>Ends the session. The message goes out before peerType changes, so that a server's
+        /// OnDisconnectedFromServer still sees isServer, as in the engine.</summary>
+        static void End(string message, object arg) {
             foreach (Peer p in peers) p.tcp.Close();
             peers.Clear();
             buffered.Clear();
             if (listener != null) listener.Stop();
             listener = null;
+            if (message != null) Engine.Broadcast(message, arg);
             peerType = NetworkPeerType.Disconnected;
             player = new NetworkPlayer(-1);
         }

@@ -13,16 +13,15 @@ namespace UnityEngine {
         public NetworkViewID viewID { get { return id; } set { id = value; } }
 
         /// <summary>A view of a loaded scene (not an instantiated copy) gets a scene ID made from the level
-        /// and the object's path, so every process that loads the scene gives it the same ID.</summary>
+        /// and the object's path, so every process that loads the scene gives it the same ID (objects of
+        /// one path in one scene share it; Find gives the first).</summary>
         void Awake() {
             if (id != NetworkViewID.unassigned || transform.root.name.EndsWith("(Clone)")) return;
             string path = name;
             for (Transform t = transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
             int hash = Application.loadedLevel;
             foreach (char c in path) hash = hash * 31 + c;
-            int scene = -(hash & 0x3fffffff) - 1;
-            while (Find(new NetworkViewID(0, scene)) != null) scene--; // a second object of that path
-            id = new NetworkViewID(0, scene);
+            id = new NetworkViewID(0, -(hash & 0x3fffffff) - 1);
         }
 
         public void RPC(string name, RPCMode mode, params object[] args) { Network.SendRPC(this, name, (int)mode, default(NetworkPlayer), args); }
