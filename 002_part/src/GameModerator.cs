@@ -197,7 +197,7 @@ public partial class GameModerator : MonoBehaviour
 		StartCoroutine( CheckPauseKey());
 	}
 	
-	protected IEnumerator CheckPauseKey()
+	protected virtual IEnumerator CheckPauseKey()
 	{
 		// The wait after toggling delays nothing else, since Update starts a new coroutine each
 		// frame.
@@ -226,7 +226,7 @@ public partial class GameModerator : MonoBehaviour
 		}
 	}
 	
-	protected IEnumerator GameOverEvent()
+	protected virtual IEnumerator GameOverEvent()
 	{
 		// Update starts this coroutine every frame once the round is decided; the flag makes only
 		// the first run act.
@@ -365,7 +365,7 @@ public partial class GameModerator : MonoBehaviour
 		return boolColorMap;
 	}
 	
-	protected void PowerDownBikes()
+	protected virtual void PowerDownBikes()
 	{
 		if(bikesPoweredDown) return;
 		bikesPoweredDown = true;
@@ -442,7 +442,7 @@ public partial class GameModerator : MonoBehaviour
 		}
 	}
 	
-	protected void OutcomeScreen()
+	protected virtual void OutcomeScreen()
 	{
 		Rect winRect = new Rect(Screen.width/2-512, Screen.height/2-128-20, 1024, 128);
 		Texture2D winImageTexture;
@@ -479,7 +479,7 @@ public partial class GameModerator : MonoBehaviour
 		}
 	}
 	
-	protected void VersatileButton()
+	protected virtual void VersatileButton()
 	{
 		if(overrideStandardButtons) return;
 		
@@ -563,7 +563,7 @@ public partial class GameModerator : MonoBehaviour
 		}
 	}
 	
-	protected void LoadMenu()
+	public virtual void LoadMenu()
 	{
 		Loader.tutorialMode = false;
 		Destroy(GameObject.FindWithTag("Music Player"));
@@ -571,7 +571,7 @@ public partial class GameModerator : MonoBehaviour
 		Application.LoadLevel(Constants.MenuScene);
 	}
 	
-	public void OnGUI()
+	public virtual void OnGUI()
 	{
 		GUI.skin = guiSkin;
 		
@@ -660,7 +660,7 @@ public partial class GameModerator : MonoBehaviour
 		}
 	}
 	
-	public void HumanCrashed()
+	public virtual void HumanCrashed()
 	{
 		// A human crash restarts slow motion for sloMoTime of game time.
 		sloMoTimeRemaining = sloMoTime;
@@ -707,7 +707,7 @@ public partial class GameModerator : MonoBehaviour
 		foreach(GameObject player in playersLeft)
 		{
 			if(player.GetComponent(typeof(AIPlayer3)) && player != bikeScript.gameObject)
-				((player.GetComponent(typeof(AIPlayer3)) as AIPlayer3).UpdateKills(bikeScript.transform.position));
+				(player.GetComponent(typeof(AIPlayer3)) as AIPlayer3).UpdateKills(bikeScript.transform.position);
 		}
 	}
 	

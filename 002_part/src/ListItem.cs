@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// One row of the online lobby's player list: the row's object and its script.
+/// </summary>
+public class ListItem
+{
+	public OnlineLobbyPlayerListItem script;
+
+	public ListItem(GameObject item)
+	{
+		script = item.GetComponent(typeof(OnlineLobbyPlayerListItem)) as OnlineLobbyPlayerListItem;
+	}
+}
