@@ -37,6 +37,11 @@ public class AIPlayer : MonoBehaviour {
 	public float lastRightDistance;   // The distance from the bike on the right that the bike saw the last time around.
 	
 	public AudioSource scream;
+	
+	public enum DifficultySetting { EASY, MEDIUM }
+	// MEDIUM is the AI as the 002 game plays it; an EASY bike never jumps, so it cannot leap out of a
+	// box it is caught in.
+	public DifficultySetting difficulty = DifficultySetting.MEDIUM;
 	private float timeSinceLastScream;
 	
 	private bool justTurned;
@@ -97,7 +102,7 @@ public class AIPlayer : MonoBehaviour {
 				if (turningChoice > impulseProb)
 					feelLikeJumping = true;
 			}
-			else 
+			else if (difficulty != DifficultySetting.EASY)
 				didJump = TryJump(obstacleDetector);
 			
 			// A jump ends this frame's thinking: no opportunity turn, no random turn.

@@ -982,6 +982,8 @@ public class BikeScript : MonoBehaviour {
 	
 	// Motion
 	public bool Powered() { return powered; }
+	// A bike that blew up is deactivated.
+	public bool IsAlive() { return gameObject.active; }
 	
 	// World space coordinates
 	public Vector3 BikeFront() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2)); }

@@ -178,6 +178,8 @@ public partial class GameModerator : MonoBehaviour
 	// Update is called once per frame
 	public void Update ()
 	{
+		// A round of a 003 game mode ends by the mode's rules instead (GameModerator.Modes.cs).
+		if(gameMode != null) { ModeUpdate(); return; }
 		// Re-read every frame so the label in OnGUI shows the decremented count written by
 		// DeathMatchGameOver.
 		attemptsLeft = PlayerPrefs.GetInt("AttemptsLeft");
@@ -563,8 +565,10 @@ public partial class GameModerator : MonoBehaviour
 		}
 	}
 	
-	protected void LoadMenu()
+	public virtual void LoadMenu()
 	{
+		// The 003 flow's menu is the main menu panel of its own scene.
+		if(gameMode != null) { AySingleton<LSApplication>.instance.GoBackToMainMenu(true); return; }
 		Loader.tutorialMode = false;
 		Destroy(GameObject.FindWithTag("Music Player"));
 		Screen.orientation = ScreenOrientation.LandscapeLeft;

@@ -65,9 +65,12 @@ public partial class Loader : MonoBehaviour
     
     public new virtual void Awake()
     {
+        // A loader given Settings before it woke (the 003 flow, see GameFactory) builds from them.
+        if (settings != null)
+            StartGame(settings);
         // The first load of this scene goes to the menu instead and sets the flag, so the game
         // starts only on a later load.
-        if (!gameHasStarted) {
+        else if (!gameHasStarted) {
             gameHasStarted = true;
             Application.LoadLevel(Constants.MenuScene);
         }
@@ -305,8 +308,10 @@ public partial class Loader : MonoBehaviour
     
     public new virtual void Update()
     {
-        // The scene is built in Awake, so this loader is removed after one frame.
-        Destroy(gameObject);
+        // The scene is built in Awake, so this loader is removed after one frame. A loader of the
+        // 003 flow stays for the tutorial, which has it spawn an AI bike later.
+        if (settings == null)
+            Destroy(gameObject);
     }
     
     public virtual Transform NextSpawnPoint()
@@ -437,10 +442,10 @@ public partial class Loader : MonoBehaviour
         return newBike;
     }
 
-    private void SpawnAIBike()
+    public void SpawnAIBike()
     {
         Loader loader = this;
-        var playerBike = SpawnBike();
+        var playerBike = (settings != null) ? SpawnSettingsBike(NextAIColor()) : SpawnBike();
         // Add scream
         AudioSource script = playerBike.AddComponent(typeof(AudioSource)) as AudioSource;
         script.playOnAwake = false;
@@ -451,7 +456,7 @@ public partial class Loader : MonoBehaviour
         script.clip = loader.RandomScream();
         // Values at or above OldAISpawnProbability choose AIPlayer3; values below choose the older
         // AIPlayer.
-        if (UnityEngine.Random.value >= Constants.OldAISpawnProbability)
+        if ((settings != null) ? settings.useNewAI : UnityEngine.Random.value >= Constants.OldAISpawnProbability)
         {
             Debug.Log("Using AI 2");
             AIPlayer3 ai = playerBike.AddComponent(typeof(AIPlayer3)) as AIPlayer3;
@@ -462,6 +467,8 @@ public partial class Loader : MonoBehaviour
             Debug.Log("Using AI 1");
             AIPlayer ai = playerBike.AddComponent(typeof(AIPlayer)) as AIPlayer;
             ai.scream = script;
+            if (settings != null)
+                ai.difficulty = settings.aiDifficulty;
         }
         
     }

@@ -9,15 +9,13 @@ public class GameSelectionScreen : MonoBehaviour
 		nextPanel = MasterPanelManager.Panel.BIKE_SELECTION;
 
 		challengeButton.SetInputDelegate(OnChallengeInput);
+		survivalButton.SetInputDelegate(OnSurvivalInput);
 		quickPlayButton.SetInputDelegate(OnQuickPlayInput);
 		backButton.SetInputDelegate(OnBackButton);
 	}
 	#endregion
 
 	public UIButton challengeButton;
-	/// <summary>
-	/// OnSurvivalInput is never attached to this button in Start, so tapping it does nothing.
-	/// </summary>
 	public UIButton survivalButton;
 	public UIButton quickPlayButton;
 	public UIButton backButton;

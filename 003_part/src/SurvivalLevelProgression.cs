@@ -44,7 +44,11 @@ public class SurvivalLevelProgression : LevelProgression {
 	}
 	
 	private Round BuildSurvivalRound(int roundNumber, Round.LevelMode level) {
-		Round round = null;
+		// Each round of a level brings one more AI bike. As in the challenge circuit the AI plays
+		// MEDIUM from the third level on, and the speed rises from 0.4 by 0.1 a level (choices).
+		AIPlayer.DifficultySetting difficulty = (level < Round.LevelMode.LEVEL3) ?
+			AIPlayer.DifficultySetting.EASY : AIPlayer.DifficultySetting.MEDIUM;
+		Round round = new Round(roundNumber, difficulty, 0.4f + 0.1f * (int)level);
 		
 		return round;
 	}

@@ -79,9 +79,9 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 		this.Deactivate();
 		
 		if(playerWon) {
-			AySingleton<LSAnalytics>.instance.LevelFinished(LSAnalytics.GameResult.victory);
+			AySingleton<LSAnalytics>.instance.LevelFinished(LSAnalytics.GameResult.WIN);
 		} else {
-			AySingleton<LSAnalytics>.instance.LevelFinished(LSAnalytics.GameResult.defeat);
+			AySingleton<LSAnalytics>.instance.LevelFinished(LSAnalytics.GameResult.LOSE);
 		}
 		
 		ResultsScreenPanelManager panelMan = GameModerator.GetInstance().panelManager;
