@@ -1,19 +1,13 @@
 using UnityEngine;
 
 [System.Serializable]
-public class BikeSound : MonoBehaviour {
+public partial class BikeSound : MonoBehaviour {
 	
 	
 	private BikeScript bikeScript;
 	private AudioSource audioSource;
 	public float minimumPitch = .55f;
 	public float pitchFactor = 1.25f;
-	
-	// Use this for initialization
-	public void Start () {
-		audioSource = GetComponent(typeof(AudioSource)) as AudioSource;
-		bikeScript = transform.parent.GetComponent(typeof(BikeScript)) as BikeScript;
-	}
 	
 	// Update is called once per frame
 	public void Update () {

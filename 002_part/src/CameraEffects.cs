@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class CameraEffects : MonoBehaviour {
+public partial class CameraEffects : MonoBehaviour {
 	public float targetFOV = 90;
 	public float cameraDistortionFactor = .006f;
 	public float maxFOV = 140;

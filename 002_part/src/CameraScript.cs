@@ -17,7 +17,7 @@ using UnityEngine;
 /// (slow it down a bit as the death is relatively far from the camera).
 /// </remarks>
 [Serializable]
-public class CameraScript : MonoBehaviour
+public partial class CameraScript : MonoBehaviour
 {
     BikeScript bikeScript;
     public GameObject target;

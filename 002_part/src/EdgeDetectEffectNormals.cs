@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class EdgeDetectEffectNormals : ImageEffectBase {
+public partial class EdgeDetectEffectNormals : ImageEffectBase {
 	public bool start;
 	
 /// <summary>

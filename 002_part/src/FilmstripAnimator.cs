@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class FilmstripAnimator : MonoBehaviour {
+public partial class FilmstripAnimator : MonoBehaviour {
 	public Material targetMaterial;
 	
 	public float fps = 30;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class FireTrail : MonoBehaviour 
+public partial class FireTrail : MonoBehaviour 
 {
 	public ParticleEmitter emitter;
 	public BikeScript target;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class Flash : MonoBehaviour {
+public partial class Flash : MonoBehaviour {
 	
 	public Light lightSource;
 	public float duration;

@@ -8,7 +8,7 @@ using UnityEngine;
 /// http://en.wikipedia.org/wiki/Slerp</link>.
 /// </summary>
 [Serializable]
-public class HoveringCamera : MonoBehaviour
+public partial class HoveringCamera : MonoBehaviour
 {
     /// <summary>
     /// variables that can be used to tweak radius and speed of the hovering

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class IlluminationAnimator : MonoBehaviour {
+public partial class IlluminationAnimator : MonoBehaviour {
 	public Material[] targetMaterials;
 	public Vector2 Velocity = new Vector2(.2f,.2f);
 	

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class LightningBolt : MonoBehaviour 
+public partial class LightningBolt : MonoBehaviour 
 { 
 	public Vector3 target;		//the end of the bolt
 	

@@ -7,7 +7,7 @@ using UnityEngine;
 /// choose whether it pops up in the top or the bottom half. Also offers two view modes.
 /// </summary>
 [Serializable]
-public class MiniMapCamera : MonoBehaviour
+public partial class MiniMapCamera : MonoBehaviour
 {
     // This boolean shifts the camera's position with the target's movements so that it looks at
     // the player all the time, similar to an actual GPS view.

@@ -1,23 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class MusicPlayer : MonoBehaviour {
-	public AudioClip track1, track2, track3;
-	
-	// Update is called once per frame
-	public void Update () 
-	{
-		MusicPlayer self = this;
-		// Playback follows the music setting each frame; a new random track starts whenever one
-		// ends.
-		if(PlayerPrefs.GetInt("Music")==0 && audio.isPlaying)
-			audio.Stop();
-		if(PlayerPrefs.GetInt("Music")!=0 && !audio.isPlaying)
-		{
-			self.ChooseTrack();
-			audio.Play();
-		}
-	}
+public partial class MusicPlayer {
 	
 	private void ChooseTrack()
 	{

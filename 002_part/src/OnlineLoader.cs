@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class OnlineLoader : Loader {
+public partial class OnlineLoader : Loader {
 
   public OnlineLoader(){}
   

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class P1Control : MonoBehaviour
+public partial class P1Control : MonoBehaviour
 {
 	public BikeScript bikeScript;
 	
@@ -108,76 +108,6 @@ public class P1Control : MonoBehaviour
             }
         }
     }
-    /// <summary>
-    /// Left and right fire once per press. The latch ignores the held button until it is released.
-    /// While flipped, jump and duck share one latch, so a second press waits until the first button
-    /// comes up. While upright, Jump is called on every frame the jump axis is non-zero.
-    /// </summary>
-    virtual public void ControlBike()
-	{
-		if(leftControl)
-		{
-			if(Input.GetButtonUp("P1Left"))
-			{         
-                leftControl = false;  
-			}
-		} 
-		else if(Input.GetButtonDown("P1Left")) 
-		{
-            leftControl = true;
-            bikeScript.TurnLeft(); 
-		} 
-		
-		if(rightControl) 
-		{
-			if(Input.GetButtonUp("P1Right"))
-			{
-				rightControl = false;
-			}
-		}
-		else if(Input.GetButtonDown("P1Right"))
-		{
-            rightControl = true;
-            bikeScript.TurnRight();  
-		}
-		
-		if(bikeScript.flipped)
-		{
-			if(heightControl) 
-			{
-				if(Input.GetButtonUp("P1Jump"))
-				{
-					heightControl = false;
-				}
-				if(Input.GetButtonUp("P1Duck"))
-				{
-					heightControl = false;			
-				}
-			}
-			else 
-			{
-				if(Input.GetButtonDown("P1Jump"))
-				{
-                    heightControl = true;
-                    bikeScript.Jump();  
-				}
-				if(Input.GetButtonDown("P1Duck"))
-				{
-					heightControl = true;
-                    bikeScript.Duck(); 
-				}
-			}
-		}
-		else 
-		{
-			if(Input.GetAxis("P1Jump") != 0) 
-			{
-                bikeScript.Jump(); 
-			}		  
-		} 
-
-	}
- 
     /// <summary>
     /// Rects are built in GUI space, which has its origin at the top left. The last loop converts
     /// the GUITexture copies to pixelInset space, which has its origin at the bottom left.

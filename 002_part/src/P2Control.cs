@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class P2Control : MonoBehaviour
+public partial class P2Control : MonoBehaviour
 {
 	public BikeScript bikeScript;
 	

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class Powerup : MonoBehaviour {
+public partial class Powerup : MonoBehaviour {
 
   public MeshRenderer model;
   public bool shouldForceType;
@@ -22,6 +22,9 @@ public class Powerup : MonoBehaviour {
   /// type. Clients wait for SetType.
   /// </summary>
   public virtual void Start () {
+    // The 003 app types its powerups through SetType(PowerupType) as GameObjectFactory builds them.
+    if(AySingleton<GameObjectFactory>.instance != null)
+      return;
     bikes = GameObject.FindGameObjectsWithTag("Player");
     if(data.Length == 0)
       Destroy(gameObject);
@@ -76,7 +79,8 @@ public class Powerup : MonoBehaviour {
         Debug.Log("Explosion is null");
       explosionClone.renderer.material.SetColor("_TintColor", explosionColor);
     }
-    bike.powerups.acceptPowerUp(data[(int)pType]);
+    // A powerup the 003 app built carries its data from GameObjectFactory.
+    bike.powerups.acceptPowerUp(myData != null ? myData : data[(int)pType]);
     
     parentFactory.Despawn(gameObject);
     Destroy(gameObject);

@@ -5,7 +5,7 @@ using UnityEngine;
 /// i.
 /// </summary>
 [System.Serializable]
-public class PowerupData : MonoBehaviour {
+public partial class PowerupData : MonoBehaviour {
 
   public PowerupType ptype;
   public Material color;

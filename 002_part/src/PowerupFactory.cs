@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 [System.Serializable]
-public class PowerupFactory : MonoBehaviour {
+public partial class PowerupFactory : MonoBehaviour {
   public GameObject powerupPrefab;
   public float meanSpawnInterval;
   public float varianceSpawnInterval;
@@ -34,21 +34,11 @@ public class PowerupFactory : MonoBehaviour {
     // A saved preference wins only when present, and 1 means enabled.
     if(PlayerPrefs.HasKey("PowerupsEnabled"))
       powerupsEnabled = PlayerPrefs.GetInt("PowerupsEnabled") == 1;
+    // The 003 app's factories sit in their arena, which gives the spawn points.
+    if(transform.parent != null)
+      this.arena = this.transform.parent.GetComponent<ArenaDesc>();
     if(spawnOnStart)
       Spawn();
-  }
-  
-  public virtual void Update () {
-    // If the game is an online client, do nothing
-    if(Network.peerType != NetworkPeerType.Client){
-      // If spawning is turned on, decrement the timer
-      if(powerupsEnabled)
-        timeToNextSpawn -= Time.deltaTime;
-      // clearOnSpawn ignores the count cap, because SpawnAt clears old powerups first.
-      if(timeToNextSpawn <= 0 &&
-         (spawnedPowerups.Count < maxPowerupCount || clearOnSpawn))
-        Spawn();
-    }
   }
   
   // Returns true if the given x y coordinates are within a forbidden
@@ -64,6 +54,11 @@ public class PowerupFactory : MonoBehaviour {
   
   // Spawns a random powerup in a location determined randomly as well
   public virtual void Spawn(){
+    // The 003 app's game mode picks the type and the arena the spot.
+    if(AySingleton<GameMode>.instance != null){
+      SpawnOnArena();
+      return;
+    }
     Debug.Log("spawn power up");
     timeToNextSpawn = meanSpawnInterval;
     

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class SpeedFire : MonoBehaviour {
+public partial class SpeedFire : MonoBehaviour {
 	public BikeScript targetBike;
 	public float fireThreshold;
 	public Color fireColor;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class Spinning : MonoBehaviour {
+public partial class Spinning : MonoBehaviour {
 	public bool hidden = false;
 	public bool rotate;
 	public bool bob;

@@ -1,12 +1,13 @@
 using UnityEngine;
 
-[System.Serializable]
-public class AudioSwitch : MonoBehaviour {
+public partial class AudioSwitch : MonoBehaviour {
 	public void Update() {
 
 		// Sound on or off is applied as a global listener volume, so it mutes everything, not just
 		// one source.
-		float targetVolume = LSApplication.instance.soundsEnabled ? 1.0f : 0.0f;
+		// 002's scenes run without LSApplication; there the setting is read from PlayerPrefs as 002
+		// read it.
+		float targetVolume = (LSApplication.instance != null ? LSApplication.instance.soundsEnabled : PlayerPrefs.GetInt("Sounds") != 0) ? 1.0f : 0.0f;
 
 		if (AudioListener.volume != targetVolume) {
 			AudioListener.volume = targetVolume;

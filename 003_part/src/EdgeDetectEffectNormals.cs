@@ -1,15 +1,12 @@
 using UnityEngine;
 
 [ExecuteInEditMode]
-class EdgeDetectEffectNormals : ImageEffectBase {
+partial class EdgeDetectEffectNormals : ImageEffectBase {
 	/// <summary>
 	/// Asks the camera for a depth-and-normals texture so the edge shader has normals to sample
 	/// from.
 	/// </summary>
 	void Start() {
 		camera.depthTextureMode = DepthTextureMode.DepthNormals;
-	}
-	void OnRenderImage (RenderTexture source, RenderTexture destination) {
-		ImageEffects.BlitWithMaterial (material, source, destination);
 	}
 }

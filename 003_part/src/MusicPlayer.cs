@@ -1,8 +1,7 @@
 using UnityEngine;
 
 
-[System.Serializable]
-public class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.PanelObserver {
+public partial class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.PanelObserver {
 	//assign all musics!
 	public AudioClip track1;
 	public AudioClip track2;
@@ -33,6 +32,13 @@ public class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.PanelObserver
 		this.audioSource = this.audio;
 		this.auxListener = GetComponent<AudioListener>();
 
+		// 002's scenes run without LSApplication: there one of the race tracks plays, as 002 chose
+		// it.
+		if (LSApplication.instance == null) {
+			ChooseTrack();
+			return;
+		}
+
 		// Registers for panel changes so the clip switches between menu and race music.
 		AySingleton<LSApplication>.instance.AddPanelObserver(this);
 
@@ -60,7 +66,8 @@ public class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.PanelObserver
 	}
 
 	public void Update() {
-		bool musicCurrEnabled = LSApplication.instance.musicEnabled;
+		// Without LSApplication (002's scenes) the setting is read from PlayerPrefs as 002 read it.
+		bool musicCurrEnabled = LSApplication.instance != null ? LSApplication.instance.musicEnabled : PlayerPrefs.GetInt("Music") != 0;
 
 		// Polling re-plays the current clip as soon as it stops, so a changed clip starts on the
 		// next frame.
@@ -108,11 +115,6 @@ public class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.PanelObserver
 		} else {
 			audioSource.clip = track3;
 		}
-	}
-
-	public void OnApplicationQuit() {
-		audioSource.Stop();
-		Destroy (this.gameObject);
 	}
 
 	public AudioClip GetRandomScream() {

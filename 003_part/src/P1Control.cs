@@ -4,28 +4,7 @@ using UnityEngine;
 /// Keyboard input for player one; also makes this bike's layer 15 visible to the camera following
 /// it.
 /// </summary>
-public class P1Control : MonoBehaviour {
-	
-	public BikeScript bikeScript;
-	
-	private bool leftControl, rightControl, heightControl;
-	
-	public bool is_on_top;
-	
-	public bool two_player;
-	
-	public void Start () {
-		bikeScript = GetComponent(typeof(BikeScript)) as BikeScript;
-		
-		// Make object visible from camera
-		CameraScript [] cameras = (CameraScript [])FindObjectsOfType(typeof(CameraScript));
-		foreach(CameraScript cam in cameras) {
-			if(cam.target == bikeScript.gameObject) {
-				(cam.GetComponent("Camera") as Camera).cullingMask |= 1 << 15;
-				cam.cameraEffects.gameObject.layer = 15;
-			}
-		}
-	}
+public partial class P1Control : MonoBehaviour {
 	
 	// Listen to keys
 	public void ControlBike () {
@@ -84,15 +63,6 @@ public class P1Control : MonoBehaviour {
 		if(Input.GetButtonDown("P1Fire")) {
 			bikeScript.powerups.UseFirstPowerUp ();
 		}
-	}
-	
-	public void Update () {
-		if(Time.timeScale > 0) {
-			ControlBike();
-		}
-		// Set after every Update, so after the first frame the flipped branch only watches for
-		// releases and never reaches Jump or Duck.
-		heightControl = true;
 	}
 	
 }

@@ -2,32 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-[Serializable]
-public class PowerupData : MonoBehaviour
+public partial class PowerupData : MonoBehaviour
 {
 	// Used for pickup UI
-	public PowerupType ptype;
-	public Material color;
     public Color rgbColor;
-	public String message;
-	public float length;
-	public bool hasCountdown;
-	
-	//Make wall look special
-	public bool hasTrail;
-	public bool hasSmoke; // Wall = smoke
-	public Color smokeColor;
-	public Color trailColor;
-	
-	// Internal properties
-	public float accelerationBonus;
-	public float jumpBonus;
-	public bool ghosted;
-	public bool juggernauted;
-	public bool timeSlowed;
-	public float timeFactor;
-	public float wallScaleFactor;
-	public bool flipped;
 
 	public bool fireMissile;
 
@@ -41,8 +19,10 @@ public class PowerupData : MonoBehaviour
 	{
 
 		
-		// Shields, ghosting, acceleration and jumps all show a following effect object.
-		if(this.juggernauted || this.ghosted || this.accelerationBonus > 0.0f || this.jumpBonus > 0.0f)
+		// Shields, ghosting, acceleration and jumps all show a following effect object; 002's scenes
+		// have no GameObjectFactory to build one.
+		if(AySingleton<GameObjectFactory>.instance != null
+			&& (this.juggernauted || this.ghosted || this.accelerationBonus > 0.0f || this.jumpBonus > 0.0f))
 		{
 			GameObjectFactory factory = AySingleton<GameObjectFactory>.instance;
 			GameObject shieldObject = factory.BuildPowerupEffect(this.ptype);
@@ -180,7 +160,7 @@ public class PowerupData : MonoBehaviour
 		{
 			string playerName = bikeScript.bikeName;
 
-			if(this.shieldObjects[playerName] != null)
+			if(this.shieldObjects.ContainsKey(playerName) && this.shieldObjects[playerName] != null)
 			{
 				GameObject shieldObject = this.shieldObjects[playerName];
 				GameObject.Destroy(shieldObject);

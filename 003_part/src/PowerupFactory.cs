@@ -6,47 +6,13 @@ using UnityEngine;
 /// Spawns powerups on the server or offline and sends each spawn to clients, limited to
 /// maxPowerupCount unless noMaximum is set.
 /// </summary>
-[Serializable]
-public class PowerupFactory : MonoBehaviour
+public partial class PowerupFactory : MonoBehaviour
 {
-	public GameObject powerupPrefab;
-	
-	public float meanSpawnInterval;
-	public float varianceSpawnInterval;
-	
-	public float arenaSizeX;
-	public float arenaSizeZ;
-	
-	// Create events to enable/disable powerupFactory
-	public bool powerupsEnabled;
-	
 	public bool noMaximum;
 
-	// should be final
-	public int maxPowerupCount;
-	
-	public bool spawnOnStart;
-
-	public PowerupType powerupTypeToClear;
-	
-	//! Area that powerup should not spawn from
-	public Rect[] forbiddenZones;
-
-	public bool spawnInDeathMatch;
-	
 	private int numOfSpawnedPowerups;
 	
-	private ArrayList spawnLocations;
-	
-	private float timeToNextSpawn;
-	
 	private ArenaDesc arena;
-
-	public PowerupFactory()
-    {
-        this.powerupsEnabled = true;
-        this.maxPowerupCount = 2;
-    }
 
     public void SpawnForTutorial(Vector3[] positions, PowerupType[] types)
     {
@@ -63,22 +29,6 @@ public class PowerupFactory : MonoBehaviour
 
             ++i;
         }
-    }
-	
-	public void Start()
-    {
-		this.spawnLocations = new ArrayList();
-		
-		this.timeToNextSpawn = this.meanSpawnInterval;
-		
-		this.powerupsEnabled = AySingleton<LSApplication>.instance.powerupsEnabled;
-		
-		this.arena = this.transform.parent.GetComponent<ArenaDesc>();
-		
-		if(this.spawnOnStart)
-		{
-			this.Spawn();
-		}
     }
 	
 	public void Update()
@@ -103,22 +53,7 @@ public class PowerupFactory : MonoBehaviour
         }
 	}
 
-	private bool inForbiddenZone(float x, float y)
-	{
-		Vector2 point = new Vector2(0.0f, 0.0f);
-
-		foreach(Rect zone in this.forbiddenZones)
-		{
-			point.Set(x,y);
-			if(zone.Contains(point))
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
-	public void Spawn()
+	public void SpawnOnArena()
 	{
 		// The interval is always the mean; the variance is not used here.
 		this.timeToNextSpawn = this.meanSpawnInterval;

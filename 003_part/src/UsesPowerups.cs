@@ -5,31 +5,13 @@ using UnityEngine;
 /// <summary>
 /// Holds powerups in slots and runs one active powerup at a time, tracking its remaining time.
 /// </summary>
-[Serializable]
-public class UsesPowerups : MonoBehaviour
+public partial class UsesPowerups : MonoBehaviour
 {
-	public BikeScript bikeScript;
-	
-	public bool poweredUp;
-
-	public Stack powerupStack;
-
 	public event Action<int, PowerupType> OnPowerUpPickup;
-
-	public PowerupData currentPowerup;
-	public float powerupTimeLeft;
-
-	public PowerupData[] holdingPowerups;
-
-	public PowerupData[] powerupData;
 
 	public UsesPowerups()
 	{
 		this.powerupStack = new Stack();
-	}
-
-	private void Start()
-	{
 	}
 
 	public void InitializePowerups(int slotSize)
@@ -59,6 +41,11 @@ public class UsesPowerups : MonoBehaviour
 				|| GetComponent(typeof(P2Control)) as P2Control != null)
 			{
 				Debug.Log("Picked up a oneup!");
+				// In 002's scenes (no LSApplication) a oneup is one more tournament attempt, as in 002.
+				if(LSApplication.instance == null)
+				{
+					PlayerPrefs.SetInt("AttemptsLeft",PlayerPrefs.GetInt("AttemptsLeft")+1);
+				}
 				triggerPowerUp(data);
 			}
 		}
@@ -71,7 +58,10 @@ public class UsesPowerups : MonoBehaviour
 				{
 					Debug.Log("Picked up a " + data.ptype);
 
-					AySingleton<TutorialGameRules>.instance.ActionPerformed(TutorialGameRules.TutorialAction.PICK_UP_POWERUP);
+					if(AySingleton<TutorialGameRules>.instance != null)
+					{
+						AySingleton<TutorialGameRules>.instance.ActionPerformed(TutorialGameRules.TutorialAction.PICK_UP_POWERUP);
+					}
 
 					this.holdingPowerups[i] = data;
 
@@ -83,14 +73,23 @@ public class UsesPowerups : MonoBehaviour
 					break;
 				}
 			}
+			// 002's scenes (no LSApplication) use a pickup at once as well as keeping it, as 002 did.
+			if(LSApplication.instance == null)
+			{
+				triggerPowerUp(data);
+			}
 		}
 
-		GameModerator.PlayerInfo info = GameModerator.GetInstance().firstPlayerInfo;
-		
-		// There is only a powerup indicator when you play PLAYER1
-		if(this.bikeScript == info.bikeScript)
+		// Only the 003 app has a HUD with a powerup indicator.
+		if(LSApplication.instance != null)
 		{
-			info.hud.powerupIndicator.StartAnimation(data);
+			GameModerator.PlayerInfo info = GameModerator.GetInstance().firstPlayerInfo;
+			
+			// There is only a powerup indicator when you play PLAYER1
+			if(this.bikeScript == info.bikeScript)
+			{
+				info.hud.powerupIndicator.StartAnimation(data);
+			}
 		}
 
 	}
@@ -126,7 +125,10 @@ public class UsesPowerups : MonoBehaviour
 		this.currentPowerup = data;
 		data.Activate(this.bikeScript);
 
-		AySingleton<TutorialGameRules>.instance.ActionPerformed(TutorialGameRules.TutorialAction.USED_POWERUP);
+		if(AySingleton<TutorialGameRules>.instance != null)
+		{
+			AySingleton<TutorialGameRules>.instance.ActionPerformed(TutorialGameRules.TutorialAction.USED_POWERUP);
+		}
 	}
 
 	public bool hasPowerup(int index)
@@ -134,38 +136,6 @@ public class UsesPowerups : MonoBehaviour
 		return this.holdingPowerups[index] != null;
 	}
 	
-	public void Update()
-	{
-		if(this.poweredUp)
-		{
-			if(this.currentPowerup.timeSlowed)
-			{
-				if(Time.timeScale > 0.0f)
-				{
-					Time.timeScale = this.currentPowerup.timeFactor;
-				}
-				
-				// Dividing by timeFactor counts the duration in real time. Example: factor 0.5 and
-				// 0.01 of game time reduces it by 0.02.
-				this.powerupTimeLeft -= Time.deltaTime / this.currentPowerup.timeFactor;
-			}
-			else
-			{
-				this.powerupTimeLeft -= Time.deltaTime;
-			}
-			
-			if(this.powerupTimeLeft < 0.0f)
-			{
-				this.DisableCurrentPowerup();
-				
-				// Stack might be empty because it got removed
-				this.powerupStack.Pop();
-
-				this.currentPowerup = null;
-			}
-		}
-	}
-
 	public void DisableCurrentPowerup()
 	{
 		// HACK! need cleaner implementation
@@ -186,93 +156,12 @@ public class UsesPowerups : MonoBehaviour
 		this.poweredUp = false;
 	}
 
-	/// <summary>
-	/// AI decision for slot i: it skips the powerup type already active and otherwise fires when
-	/// the distance checks pass.
-	/// </summary>
-	public bool ShouldUsePowerup(int i)
-	{
-		if(this.holdingPowerups[i] == null)
-		{
-			return false;
-		}
-
-		if(this.currentPowerup != null
-		   && this.currentPowerup.ptype == this.holdingPowerups[i].ptype)
-		{
-			return false;
-		}
-		
-		bool trigger = false;
-		
-		switch (this.holdingPowerups[i].ptype)
-		{
-		case PowerupType.Ghost:
-		case PowerupType.Juggernaut:
-			trigger = 
-				this.bikeScript.obstacleDetector.FrontArenaBoundsDistance() > Constants.RangeTriggerGhost
-				&& this.bikeScript.obstacleDetector.FrontObstacleDistance() < this.bikeScript.Speed() * Constants.SpeedTriggerGhost
-				&& this.bikeScript.obstacleDetector.NearestPlayerDistance() < Constants.RangeTriggerGhost;
-			break;
-		case PowerupType.Acceleration:
-			trigger = this.bikeScript.obstacleDetector.FrontObstacleDistance() >= this.bikeScript.Speed() * Constants.SpeedTriggerAccel;
-			break;
-		case PowerupType.Brakes:
-			trigger = this.bikeScript.obstacleDetector.FrontObstacleDistance() < this.bikeScript.Speed();
-			break;
-		case PowerupType.BulletTime:
-			trigger = this.bikeScript.obstacleDetector.FrontObstacleDistance() < this.bikeScript.Speed() * Constants.SpeedTriggerBulletTime
-				&& this.bikeScript.obstacleDetector.NearestPlayerDistance() < Constants.RangeTriggerBulletTime;
-			break;
-			
-		//Would normally shoot as soon as it was available...
-		default:
-			trigger = true;
-			break;
-		}
-
-		return trigger;
-	}
-
-	public void TryUsePowerup(PowerupType ptype)
-	{
-		for(int i = 0; i < this.holdingPowerups.Length; ++i)
-		{
-			PowerupData data = this.holdingPowerups[i];
-			if(data != null && data.ptype == ptype)
-			{
-				triggerPowerUp(i);
-				break;
-			}
-		}
-	}
-	
 	public bool HasCountdownToShow()
 	{
 		return this.currentPowerup != null && this.currentPowerup.hasCountdown
 			&& this.powerupTimeLeft > 0.0f;
 	}
 	
-	public bool IsUsingPowerup()
-	{
-		return this.currentPowerup != null;
-	}
-	
-	public bool IsGhosted()
-	{
-		return this.currentPowerup != null && this.currentPowerup.ghosted;
-	}
-	
-	public bool IsJuggernaut()
-	{
-		return this.currentPowerup != null && this.currentPowerup.juggernauted;
-	}
-	
-	public bool HasJumpBonus()
-	{
-		return this.currentPowerup != null && this.currentPowerup.jumpBonus != 0.0f;
-	}
-
 	/// <summary>
 	/// Fires slot 0, then moves each following filled slot down by one position in a single pass.
 	/// </summary>
