@@ -19,7 +19,7 @@ public class Purchasables : AyDataFile.Member
 
 	public AyObservable<int> bits;
 
-	private HashSet<int> bikesPurchased;
+	private List<int> bikesPurchased;
 	private AyDataFile dataFile;
 
 	#endregion
@@ -29,7 +29,7 @@ public class Purchasables : AyDataFile.Member
 	public Purchasables()
 	{
 		bits = new AyObservable<int>(0);
-		bikesPurchased = new HashSet<int>();
+		bikesPurchased = new List<int>();
 		dataFile = new AyDataFile(fileName, true, this);
 	}
 	#endregion
@@ -56,7 +56,10 @@ public class Purchasables : AyDataFile.Member
 	/// </summary>
 	public void PurchaseBike(int index)
 	{
-		bikesPurchased.Add(index);
+		if(!bikesPurchased.Contains(index))
+		{
+			bikesPurchased.Add(index);
+		}
 	}
 
 	/// <summary>
