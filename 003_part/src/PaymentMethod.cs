@@ -13,16 +13,15 @@ public abstract class PaymentMethod
 	{
 		public float cost;
 		public string storeIdentifier;
-		public string name;
 
 		/// <summary>
-		/// The store identifier is the one of the platform the app runs on.
+		/// The store identifier is the one of the platform the app runs on; the stores know the item
+		/// by it, not by its name.
 		/// </summary>
-		public ItemInfo(float cost_, string iosId, string androidId, string name_)
+		public ItemInfo(float cost_, string iosId, string androidId, string name)
 		{
 			cost = cost_;
 			storeIdentifier = (AyUtil.platform == AyUtil.AyPlatform.IOS)? iosId : androidId;
-			name = name_;
 		}
 	}
 	#endregion

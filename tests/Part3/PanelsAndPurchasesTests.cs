@@ -49,6 +49,7 @@ namespace Tests {
         [Fact]
         public void TheStoreRefusesAPurchaseWhileBillingIsUnsupported() {
             LSInAppPurchasesStore store = new LSInAppPurchasesStore();
+            Engine.Step(); // the billing plugin answers that billing is unsupported
             bool answered = false;
             Assert.False(store.BuyItem(LSInAppPurchasesStore.ItemName.BITS_1000, response => answered = true));
             Assert.False(answered);
