@@ -101,5 +101,8 @@ public partial class GameModerator
 		foreach(BikeScript bike in riding)
 			killScores[bike.bikeName] = CalculateKillScoreForBike(bike.bikeName) + crashes;
 		bikesLeft = riding;
+		// The tutorial's last step waits for the player to kill the other bike.
+		if(crashes > 0 && firstPlayerInfo.bikeScript.IsAlive())
+			AySingleton<TutorialGameRules>.instance.ActionPerformed(TutorialGameRules.TutorialAction.KILLED_AI_BIKE);
 	}
 }

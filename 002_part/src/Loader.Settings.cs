@@ -66,16 +66,34 @@ public partial class Loader
     }
 
     /// <summary>
-    /// Adds the keyboard control of player controlNumber (1 or 2) as AppendPlayerControl(GameObject,
-    /// int, bool) does, marking it as one of two players when twoPlayer is set.
+    /// Adds the control of player controlNumber (1 or 2; any other number adds nothing), as the 002
+    /// online game does: with touchControls it draws its on-screen buttons with the loader's
+    /// textures. twoPlayer marks it as one of two players.
     /// </summary>
     public virtual void AppendPlayerControl(GameObject bike, int controlNumber, bool touchControls, bool twoPlayer)
     {
-        AppendPlayerControl(bike, controlNumber, touchControls);
         if (controlNumber == 1)
-            (bike.GetComponent(typeof(P1Control)) as P1Control).two_player = twoPlayer;
-        else
-            (bike.GetComponent(typeof(P2Control)) as P2Control).two_player = twoPlayer;
+        {
+            P1Control p1 = bike.AddComponent(typeof(P1Control)) as P1Control;
+            p1.draw_iOS_controls = p1.use_guitextures = touchControls;
+            p1.two_player = twoPlayer;
+            p1.left_arrow = left_arrow;
+            p1.right_arrow = right_arrow;
+            p1.jump_arrow = jump_arrow;
+            p1.pause = pause;
+            p1.powerup = powerup;
+        }
+        else if (controlNumber == 2)
+        {
+            P2Control p2 = bike.AddComponent(typeof(P2Control)) as P2Control;
+            p2.draw_iOS_controls = p2.use_guitextures = touchControls;
+            p2.two_player = twoPlayer;
+            p2.left_arrow = left_arrow;
+            p2.right_arrow = right_arrow;
+            p2.jump_arrow = jump_arrow;
+            p2.pause = pause;
+            p2.powerup = powerup;
+        }
     }
 
     private BikeScript SetupSettingsPlayer()
@@ -94,10 +112,9 @@ public partial class Loader
         AySingleton<GameObjectFactory>.instance.BuildScoreManager(bikeScript, camScript);
         // The on-screen controls are the game panel's EZControl, so the keys draw none.
         AppendPlayerControl(playerBike, 1, false, false);
-        // One powerup slot per bike bought (a bike is sold with an additional slot), filled from the
-        // game mode once the bike's Start has set up its empty inventory.
-        int slots = AySingleton<LSApplication>.instance.purchases.CalculateNumberOfBikePurchased();
-        AyUtil.CallNext(() => bikeScript.powerups.InitializePowerups(slots));
+        // One powerup slot per bike owned (a bike is sold with an additional slot), filled from the
+        // game mode.
+        bikeScript.powerups.InitializePowerups(AySingleton<LSApplication>.instance.purchases.CalculateNumberOfBikePurchased());
         return bikeScript;
     }
 

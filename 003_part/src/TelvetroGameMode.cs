@@ -41,10 +41,14 @@ public class TelvetroGameMode : GameMode
 
 	#region Public
 
+	/// <summary>
+	/// The game starts at the first level of the progression.
+	/// </summary>
 	public void Initialize(Name name, LevelProgression progression_)
 	{
 		modeName = name;
 		progression = progression_;
+		progression.SetCurrentLevel(1);
 	}
 
 	/// <summary>
