@@ -38,34 +38,4 @@ public partial class CameraEffects : MonoBehaviour {
 			winkingOut = true;
 		}
 	}
-	// Update is called once per frame
-	public virtual void Update () {
-		// Star updates stop for good once winking out starts.
-		if(winkingOut) return;
-		
-		if(targetCamera.fieldOfView>=starStreakThreshold && starStreaks && stars!=null)
-		{
-			stars.emit=true;
-			stars.renderer.enabled=true;
-			// Star count scales with FOV squared relative to the base, and life shrinks as FOV
-			// widens.
-			stars.maxEmission = targetCamera.fieldOfView/targetFOV*targetCamera.fieldOfView/targetFOV*numStars;
-			stars.maxEnergy = targetFOV/targetCamera.fieldOfView*7;
-
-			GameObject target = (targetCamera.GetComponent(typeof(CameraScript)) as CameraScript).target;
-			if(target==null) return;
-
-			if(stars.transform.parent != target.transform)stars.transform.parent = target.transform;
-			stars.transform.localPosition = new Vector3(0,0,60);
-			stars.transform.rotation = target.transform.rotation;
-			// Stars sit 60 units ahead of the target but at the camera's height.
-			stars.transform.position = new Vector3(stars.transform.position.x,transform.position.y,stars.transform.position.z);
-		}
-		else
-		{
-			if(stars==null) return;
-			stars.emit=false;	
-			stars.renderer.enabled=false;
-		}
-	}
 }

@@ -34,20 +34,4 @@ public partial class FireTrail : MonoBehaviour
 		
 		emitter.emit = true;
 	}
-	
-	public virtual void FixedUpdate () {
-		// Counts real time under slowed time, freezes while paused, and self-destructs ten seconds
-		// after ending so particles can fade.
-		timeLeft-=Time.timeScale==0?0:Time.fixedDeltaTime/Time.timeScale;
-		if(timeLeft < -10) Destroy(gameObject);
-		if(target!=null && timeLeft > 0)
-		{
-			transform.position=target.transform.position + target.BikeForwardDirection()*distanceAhead;
-			// Emission grows with bike speed and shrinks under slow motion.
-			emitter.minEmission = startAmount * target.speed / (thicknessFactor*Time.timeScale);
-			emitter.maxEmission = startAmount * target.speed / (thicknessFactor*Time.timeScale);
-		}
-		else if(timeLeft <= 0 || target == null)
-			emitter.emit = false;
-	}
 }

@@ -35,28 +35,6 @@ public partial class UsesPowerups : MonoBehaviour
 		}	
 	}
 	
-	public virtual void Update () {
-		if(poweredUp)
-		{
-			if(currentPowerup.timeSlowed)
-			{
-				// A zero timescale means paused, so slow motion is not reapplied over the pause.
-				if(Time.timeScale>0) Time.timeScale=currentPowerup.timeFactor;
-				// Dividing by the time factor counts down in real seconds: with factor 0.5 and
-				// 0.01 scaled seconds per frame, 0.02 is subtracted.
-				powerupTimeLeft -= Time.deltaTime/currentPowerup.timeFactor;
-			}
-			else
-				powerupTimeLeft -= Time.deltaTime;
-			if(powerupTimeLeft<0)
-			{
-				DisableCurrentPowerup();
-				powerupStack.Pop();
-				currentPowerup = null;
-			}
-		}
-	}
-	
 	/// <summary>
 	/// AI check for inventory slot i. Never reuses the type already active; unlisted types fire
 	/// immediately.

@@ -136,6 +136,38 @@ public partial class UsesPowerups : MonoBehaviour
 		return this.holdingPowerups[index] != null;
 	}
 	
+	public void Update()
+	{
+		if(this.poweredUp)
+		{
+			if(this.currentPowerup.timeSlowed)
+			{
+				if(Time.timeScale > 0.0f)
+				{
+					Time.timeScale = this.currentPowerup.timeFactor;
+				}
+				
+				// Dividing by timeFactor counts the duration in real time. Example: factor 0.5 and
+				// 0.01 of game time reduces it by 0.02.
+				this.powerupTimeLeft -= Time.deltaTime / this.currentPowerup.timeFactor;
+			}
+			else
+			{
+				this.powerupTimeLeft -= Time.deltaTime;
+			}
+			
+			if(this.powerupTimeLeft < 0.0f)
+			{
+				this.DisableCurrentPowerup();
+				
+				// Stack might be empty because it got removed
+				this.powerupStack.Pop();
+
+				this.currentPowerup = null;
+			}
+		}
+	}
+
 	public void DisableCurrentPowerup()
 	{
 		// HACK! need cleaner implementation
