@@ -70,6 +70,7 @@ namespace Tests {
                 JSONClient.signedRequest = "sig.payload";
                 JSObject got = null;
                 Request req = new Request("thing");
+                req.requestTimeout = 1000f;
                 req.Add("a", "1");
                 JSONClient.SendRequest(req, (text, obj) => got = obj);
                 Assert.True(World.RunUntil(() => got != null));

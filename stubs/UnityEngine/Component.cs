@@ -98,6 +98,7 @@ namespace UnityEngine {
         public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
+        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine, null); }
         Coroutine StartCoroutine(IEnumerator routine, string methodName) {
             Coroutine co = new Coroutine(this, routine, methodName);
             co.Advance();

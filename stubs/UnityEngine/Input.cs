@@ -16,6 +16,7 @@ namespace UnityEngine {
         sealed class State { public bool down; public int changedFrame = -1; }
         static readonly Dictionary<string, State> buttons = new Dictionary<string, State>();
         static readonly Dictionary<KeyCode, State> keys = new Dictionary<KeyCode, State>();
+        static readonly Dictionary<int, State> mouseButtons = new Dictionary<int, State>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] setTouches = new Touch[0];
         static int touchesFrame;
@@ -36,13 +37,14 @@ namespace UnityEngine {
         static bool Held<K>(Dictionary<K, State> map, K name) { State s; return map.TryGetValue(name, out s) && s.down; }
 
         internal static void Reset() {
-            buttons.Clear(); keys.Clear(); axes.Clear();
+            buttons.Clear(); keys.Clear(); mouseButtons.Clear(); axes.Clear();
             setTouches = new Touch[0];
             mousePosition = Vector3.zero;
         }
 
         public static void SetButton(string name, bool down) { Set(buttons, name, down); }
         public static void SetKey(KeyCode key, bool down) { Set(keys, key, down); }
+        public static void SetMouseButton(int button, bool down) { Set(mouseButtons, button, down); }
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
         /// <summary>The touches of the next frame, as given; in later frames a touch that began or moved
@@ -54,6 +56,8 @@ namespace UnityEngine {
 
         public static bool GetButtonDown(string name) { return Changed(buttons, name, true); }
         public static bool GetButtonUp(string name) { return Changed(buttons, name, false); }
+        public static bool GetMouseButtonDown(int button) { return Changed(mouseButtons, button, true); }
+        public static bool GetMouseButtonUp(int button) { return Changed(mouseButtons, button, false); }
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
         public static bool GetKey(string name) { return Held(keys, KeyByName(name)); }
         public static bool GetKeyDown(KeyCode key) { return Changed(keys, key, true); }
