@@ -91,7 +91,7 @@ public class LSApplication : AySingleton<LSApplication>
         randomsEnabled = GetBool("Randoms", true);
 
         // initialize the encryptor
-        AyCrypt.Initialize("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_IV_PLACEHOLDER");
+        AyCrypt.Initialize("ENCRYPTION_KEY_PLACEHOLDER______", "IV_PLACEHOLDER__");
 
         store = new LSInAppPurchasesStore();
 

@@ -27,7 +27,7 @@ namespace Tests {
 
         [Fact]
         public void PurchasesKeepTheirBitsAndBikesInTheirFile() {
-            AyCrypt.Initialize(new string('k', 32), new string('v', 16));
+            AyCrypt.Initialize("ENCRYPTION_KEY_PLACEHOLDER______", "IV_PLACEHOLDER__");
             File.Delete(Path.Combine(World.DataPath, "purchases.dat"));
             Purchasables first = new Purchasables();
             first.Load();
