@@ -20,6 +20,7 @@ namespace SelraLin {
         private static DatabaseReady onDatabaseReady; 
 
         public static JSObject db = null;
+        // The store's file beside the library's other files (the name is a choice).
         private static string fileName = AyIO.FullPath("DataStorage.json");
         public static bool savingDB = false;
         private static bool isReady = false;

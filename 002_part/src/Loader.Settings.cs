@@ -108,6 +108,8 @@ public partial class Loader
         bikeScript.bikeCam = playerCam.camera;
         camScript.target = playerBike;
         camScript.minimap = minimapCamera1;
+        // The game panel's DisplayHUD is the 003 game's HUD, so the 002 camera HUD is not drawn.
+        camScript.drawHud = false;
         camScript.SetSpeedometerOffset(singlePlayerCameraOffset);
         AySingleton<GameObjectFactory>.instance.BuildScoreManager(bikeScript, camScript);
         // The on-screen controls are the game panel's EZControl, so the keys draw none.
