@@ -57,12 +57,12 @@ public class BikeSelectionPhase : MonoBehaviour
 	#region Lify Cycle
 
 	/// <summary>
-	/// Settings are built once, on the first enable when a GameMode instance exists; later enables
-	/// keep the first result even if the game mode changes.
+	/// Settings are built on each enable when a GameMode instance exists, so they follow the game
+	/// mode chosen last.
 	/// </summary>
 	void OnEnable()
 	{
-		if(settings == null && AySingleton<GameMode>.instance != null)
+		if(AySingleton<GameMode>.instance != null)
 		{
 			settings = AySingleton<GameMode>.instance.BuildBikeSelectionSettings();
 		}

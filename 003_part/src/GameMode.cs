@@ -53,9 +53,17 @@ public class GameMode : AySingleton<GameMode>
 		}
 	}
 
+	/// <summary>
+	/// A challenge goes on from the bike to the choice of its level; the other modes to the game.
+	/// </summary>
 	public BikeSelectionPhase.Settings BuildBikeSelectionSettings()
 	{
-		return new BikeSelectionPhase.Settings();
+		BikeSelectionPhase.Settings settings = new BikeSelectionPhase.Settings();
+		if(modeName == Name.CHALLENGE)
+		{
+			settings.nextPanel = MasterPanelManager.Panel.ARENA_SELECT;
+		}
+		return settings;
 	}
 
 	public Name GetGameModeName()

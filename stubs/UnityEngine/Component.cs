@@ -64,11 +64,14 @@ namespace UnityEngine {
         internal object waitingOn;
         internal float resumeAt;
         internal bool done;
+        int advancedFrame = -1;
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
             this.owner = owner; this.methodName = methodName; stack.Push(routine);
         }
 
         internal bool Ready() {
+            // As in the engine, a coroutine goes on at the earliest in the frame after it yielded.
+            if (advancedFrame == Time.frameCount) return false;
             if (waitingOn is WaitForSeconds) return Time.time >= resumeAt;
             if (waitingOn is Coroutine) return ((Coroutine)waitingOn).done;
             if (waitingOn is WWW) return ((WWW)waitingOn).isDone;
@@ -78,9 +81,13 @@ namespace UnityEngine {
         /// <summary>Runs the iterators until one yields something to wait for, or all end.</summary>
         internal void Advance() {
             waitingOn = null;
+            advancedFrame = Time.frameCount;
             while (stack.Count > 0) {
                 IEnumerator top = stack.Peek();
-                if (!top.MoveNext()) { stack.Pop(); continue; }
+                bool more;
+                // As in the engine, an exception in a coroutine is logged and ends the coroutine.
+                try { more = top.MoveNext(); } catch (Exception e) { Debug.LogException(e); break; }
+                if (!more) { stack.Pop(); continue; }
                 object cur = top.Current;
                 if (cur is IEnumerator) { stack.Push((IEnumerator)cur); continue; }
                 if (cur is WaitForSeconds) resumeAt = Time.time + ((WaitForSeconds)cur).seconds;

@@ -177,13 +177,17 @@ namespace UnityEngine {
         }
 
         static void EndOfFrame() {
-            foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray()) {
-                if (d.Value <= Time.time) { destroyQueue.Remove(d); if (d.Key) DestroyNow(d.Key); }
-            }
+            DestroyDue();
             if (pendingLevel >= 0) {
                 int level = pendingLevel;
                 pendingLevel = -1;
                 LoadNow(level);
+            }
+        }
+
+        static void DestroyDue() {
+            foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray()) {
+                if (d.Value <= Time.time) { destroyQueue.Remove(d); if (d.Key) DestroyNow(d.Key); }
             }
         }
 
@@ -228,6 +232,8 @@ namespace UnityEngine {
             BeginBuild();
             if (SceneBuilder != null) SceneBuilder(level);
             EndBuild();
+            // As in the engine, what the level destroyed while waking (a second singleton) is gone before it starts.
+            DestroyDue();
             Broadcast("OnLevelWasLoaded", level);
         }
 
