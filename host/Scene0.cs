@@ -48,7 +48,8 @@ namespace Host {
                 bikes.bikes[i] = Child(bikes.transform, "Bike" + i).transform;
                 bikes.radioButtion[i] = Child(bikes.transform, "BikeButton" + i).AddComponent<UIRadioBtn>();
                 if (i == 0) continue; // bike 0 is owned from the start
-                bikes.buyBitsButtons[i] = Button(bikes.transform, "BuyButton" + i).gameObject;
+                bikes.buyBitsButtons[i] = Child(bikes.transform, "BuyButton" + i);
+                bikes.buyBitsButtons[i].AddComponent<UIButton>();
                 bikes.buyBitsButtons[i].AddComponent<Renderer>();
                 Text(bikes.buyBitsButtons[i].transform, "bikeCostText").gameObject.AddComponent<Renderer>();
             }
