@@ -198,8 +198,8 @@ public class NewMenu : MonoBehaviour
     private void SetDefaultValues()
     {
         Debug.Log("Sounds " + PlayerPrefs.GetInt("Sounds", 0));
-        if (!PlayerPrefs.HasKey("Speed") || PlayerPrefs.GetInt("Speed") < 0 || PlayerPrefs.GetInt("Speed") > 4)
-            PlayerPrefs.SetInt("Speed", 2);
+        if (!PlayerPrefs.HasKey("Speed") || PlayerPrefs.GetFloat("Speed") < 0 || PlayerPrefs.GetFloat("Speed") > 4)
+            PlayerPrefs.SetFloat("Speed", 2);
         if (!PlayerPrefs.HasKey("AttemptsLeft") || PlayerPrefs.GetInt("AttemptsLeft") > LSConstants.NumOfStartingLives)
             PlayerPrefs.SetInt("AttemptsLeft", -1);
         if (!PlayerPrefs.HasKey("CurrentLevel") ||
@@ -228,8 +228,7 @@ public class NewMenu : MonoBehaviour
     {
         if (loadingTutorial)
             Application.LoadLevel(Constants.GameScene);
-        // Speed is written as a float here but SetDefaultValues reads and repairs it as an int.
-        // Start reads it back with GetFloat, so both calls must keep using the same key type.
+        // Speed is kept as a float, as SetDefaultValues repairs it and Start reads it back.
         PlayerPrefs.SetFloat("Speed", (float) selectedSpeedSetting);
         // Turning Sound off also forces music and screams off; the preferences are then saved
         // every frame from the current toggle state.

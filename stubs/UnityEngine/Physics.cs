@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics: colliders are axis-aligned boxes from the transform
 // (position, lossyScale, BoxCollider size/center; a turned box is bounded by its turned corners);
-// raycasts with layer masks, and trigger messages from box overlap after FixedUpdate. Nothing else.
+// raycasts with layer masks, and trigger messages from box overlap after FixedUpdate (the project's
+// layer collision matrix, set through IgnoreLayerCollision, leaves pairs of layers out). Nothing else.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -42,6 +43,18 @@ namespace UnityEngine {
     public static class Physics {
         static readonly HashSet<long> touching = new HashSet<long>();
         static readonly Dictionary<long, KeyValuePair<Collider, Collider>> pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
+        static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
+        /// <summary>The layer collision matrix of the project's settings: colliders on these two layers
+        /// send each other no trigger messages.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
+            int key = System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2);
+            if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
+        }
+        static bool Ignored(Collider a, Collider b) {
+            int x = a.gameObject.layer, y = b.gameObject.layer;
+            return ignoredLayers.Contains(System.Math.Min(x, y) * 32 + System.Math.Max(x, y));
+        }
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Hook() { Engine.PhysicsStep += Step; }
@@ -98,7 +111,7 @@ namespace UnityEngine {
             for (int i = 0; i < all.Count; i++) {
                 for (int j = i + 1; j < all.Count; j++) {
                     if (!all[i].isTrigger && !all[j].isTrigger) continue;
-                    if (all[i].transform.root == all[j].transform.root || !Overlap(mins[i], maxs[i], mins[j], maxs[j])) continue;
+                    if (all[i].transform.root == all[j].transform.root || Ignored(all[i], all[j]) || !Overlap(mins[i], maxs[i], mins[j], maxs[j])) continue;
                     long key = Key(all[i], all[j]);
                     now.Add(key);
                     if (!touching.Contains(key)) {
