@@ -10,6 +10,7 @@ namespace Host {
             new GameObject("BackendDispatcher", typeof(BackendDispatcher));
             new GameObject("LSAnalytics", typeof(LSAnalytics));
             new GameObject("ChHighscores", typeof(ChHighscores));
+            Factory();
             // A choice: the EZ GUI camera's half height, in the units the panels are laid out in.
             new GameObject("AyEZGUI").AddComponent<AyEZGUI>().screenHeight = 10;
             MusicPlayer music = new GameObject("MusicPlayer", typeof(AudioSource)).AddComponent<MusicPlayer>();
@@ -106,6 +107,67 @@ namespace Host {
 
             foreach (string name in new[] { "StoreScreen", "OptionsScreen", "AboutScreen", "PowerUPScreen", "PurchaseBitsScreen", "StoreSelectScreen" })
                 Panel(name);
+
+            // The game GameFactory starts: the moderator and the loader stay inactive until then.
+            Prefabs.SpawnPoints();
+            Prefabs.InfluenceMap();
+            GameFactory game = new GameObject("GameFactory").AddComponent<GameFactory>();
+            game.moderator = Prefabs.Moderator(typeof(GameModerator));
+            game.moderator.gameObject.active = false;
+            game.loader = (Loader)Prefabs.Placeholders(new GameObject("Loader").AddComponent<Loader>());
+            game.loader.gameObject.active = false;
+            game.loader.playerCamera = Prefabs.PlayerCamera();
+            game.loader.minimapCamera1 = Prefabs.MiniMapCamera("MiniMapCamera1");
+            game.loader.bitsFactory = Engine.MakePrefab(Coins(Prefabs.Node("Bits Factory", null, Vector3.zero), new Vector3(10, 0, 10), 4));
+        }
+
+        /// <summary>The 003 arenas, each with its PowerupFactory (the bonus round's, 1, with its bits
+        /// capsules), the bike, the powerups' data (the fire ring at NumOf), effects and missile.</summary>
+        static void Factory() {
+            GameObjectFactory factory = new GameObject("GameObjectFactory").AddComponent<GameObjectFactory>();
+            PowerupData[] data = Prefabs.PowerupData();
+            GameObject fireRing = Prefabs.Node("Powerup Data Fire Ring", null, Vector3.zero);
+            PDFireRing ring = fireRing.AddComponent<PDFireRing>();
+            ring.ptype = PowerupType.NumOf;
+            ring.color = Prefabs.Material(fireRing.name);
+            ring.message = "Fire ring!";
+            ring.length = 5;
+            ring.wallScaleFactor = ring.timeFactor = 1;
+            Engine.MakePrefab(fireRing);
+            factory.powerupData = new PowerupData[data.Length + 1];
+            data.CopyTo(factory.powerupData, 0);
+            factory.powerupData[data.Length] = ring;
+            GameObject powerup = Prefabs.Powerup(data);
+            factory.newArenas = new GameObject[18];
+            for (int i = 0; i < factory.newArenas.Length; i++) {
+                GameObject arena = Prefabs.Arena(i);
+                Prefabs.PowerupFactory(powerup).transform.parent = arena.transform;
+                // The bonus round's capsules lie ahead of the first spawn point.
+                if (i == 1) Coins(arena, new Vector3(-20, 0, -37), 5);
+                factory.newArenas[i] = Engine.MakePrefab(arena);
+            }
+            factory.bikePrefab = Prefabs.Bike(data);
+            factory.scoreManagerPrefab = Prefabs.ScoreManager();
+            factory.powerupEffects = new GameObject[factory.powerupData.Length];
+            for (int i = 0; i < factory.powerupEffects.Length; i++) {
+                GameObject effect = Prefabs.Node("Effect " + (PowerupType)i, null, Vector3.zero);
+                Prefabs.Look(effect);
+                effect.AddComponent<AyFollower>();
+                // The fire ring burns the bikes that ride into it, but its owner's (on the owner's layer).
+                if (i == (int)PowerupType.NumOf) effect.AddComponent<BoxCollider>().isTrigger = true;
+                if (i == (int)PowerupType.NumOf) effect.transform.localScale = new Vector3(8, 2, 8);
+                factory.powerupEffects[i] = Engine.MakePrefab(effect);
+            }
+            GameObject missile = Prefabs.Block("Missile", null, Vector3.zero, new Vector3(0.5f, 0.5f, 1), "Untagged", 0, true, true);
+            missile.AddComponent<MissileProjectile>();
+            factory.missilePrefab = Engine.MakePrefab(missile);
+        }
+
+        /// <summary>Bits capsules (tagged "Coin") in a line northward from start, 3 m apart, at riding height.</summary>
+        static GameObject Coins(GameObject parent, Vector3 start, int count) {
+            for (int i = 0; i < count; i++)
+                Prefabs.Block("Bits Capsule", parent, start + new Vector3(0, Prefabs.RidingHeight, 3 * i), new Vector3(1.5f, 1.5f, 1.5f), "Coin", 2, true, true);
+            return parent;
         }
 
         static GameObject Child(Transform parent, string name) {

@@ -26,6 +26,212 @@ namespace Tests {
             Assert.Equal(Panel.MAIN_MENU, Shown());
         }
 
+        static GameModerator Moderator { get { return GameModerator.GetInstance(); } }
+
+        static ResultsScreenPanelManager Results() {
+            return (ResultsScreenPanelManager)Object.FindObjectOfType(typeof(ResultsScreenPanelManager));
+        }
+
+        /// <summary>From the main menu, through the game selection and the bike selection (bike 0).</summary>
+        static void ChooseMode(string modeButton) {
+            Tap("[Panel] MainMenu/PlayButton");
+            Tap("[Panel] GameSelection/" + modeButton);
+            Tap("[Panel] BikeSelection/BikeButton0", 40);
+        }
+
+        /// <summary>Once the round runs, the other bikes (a win) or the player's (a loss) blow up; the
+        /// results screen the round ends on.</summary>
+        static ResultsScreenPanelManager.Panel PlayRound(bool win) {
+            Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
+            Commands.Frames(1);
+            BikeScript player = Moderator.firstPlayerInfo.bikeScript;
+            foreach (BikeScript bike in Object.FindObjectsOfType(typeof(BikeScript)))
+                if ((bike == player) != win) bike.SendMessage("BlowUp", 1);
+            Assert.True(World.RunUntil(() => Results().GetPanel() != ResultsScreenPanelManager.Panel.NONE, 300));
+            return Results().GetPanel();
+        }
+
+        static string Shows(ResultsScreenPanelManager.Panel panel, string item) {
+            return Results().FindPanelObject(panel).transform.Find(item).GetComponentInChildren<SpriteText>().Text;
+        }
+
+        static void TapResult(ResultsScreenPanelManager.Panel panel, string button) {
+            Tap("[Panel] GameHUD/Results/" + Results().FindPanelObject(panel).name + "/" + button, 3);
+        }
+
+        [Fact]
+        public void AChallengeLevelIsPlayedRoundByRoundToItsResults() {
+            PlayerPrefs.SetInt("ChallengeLastUnlockedLevel", 2);
+            File.Delete(Path.Combine(World.DataPath, "cHighscores.dat"));
+            StartApp();
+            ChooseMode("ChallengeButton");
+            Tap("[Panel] ArenaSelection/Level4");
+            Assert.Equal(Panel.ARENA_SELECT, Shown());
+            Tap("[Panel] ArenaSelection/Level3");
+            Assert.Equal(Panel.GAME, Shown());
+            // Level 3's first round: its arena, one AI of medium difficulty, its speed.
+            Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
+            Assert.Equal(Prefabs.ArenaNames[17 % 5] + "(Clone)", Moderator.arena.name);
+            Assert.Equal(AIPlayer.DifficultySetting.MEDIUM, ((AIPlayer)Object.FindObjectOfType(typeof(AIPlayer))).difficulty);
+            Assert.Single(Object.FindObjectsOfType(typeof(AIPlayer)));
+            Assert.Equal(55.5f * 0.8f, BikeScript.bikeBaseMaximumSpeed, 3);
+
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, PlayRound(false));
+            Assert.Equal("2 lives left", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "LivesText"));
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.True(App.purchases.bits.val > 0);
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            PlayRound(true);
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, PlayRound(true));
+            Assert.Equal("Next level", Shows(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "RightButton"));
+            Assert.Equal(3, PlayerPrefs.GetInt("ChallengeLastUnlockedLevel"));
+            Assert.True(AySingleton<ChHighscores>.instance.GetHighscoreForLevel(2) > 0);
+
+            // The next level has 3 lives: the third loss is game over, whose restart goes to the powerups.
+            TapResult(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "RightButton");
+            PlayRound(false);
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
+            PlayRound(false);
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.Equal(ResultsScreenPanelManager.Panel.GAME_OVER, PlayRound(false));
+            Assert.Equal("Restart", Shows(ResultsScreenPanelManager.Panel.GAME_OVER, "RightButton"));
+            TapResult(ResultsScreenPanelManager.Panel.GAME_OVER, "RightButton");
+            Assert.Equal(Panel.BUY_POWERUPS, Shown());
+            Assert.Equal(4, ((ChallengeGameMode)AySingleton<GameMode>.instance).progression.CurrentLevelNumber());
+            Assert.False(Application.quitRequested);
+        }
+
+        [Fact]
+        public void ABonusRoundFollowsTheLevelThatEarnsItAndPaysItsCapsules() {
+            PlayerPrefs.SetInt("ChallengeLastUnlockedLevel", 1);
+            StartApp();
+            ChooseMode("ChallengeButton");
+            Tap("[Panel] ArenaSelection/Level2");
+            for (int round = 0; round < 2; round++) {
+                PlayRound(true);
+                TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            }
+            Assert.Equal(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, PlayRound(true));
+            Assert.Equal("bonus round\nearned", Shows(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "Title"));
+            TapResult(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "LeftButton");
+
+            // The bike rides over the capsules ahead of it, and the round ends when it has them all.
+            int bits = App.purchases.bits.val;
+            Assert.True(World.RunUntil(() => Results().GetPanel() != ResultsScreenPanelManager.Panel.NONE, 600));
+            Assert.Equal(5, Moderator.firstPlayerInfo.bikeScript.numCoinsCollected);
+            Assert.Equal("Bonus Round\nComplete", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "TopGraphicButton"));
+            int earned = App.purchases.bits.val - bits;
+            Assert.True(earned >= 5);
+            Assert.Equal(earned + " bits earned", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "LivesText"));
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
+            Assert.Equal(3, ((ChallengeGameMode)AySingleton<GameMode>.instance).progression.CurrentLevelNumber());
+            Assert.False(Application.quitRequested);
+        }
+
+        /// <summary>The tutorial's message shown, or null.</summary>
+        static string Message() {
+            GameObject box = GameObject.Find("[Panel] GameHUD/TutorialMessageBox/Box");
+            return box == null ? null : box.GetComponentInChildren<SpriteText>().Text;
+        }
+
+        [Fact]
+        public void TheTutorialTeachesItsSixStepsAndALossOffersARetry() {
+            StartApp();
+            ChooseMode("ChallengeButton");
+            Tap("[Panel] ArenaSelection/Level1");
+            Assert.True(World.RunUntil(() => Message() == "Turn right", 300));
+            // Each step shows its control only: a control not yet taught cannot be tapped.
+            Assert.False(Commands.Tap("[Panel] GameHUD/Controls/LeftButton"));
+            Tap("[Panel] GameHUD/Controls/RightButton");
+            Assert.Equal("Turn left", Message());
+            Tap("[Panel] GameHUD/Controls/LeftButton");
+            Assert.Equal("Jump", Message());
+            Tap("[Panel] GameHUD/Controls/JumpButton");
+            Assert.Equal("Pick up a powerup\non the map", Message());
+            // A powerup lies ahead of the bike; the next step shows a moment after it is picked up.
+            Assert.True(World.RunUntil(() => Message() == "Press the button on\nthe bottom to use\nthe powerup", 600));
+            Tap("[Panel] GameHUD/Controls/PowerupButton");
+            Assert.Equal("Kill the other bike\nusing the bike wall\nor powerups", Message());
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Equal("Tutorial\nComplete", Shows(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "TopGraphicButton"));
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Panel.MAIN_MENU, Shown());
+
+            ChooseMode("ChallengeButton");
+            Tap("[Panel] ArenaSelection/Level1");
+            Assert.Equal(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN, PlayRound(false));
+            Assert.Equal("retry", Shows(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN, "RightButton"));
+            TapResult(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN, "RightButton");
+            Assert.True(World.RunUntil(() => Message() == "Turn right", 300));
+            Assert.False(Application.quitRequested);
+        }
+
+        [Fact]
+        public void QuickPlayIsOneGameOnThePlayersSettings() {
+            PlayerPrefs.SetInt("Speed", 2);
+            StartApp();
+            ChooseMode("QuickPlayButton");
+            Assert.Equal(Panel.GAME, Shown());
+            Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
+            Assert.Equal(55.5f, BikeScript.bikeBaseMaximumSpeed, 3);
+            Assert.Equal("Blue", Moderator.firstPlayerInfo.bikeScript.bikeName);
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Panel.MAIN_MENU, Shown());
+            Assert.Null(Moderator);
+        }
+
+        [Fact]
+        public void SurvivalPlaysLevelsOfRoundsOnLivesAndKeepsTheLevelScores() {
+            PlayerPrefs.DeleteKey("0LevelScore");
+            StartApp();
+            ChooseMode("SurvivalButton");
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Contains("[Panel] GameHUD/SurvivalModeHUD/EnemyLives: 1", Commands.Screen());
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.True(World.RunUntil(() => Object.FindObjectsOfType(typeof(AIPlayer)).Length == 2, 300));
+            Assert.Equal(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN, PlayRound(true));
+            Assert.True(PlayerPrefs.GetInt("0LevelScore") > 0);
+            TapResult(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN, "RightButton");
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, PlayRound(false));
+            Assert.Equal("1 Life Left", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "LivesText"));
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(false));
+            Assert.Equal("Game Over", Shows(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "TopGraphicButton"));
+            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Panel.MAIN_MENU, Shown());
+            // A new game starts from the menu.
+            ChooseMode("SurvivalButton");
+            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.False(Application.quitRequested);
+        }
+
+        [Fact]
+        public void CoveringTheGameWithAPanelPausesItUntilItComesBack() {
+            StartApp();
+            ChooseMode("QuickPlayButton");
+            Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
+            Commands.Frames(5);
+            Transform bike = Moderator.firstPlayerInfo.bikeScript.transform;
+            float scale = Time.timeScale;
+            Tap("[Panel] GameHUD/PauseButton");
+            Assert.Equal(Panel.OPTIONS, Shown());
+            Assert.Equal(0, Time.timeScale);
+            Vector3 at = bike.position;
+            Commands.Frames(10);
+            Assert.Equal(at, bike.position);
+            Input.SetKey(KeyCode.Escape, true);
+            Commands.Frames(1);
+            Assert.Equal(Panel.GAME, Shown());
+            Assert.Equal(scale, Time.timeScale);
+            Commands.Frames(1);
+            Assert.NotEqual(at, bike.position);
+            Assert.False(Application.quitRequested);
+        }
+
         [Fact]
         public void StartReadsTheSettingsMakesTheGuidOnceAndShowsTheMainMenu() {
             PlayerPrefs.SetInt("Speed", 3);

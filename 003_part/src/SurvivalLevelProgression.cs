@@ -71,6 +71,7 @@ public class SurvivalLevelProgression : LevelProgression {
 			// otherwise only the round advances.
 			if (curRoundIndex == endRoundIndex || roundOutcome == Outcome.LEVEL_WON) {
 				curLevelIndex++;
+				AySingleton<LSAnalytics>.instance.LevelStarted(curLevelIndex);
 				curRoundIndex = 0;
 				enemyLifes = 2;
 				playerLifes = 2;
@@ -220,6 +221,7 @@ public class SurvivalLevelProgression : LevelProgression {
 	}
 	
 	void GotoMenu() {
-		AySingleton<LSApplication>.instance.GoBackToGUIPanel(MasterPanelManager.Panel.MAIN_MENU);
+		// The main menu's scene is loaded again, without the game, as the other modes go back.
+		GameModerator.GetInstance().LoadMenu();
 	}
 }
