@@ -13,9 +13,8 @@ namespace Host {
             Factory();
             // A choice: the EZ GUI camera's half height, in the units the panels are laid out in.
             new GameObject("AyEZGUI").AddComponent<AyEZGUI>().screenHeight = 10;
-            MusicPlayer music = new GameObject("MusicPlayer", typeof(AudioSource)).AddComponent<MusicPlayer>();
-            music.track1 = new AudioClip(); music.track2 = new AudioClip(); music.track3 = new AudioClip();
-            music.menuTrack = new AudioClip(); music.screams = new AudioClip[0];
+            MusicPlayer music = (MusicPlayer)Prefabs.Placeholders(new GameObject("MusicPlayer", typeof(AudioSource)).AddComponent<MusicPlayer>());
+            music.screams = new AudioClip[0];
             new GameObject("TutorialGameRules", typeof(TutorialGameRules));
             new GameObject("LSApplication", typeof(LSApplication));
 
@@ -118,6 +117,7 @@ namespace Host {
             game.loader.gameObject.active = false;
             game.loader.playerCamera = Prefabs.PlayerCamera();
             game.loader.minimapCamera1 = Prefabs.MiniMapCamera("MiniMapCamera1");
+            // The bits capsules each round's arena gets.
             game.loader.bitsFactory = Engine.MakePrefab(Coins(Prefabs.Node("Bits Factory", null, Vector3.zero), new Vector3(10, 0, 10), 4));
         }
 

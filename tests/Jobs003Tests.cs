@@ -88,6 +88,7 @@ namespace Tests {
             Assert.Equal("Next level", Shows(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "RightButton"));
             Assert.Equal(3, PlayerPrefs.GetInt("ChallengeLastUnlockedLevel"));
             Assert.True(AySingleton<ChHighscores>.instance.GetHighscoreForLevel(2) > 0);
+            Assert.True(File.Exists(Path.Combine(World.DataPath, "cHighscores.dat")));
 
             // The next level has 3 lives: the third loss is game over, whose restart goes to the powerups.
             TapResult(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "RightButton");
@@ -172,10 +173,14 @@ namespace Tests {
         [Fact]
         public void QuickPlayIsOneGameOnThePlayersSettings() {
             PlayerPrefs.SetInt("Speed", 2);
+            Loader.gameHasStarted = false;
             StartApp();
             ChooseMode("QuickPlayButton");
             Assert.Equal(Panel.GAME, Shown());
             Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
+            // Unlike a first load of the 002 game scene, the game does not bounce to the 002 menu.
+            Commands.Frames(2);
+            Assert.Equal(0, Application.loadedLevel);
             Assert.Equal(55.5f, BikeScript.bikeBaseMaximumSpeed, 3);
             Assert.Equal("Blue", Moderator.firstPlayerInfo.bikeScript.bikeName);
             Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
