@@ -97,6 +97,7 @@ namespace Tests {
             PlayRound(false);
             TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
             Assert.Equal(ResultsScreenPanelManager.Panel.GAME_OVER, PlayRound(false));
+            Assert.Equal("main menu", Shows(ResultsScreenPanelManager.Panel.GAME_OVER, "LeftButton"));
             Assert.Equal("Restart", Shows(ResultsScreenPanelManager.Panel.GAME_OVER, "RightButton"));
             TapResult(ResultsScreenPanelManager.Panel.GAME_OVER, "RightButton");
             Assert.Equal(Panel.BUY_POWERUPS, Shown());
