@@ -4,6 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 using Panel = MasterPanelManager.Panel;
+using Result = ResultsScreenPanelManager.Panel;
 
 namespace Tests {
     public class Jobs003Tests {
@@ -41,21 +42,21 @@ namespace Tests {
 
         /// <summary>Once the round runs, the other bikes (a win) or the player's (a loss) blow up; the
         /// results screen the round ends on.</summary>
-        static ResultsScreenPanelManager.Panel PlayRound(bool win) {
+        static Result PlayRound(bool win) {
             Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
             Commands.Frames(1);
             BikeScript player = Moderator.firstPlayerInfo.bikeScript;
             foreach (BikeScript bike in Object.FindObjectsOfType(typeof(BikeScript)))
                 if ((bike == player) != win) bike.SendMessage("BlowUp", 1);
-            Assert.True(World.RunUntil(() => Results().GetPanel() != ResultsScreenPanelManager.Panel.NONE, 300));
+            Assert.True(World.RunUntil(() => Results().GetPanel() != Result.NONE, 300));
             return Results().GetPanel();
         }
 
-        static string Shows(ResultsScreenPanelManager.Panel panel, string item) {
+        static string Shows(Result panel, string item) {
             return Results().FindPanelObject(panel).transform.Find(item).GetComponentInChildren<SpriteText>().Text;
         }
 
-        static void TapResult(ResultsScreenPanelManager.Panel panel, string button) {
+        static void TapResult(Result panel, string button) {
             Tap("[Panel] GameHUD/Results/" + Results().FindPanelObject(panel).name + "/" + button, 3);
         }
 
@@ -76,30 +77,30 @@ namespace Tests {
             Assert.Single(Object.FindObjectsOfType(typeof(AIPlayer)));
             Assert.Equal(55.5f * 0.8f, BikeScript.bikeBaseMaximumSpeed, 3);
 
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, PlayRound(false));
-            Assert.Equal("2 lives left", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "LivesText"));
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Equal(Result.ROUND_LOSE_SCREEN, PlayRound(false));
+            Assert.Equal("2 lives left", Shows(Result.ROUND_LOSE_SCREEN, "LivesText"));
+            TapResult(Result.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
             Assert.True(App.purchases.bits.val > 0);
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             PlayRound(true);
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
-            Assert.Equal(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, PlayRound(true));
-            Assert.Equal("Next level", Shows(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "RightButton"));
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Result.CHALLENGE_LEVELWIN_SCREEN, PlayRound(true));
+            Assert.Equal("Next level", Shows(Result.CHALLENGE_LEVELWIN_SCREEN, "RightButton"));
             Assert.Equal(3, PlayerPrefs.GetInt("ChallengeLastUnlockedLevel"));
             Assert.True(AySingleton<ChHighscores>.instance.GetHighscoreForLevel(2) > 0);
             Assert.True(File.Exists(Path.Combine(World.DataPath, "cHighscores.dat")));
 
             // The next level has 3 lives: the third loss is game over, whose restart goes to the powerups.
-            TapResult(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "RightButton");
+            TapResult(Result.CHALLENGE_LEVELWIN_SCREEN, "RightButton");
             PlayRound(false);
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
+            TapResult(Result.ROUND_LOSE_SCREEN, "MiddleButton");
             PlayRound(false);
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
-            Assert.Equal(ResultsScreenPanelManager.Panel.GAME_OVER, PlayRound(false));
-            Assert.Equal("main menu", Shows(ResultsScreenPanelManager.Panel.GAME_OVER, "LeftButton"));
-            Assert.Equal("Restart", Shows(ResultsScreenPanelManager.Panel.GAME_OVER, "RightButton"));
-            TapResult(ResultsScreenPanelManager.Panel.GAME_OVER, "RightButton");
+            TapResult(Result.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.Equal(Result.GAME_OVER, PlayRound(false));
+            Assert.Equal("main menu", Shows(Result.GAME_OVER, "LeftButton"));
+            Assert.Equal("Restart", Shows(Result.GAME_OVER, "RightButton"));
+            TapResult(Result.GAME_OVER, "RightButton");
             Assert.Equal(Panel.BUY_POWERUPS, Shown());
             Assert.Equal(4, ((ChallengeGameMode)AySingleton<GameMode>.instance).progression.CurrentLevelNumber());
             Assert.False(Application.quitRequested);
@@ -113,21 +114,21 @@ namespace Tests {
             Tap("[Panel] ArenaSelection/Level2");
             for (int round = 0; round < 2; round++) {
                 PlayRound(true);
-                TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+                TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             }
-            Assert.Equal(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, PlayRound(true));
-            Assert.Equal("bonus round\nearned", Shows(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "Title"));
-            TapResult(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, "LeftButton");
+            Assert.Equal(Result.CHALLENGE_LEVELWIN_SCREEN, PlayRound(true));
+            Assert.Equal("bonus round\nearned", Shows(Result.CHALLENGE_LEVELWIN_SCREEN, "Title"));
+            TapResult(Result.CHALLENGE_LEVELWIN_SCREEN, "LeftButton");
 
             // The bike rides over the capsules ahead of it, and the round ends when it has them all.
             int bits = App.purchases.bits.val;
-            Assert.True(World.RunUntil(() => Results().GetPanel() != ResultsScreenPanelManager.Panel.NONE, 600));
+            Assert.True(World.RunUntil(() => Results().GetPanel() != Result.NONE, 600));
             Assert.Equal(5, Moderator.firstPlayerInfo.bikeScript.numCoinsCollected);
-            Assert.Equal("Bonus Round\nComplete", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "TopGraphicButton"));
+            Assert.Equal("Bonus Round\nComplete", Shows(Result.ROUND_LOSE_SCREEN, "TopGraphicButton"));
             int earned = App.purchases.bits.val - bits;
             Assert.True(earned >= 5);
-            Assert.Equal(earned + " bits earned", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "LivesText"));
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.Equal(earned + " bits earned", Shows(Result.ROUND_LOSE_SCREEN, "LivesText"));
+            TapResult(Result.ROUND_LOSE_SCREEN, "MiddleButton");
             Assert.True(World.RunUntil(() => Moderator != null && Moderator.firstPlayerInfo != null, 300));
             Assert.Equal(3, ((ChallengeGameMode)AySingleton<GameMode>.instance).progression.CurrentLevelNumber());
             Assert.False(Application.quitRequested);
@@ -157,16 +158,16 @@ namespace Tests {
             Assert.True(World.RunUntil(() => Message() == "Press the button on\nthe bottom to use\nthe powerup", 600));
             Tap("[Panel] GameHUD/Controls/PowerupButton");
             Assert.Equal("Kill the other bike\nusing the bike wall\nor powerups", Message());
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
-            Assert.Equal("Tutorial\nComplete", Shows(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "TopGraphicButton"));
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Equal("Tutorial\nComplete", Shows(Result.ROUND_WIN_SCREEN, "TopGraphicButton"));
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());
 
             ChooseMode("ChallengeButton");
             Tap("[Panel] ArenaSelection/Level1");
-            Assert.Equal(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN, PlayRound(false));
-            Assert.Equal("retry", Shows(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN, "RightButton"));
-            TapResult(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN, "RightButton");
+            Assert.Equal(Result.TUTORIAL_LOSE_SCREEN, PlayRound(false));
+            Assert.Equal("retry", Shows(Result.TUTORIAL_LOSE_SCREEN, "RightButton"));
+            TapResult(Result.TUTORIAL_LOSE_SCREEN, "RightButton");
             Assert.True(World.RunUntil(() => Message() == "Turn right", 300));
             Assert.False(Application.quitRequested);
         }
@@ -184,10 +185,11 @@ namespace Tests {
             Assert.Equal(0, Application.loadedLevel);
             Assert.Equal(55.5f, BikeScript.bikeBaseMaximumSpeed, 3);
             Assert.Equal("Blue", Moderator.firstPlayerInfo.bikeScript.bikeName);
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());
             Assert.Null(Moderator);
+            Assert.False(Application.quitRequested);
         }
 
         [Fact]
@@ -195,23 +197,23 @@ namespace Tests {
             PlayerPrefs.DeleteKey("0LevelScore");
             StartApp();
             ChooseMode("SurvivalButton");
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
             Assert.Contains("[Panel] GameHUD/SurvivalModeHUD/EnemyLives: 1", Commands.Screen());
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.True(World.RunUntil(() => Object.FindObjectsOfType(typeof(AIPlayer)).Length == 2, 300));
-            Assert.Equal(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN, PlayRound(true));
+            Assert.Equal(Result.SURVIVAL_LEVELWIN_SCREEN, PlayRound(true));
             Assert.True(PlayerPrefs.GetInt("0LevelScore") > 0);
-            TapResult(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN, "RightButton");
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, PlayRound(false));
-            Assert.Equal("1 Life Left", Shows(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "LivesText"));
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, "MiddleButton");
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(false));
-            Assert.Equal("Game Over", Shows(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "TopGraphicButton"));
-            TapResult(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, "MiddleButton");
+            TapResult(Result.SURVIVAL_LEVELWIN_SCREEN, "RightButton");
+            Assert.Equal(Result.ROUND_LOSE_SCREEN, PlayRound(false));
+            Assert.Equal("1 Life Left", Shows(Result.ROUND_LOSE_SCREEN, "LivesText"));
+            TapResult(Result.ROUND_LOSE_SCREEN, "MiddleButton");
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(false));
+            Assert.Equal("Game Over", Shows(Result.ROUND_WIN_SCREEN, "TopGraphicButton"));
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());
             // A new game starts from the menu.
             ChooseMode("SurvivalButton");
-            Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
             Assert.False(Application.quitRequested);
         }
 
