@@ -243,8 +243,6 @@ namespace UnityEngine {
             foreach (GameObject go in scene.ToArray()) {
                 bool bare = go.components.TrueForAll(c => c is Transform || c.GetType() == typeof(MonoBehaviour));
                 if (go.transform.parent == null && !(bare && go.keepOnLoad)) DestroyNow(go);
-                // A kept runner keeps none of the last run's work.
-                else foreach (Component c in go.components) if (c is MonoBehaviour) { ((MonoBehaviour)c).StopAllCoroutines(); ((MonoBehaviour)c).CancelInvoke(); }
             }
             destroyQueue.Clear();
             pendingLevel = -1;
