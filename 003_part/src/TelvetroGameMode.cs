@@ -102,6 +102,24 @@ public class TelvetroGameMode : GameMode
 		}
 		return type;
 	}
+
+	/// <summary>
+	/// Puts a bought powerup in the first empty one of the next round's slots; false when all are
+	/// filled.
+	/// </summary>
+	public bool FillSlot(PowerupType type, int slotCount)
+	{
+		while(carriedPowerups.Count < slotCount)
+		{
+			carriedPowerups.Add(noPowerup);
+		}
+		int slot = carriedPowerups.IndexOf(noPowerup);
+		if(slot >= 0)
+		{
+			carriedPowerups[slot] = type;
+		}
+		return slot >= 0;
+	}
 	#endregion
 
 	#region Protected
