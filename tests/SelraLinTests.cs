@@ -91,7 +91,7 @@ namespace Tests {
                     World.RunUntil(() => got != null);
                 });
                 Assert.Equal("bad", got["error"].Get<string>("message"));
-                Assert.Contains("[Processor] bad", log);
+                Assert.DoesNotContain("Error", log); // the server's answer is no crash
                 JSONClient.signedRequest = null;
                 DataStorage.db = null;
             }

@@ -173,7 +173,9 @@ namespace SelraLin {
                 if (OnRequestError != null) {
                     OnRequestError(result["error"].Get<string>("message"));
                 }
-                AyLog.LogError("[Processor] " + result["error"].Get<string>("message"));
+                // A warning, not an error: the app reports every error log as a crash and quits,
+                // and an error the server answers (a refused purchase, an old version) is no crash.
+                AyLog.LogWarning("[Processor] " + result["error"].Get<string>("message"));
             }
 
             // fire callback function

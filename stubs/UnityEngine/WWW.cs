@@ -22,7 +22,9 @@ namespace UnityEngine {
         public string error { get; private set; }
         public string text { get; private set; }
         public byte[] bytes { get; private set; }
-        public bool isDone { get { return task.IsCompleted; } }
+        /// <summary>While the answer is on its way, asking waits up to one frame step of real time, so
+        /// the game's clock (and its request timeouts) does not outrun the network.</summary>
+        public bool isDone { get { return task.Wait(TimeSpan.FromSeconds(Time.frameStep)); } }
 
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form) {
