@@ -104,7 +104,18 @@ namespace Host {
             credits.mainMenuButton = Button(credits.transform, "MainMenuButton");
             credits.backButton = Button(credits.transform, "BackButton");
 
-            foreach (string name in new[] { "StoreScreen", "OptionsScreen", "AboutScreen", "PowerUPScreen", "PurchaseBitsScreen", "StoreSelectScreen" })
+            // One button per bits pack, named by the pack.
+            PurchaseBitsScreen bitsStore = Panel("PurchaseBitsScreen").gameObject.AddComponent<PurchaseBitsScreen>();
+            bitsStore.packButtons = new UIButton[3];
+            for (int i = 0; i < 3; i++) bitsStore.packButtons[i] = Button(bitsStore.transform, ((LSInAppPurchasesStore.ItemName)i).ToString());
+            // One button per powerup with a price (LSPrices), named by its type; the fire ring is NumOf.
+            PowerupScreen powerups = Panel("PowerUPScreen").gameObject.AddComponent<PowerupScreen>();
+            powerups.powerupButtons = new UIButton[(int)PowerupType.NumOf + 1];
+            foreach (PowerupType type in new[] { PowerupType.Acceleration, PowerupType.Jump, PowerupType.Juggernaut, PowerupType.NumOf })
+                powerups.powerupButtons[(int)type] = Button(powerups.transform, type.ToString());
+            powerups.playButton = Button(powerups.transform, "PlayButton");
+
+            foreach (string name in new[] { "StoreScreen", "OptionsScreen", "AboutScreen", "StoreSelectScreen" })
                 Panel(name);
         }
 
