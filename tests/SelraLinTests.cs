@@ -99,6 +99,7 @@ namespace Tests {
 
         [Fact]
         public void AnOfflineOrTimedOutRequestNeverCallsBack() {
+            Engine.Reset(); // the timeout counts scaled time: a slow motion left by another test would stretch it
             bool called = false;
             JSONClient.SendRequest(new Request("http://api.backend.example/x"), (t, o) => called = true);
             using (HttpStub silent = new HttpStub()) {

@@ -34,7 +34,7 @@ namespace Tests {
         [Fact]
         public void TheVersionCheckPopsUpTheServersMessageOnlyForAnOlderVersion() {
             string older = Host("--backend-version", "9.0");
-            Assert.Contains("A newer version (9.0) is available", older);
+            Assert.Contains("AppPopup/Message: A newer version (9.0) is available", older);
 
             string current = Host();
             Assert.Contains("Version number verified", current);
