@@ -97,6 +97,8 @@ namespace Tests {
             LSApplication app = AySingleton<LSApplication>.instance;
             app.purchases.bits.val = 250;
             GameMode.BuildGameMode(GameMode.Name.CHALLENGE);
+            TelvetroGameMode mode = (TelvetroGameMode)AySingleton<GameMode>.instance;
+            mode.progression.SetCurrentLevel(2); // a level past the tutorial
             app.RestartSceneAtPowerups();
             Assert.True(World.RunUntil(() => GameObject.Find("[Panel] PowerUPScreen") != null && GameObject.Find("[Panel] PowerUPScreen").active && !app.isLoading, 100));
             Commands.Frames(1);
@@ -107,7 +109,9 @@ namespace Tests {
             Assert.True(Commands.Tap("[Panel] PowerUPScreen/Jump")); // the one slot is full
             Assert.Equal(150, app.purchases.bits.val);
             Assert.Contains("\"object_name\":\"Jump\"", Queued());
-            Assert.Equal(PowerupType.Jump, ((TelvetroGameMode)AySingleton<GameMode>.instance).UtilizeSlot(0));
+            Assert.True(Commands.Tap("[Panel] PowerUPScreen/PlayButton"));
+            Assert.True(World.RunUntil(() => GameModerator.GetInstance() != null && GameModerator.GetInstance().firstPlayerInfo != null, 300));
+            Assert.Equal(PowerupType.Jump, GameModerator.GetInstance().firstPlayerInfo.bikeScript.powerups.holdingPowerups[0].ptype);
         }
 
         [Fact]

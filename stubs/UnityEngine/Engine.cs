@@ -243,6 +243,9 @@ namespace UnityEngine {
             foreach (GameObject go in scene.ToArray()) {
                 bool bare = go.components.TrueForAll(c => c is Transform || c.GetType() == typeof(MonoBehaviour));
                 if (go.transform.parent == null && !(bare && go.keepOnLoad)) DestroyNow(go);
+                // A kept runner keeps none of the last run's work, but SelraLin's request processor's
+                // loop: it is started once per process, with the processor's static instance.
+                else if (go.name != "[processor]") foreach (Component c in go.components) if (c is MonoBehaviour) { ((MonoBehaviour)c).StopAllCoroutines(); ((MonoBehaviour)c).CancelInvoke(); }
             }
             destroyQueue.Clear();
             pendingLevel = -1;
