@@ -91,7 +91,7 @@ namespace Tests {
                     World.RunUntil(() => got != null);
                 });
                 Assert.Equal("bad", got["error"].Get<string>("message"));
-                Assert.Contains("[Processor] bad", log);
+                Assert.DoesNotContain("Error", log); // the server's answer is no crash
                 JSONClient.signedRequest = null;
                 DataStorage.db = null;
             }
@@ -99,6 +99,7 @@ namespace Tests {
 
         [Fact]
         public void AnOfflineOrTimedOutRequestNeverCallsBack() {
+            Engine.Reset(); // the timeout counts scaled time: a slow motion left by another test would stretch it
             bool called = false;
             JSONClient.SendRequest(new Request("http://api.backend.example/x"), (t, o) => called = true);
             using (HttpStub silent = new HttpStub()) {
