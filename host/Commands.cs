@@ -9,6 +9,8 @@
 //   touch X Y PHASE      one touch in the next frame (PHASE: Began, Moved, Stationary, Ended)
 //   tap PATH             tap the EZ GUI button or radio button at that object path ("a/b/c")
 //   screen               print what the GUI drew last frame and the texts shown in active objects
+//   wait TEXT            run frames (about one a millisecond, so a peer process keeps pace) until the
+//                        screen shows TEXT; after 10000 frames it says so and the run ends
 //   load N               load scene N
 //   quit                 end the run
 using System;
@@ -56,6 +58,10 @@ namespace Host {
                     if (!Tap(arg)) output.WriteLine("nothing to tap at " + arg);
                     break;
                 case "screen": output.Write(Screen()); break;
+                case "wait":
+                    if (Wait(arg)) break;
+                    output.WriteLine("gave up waiting for " + arg);
+                    return false;
                 case "load": Application.LoadLevel(int.Parse(arg)); Frames(1); break;
                 case "quit": Application.Quit(); return false;
                 default: output.WriteLine("unknown command: " + words[0]); break;
@@ -65,6 +71,15 @@ namespace Host {
 
         public static void Frames(int n) {
             for (int i = 0; i < n && !Application.quitRequested; i++) Engine.Step();
+        }
+
+        static bool Wait(string text) {
+            for (int i = 0; i < 10000 && !Application.quitRequested; i++) {
+                if (Screen().Contains(text)) return true;
+                Engine.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            return Screen().Contains(text);
         }
 
         /// <summary>Taps the EZ GUI control at the path when it and its parents are active.</summary>

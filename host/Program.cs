@@ -13,7 +13,8 @@ namespace Host {
                 if (args[i] == "--scene" && i + 1 < args.Length) scene = int.Parse(args[++i]);
                 else if (args[i] == "--data" && i + 1 < args.Length) Application.persistentDataPath = args[++i];
                 else if (args[i] == "--script" && i + 1 < args.Length) script = args[++i];
-                else { Console.Error.WriteLine("usage: Host [--scene N] [--data DIR] [--script FILE]"); return 2; }
+                else if (args[i] == "--port" && i + 1 < args.Length) OnlineHelper.listenPort = int.Parse(args[++i]);
+                else { Console.Error.WriteLine("usage: Host [--scene N] [--data DIR] [--script FILE] [--port N]"); return 2; }
             }
             Start(scene);
             TextReader input = script == null ? Console.In : new StreamReader(script);

@@ -51,12 +51,14 @@ namespace UnityEngine {
         }
 
         static List<string> clicksNow = new List<string>();
+        static bool pressNow;
         static Dictionary<int, string> typedNow = new Dictionary<int, string>();
 
         static void BeginFrame() {
             frame = new List<Drawn>();
             clicksNow = new List<string>(clicks);
             typedNow = new Dictionary<int, string>(typed);
+            pressNow = Input.GetMouseButtonDown(0);
             groups.Clear();
             offset = Vector2.zero;
             textFields = 0;
@@ -84,7 +86,13 @@ namespace UnityEngine {
             return d;
         }
 
+        /// <summary>Clicked by its text, or by a mouse press inside it (the first control drawn there).</summary>
         static bool Clicked(Drawn d) {
+            Vector3 mouse = Input.mousePosition;
+            if (pressNow && d.rect.Contains(new Vector2(mouse.x, Screen.height - mouse.y))) {
+                pressNow = false;
+                return true;
+            }
             if (!clicksNow.Contains(d.text)) return false;
             clicksNow.RemoveAll(t => t == d.text);
             clicks.Remove(d.text);
