@@ -1,0 +1,109 @@
+// Online play (issue 8): one peer runs in this test run, the others are host processes with scripts,
+// each with its own data folder; all share a master server folder and a free port.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests {
+    public class OnlineTests : IDisposable {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "lightcycle-online-" + Guid.NewGuid().ToString("N"));
+        readonly List<Process> peers = new List<Process>();
+        readonly List<StringBuilder> outputs = new List<StringBuilder>();
+
+        public OnlineTests() {
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("GAME_MASTER_DIR", Path.Combine(dir, "master"));
+            OnlineHelper.listenPort = FreePort();
+        }
+
+        public void Dispose() {
+            Network.Disconnect();
+            foreach (Process p in peers) {
+                if (!p.HasExited) p.Kill();
+                p.Dispose();
+            }
+            Program.Start(0);
+        }
+
+        static int FreePort() {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>A host process on the shared port and master folder, running the script from the scene.</summary>
+        Process Peer(int scene, params string[] script) {
+            string data = Path.Combine(dir, "peer" + peers.Count), file = data + ".txt";
+            File.WriteAllLines(file, script);
+            ProcessStartInfo start = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true };
+            foreach (string arg in new[] { typeof(Program).Assembly.Location, "--scene", scene.ToString(), "--data", data, "--script", file, "--port", OnlineHelper.listenPort.ToString() })
+                start.ArgumentList.Add(arg);
+            start.Environment["GAME_MASTER_DIR"] = Environment.GetEnvironmentVariable("GAME_MASTER_DIR");
+            StringBuilder output = new StringBuilder();
+            Process p = Process.Start(start);
+            p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            p.BeginOutputReadLine();
+            peers.Add(p);
+            outputs.Add(output);
+            return p;
+        }
+
+        static void Do(params string[] commands) {
+            Commands c = new Commands(TextWriter.Null);
+            foreach (string command in commands) c.Execute(command);
+        }
+
+        static bool Shows(string text) { return Commands.Screen().Contains(text); }
+
+        [Fact]
+        public void OnlineMenuHostsAGameThatASecondProcessJoinsFromTheListAndByIP() {
+            Program.Start(Constants.OnlineMenu);
+            Do("type 1 Arena Night", "type 2 Alice", "run 1", "click Host", "run 2");
+            Assert.Equal(Constants.OnlineLobby, Application.loadedLevel);
+
+            // The first row of the host list, under the address field, has its Connect button at the right.
+            Peer(Constants.OnlineMenu, "type 2 Bob", "wait Arena Night [1 / 4]", "mouse 330 245 down", "run 1", "mouse 330 245 up", "wait Start", "wait (the end)");
+            Assert.True(World.RunUntil(() => Shows("Label: Bob"), 5000));
+            Peer(Constants.OnlineMenu, "type 2 Carol", "run 1", "click Connect", "wait Start", "wait (the end)");
+            Assert.True(World.RunUntil(() => Shows("Label: Carol"), 5000));
+            Assert.Equal(2, Network.connections.Length);
+            Assert.True(Shows("Label: Alice"));
+        }
+
+        [Fact]
+        public void LobbySeatsBothPlayersSyncsTheClientsChoicesAndCancelLeaves() {
+            Program.Start(Constants.OnlineMenu);
+            Do("type 2 Alice", "run 1", "click Host", "run 2");
+            Process client = Peer(Constants.OnlineMenu, "type 2 Bob", "run 1", "click Connect", "wait Button: Start", "wait Button: Blue",
+                "click Blue", "click 3", "wait Button: Host", "quit");
+            Assert.True(World.RunUntil(() => Shows("Label: Alice") && Shows("Label: Bob"), 5000));
+            NetworkPlayerInfo bob = OnlineHelper.GetInstance().GetPlayerInfo(Network.connections[0]);
+            Assert.True(World.RunUntil(() => bob.bikeColor == "Blue" && bob.jumpSpeed == 3, 5000));
+
+            Do("click Cancel", "run 2");
+            Assert.Equal(Constants.OnlineMenu, Application.loadedLevel);
+            Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
+            Assert.True(client.WaitForExit(20000));
+            Assert.Contains("Server closed connection", outputs[0].ToString());
+        }
+
+        [Fact]
+        public void ConnectingToAPortNobodyListensOnSaysSoAndTheMenuComesBack() {
+            Program.Start(Constants.OnlineMenu);
+            Do("run 1", "click Connect");
+            Assert.True(World.RunUntil(() => Shows("Connection Failed"), 3000));
+            Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
+            Assert.True(World.RunUntil(() => Shows("Button: Host"), 200));
+        }
+    }
+}
