@@ -85,7 +85,7 @@ namespace Tests {
             Program.Start(Constants.OnlineMenu);
             Do("type 2 Alice", "run 1", "click Host", "run 2");
             Process client = Peer(Constants.OnlineMenu, "type 2 Bob", "run 1", "click Connect", "wait Button: Start", "wait Button: Blue",
-                "click Blue", "click 3", "wait Button: Host", "quit");
+                "click Blue", "click 3", "wait Button: Host", "click Host", "wait Button: Start", "quit");
             Assert.True(World.RunUntil(() => Shows("Label: Alice") && Shows("Label: Bob"), 5000));
             NetworkPlayerInfo bob = OnlineHelper.GetInstance().GetPlayerInfo(Network.connections[0]);
             Assert.True(World.RunUntil(() => bob.bikeColor == "Blue" && bob.jumpSpeed == 3, 5000));
@@ -94,7 +94,9 @@ namespace Tests {
             Assert.Equal(Constants.OnlineMenu, Application.loadedLevel);
             Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
             Assert.True(client.WaitForExit(20000));
+            // Back in the online menu, the client can host a game of its own.
             Assert.Contains("Server closed connection", outputs[0].ToString());
+            Assert.Contains("Server up", outputs[0].ToString());
         }
 
         [Fact]

@@ -74,10 +74,10 @@ PlayerPrefs.GetInt("FirstPlayerJump"));
         Debug.Log("Lost connection to server");
       else
         Debug.Log("Server closed connection");
-      // Only clients return to the menu. The component is then removed, and the next Awake can
-      // register a fresh instance.
+      // Only clients return to the menu. The helper's object goes too (its network view would
+      // shadow the menu's new helper), and the next Awake can register a fresh instance.
       Application.LoadLevel(Constants.OnlineMenu);
-      Destroy(this);
+      Destroy(gameObject);
     }
   }
     
