@@ -6,22 +6,10 @@ using UnityEngine;
 namespace Host {
     public static partial class Scenes {
         static partial void BuildOnlineMenu() {
-            GameObject bike = new GameObject("Preview Bike");
-            bike.AddComponent<MeshRenderer>().material = new Material();
-            bike.AddComponent<BikeSelectionShow>();
-            bike.AddComponent<SwipeDetector>();
-            foreach (string part in new[] { "Light_Wheel_Main_Body_GEO", "Light_Wheel_Lights_GEO" }) {
-                GameObject child = new GameObject(part);
-                child.AddComponent<MeshRenderer>().material = new Material();
-                child.transform.parent = bike.transform;
-            }
-
             GameObject menu = new GameObject("Online Menu");
             menu.AddComponent<AudioSource>();
-            OnlineMenu script = menu.AddComponent<OnlineMenu>();
-            script.bike1 = bike;
-            script.hoverSound = new AudioClip();
-            script.selectSound = new AudioClip();
+            OnlineMenu script = (OnlineMenu)Prefabs.Placeholders(menu.AddComponent<OnlineMenu>());
+            script.bike1 = PreviewBike("Bike 1", new Vector3(0, 0, 10));
 
             GameObject helper = new GameObject("Online Helper");
             helper.AddComponent<NetworkView>();
@@ -39,6 +27,11 @@ namespace Host {
             GameObject camera = new GameObject("Main Camera");
             camera.AddComponent<NetworkView>();
             camera.AddComponent<OnlineLobby>().listItemPrefab = item;
+        }
+
+        static partial void BuildOnlineScene() {
+            GameScene(typeof(OnlineGameModerator), typeof(OnlineLoader)).gameObject.AddComponent<NetworkView>();
+            foreach (string name in new[] { "Moderator", "PowerupFactory", "RandomSpawner" }) GameObject.Find(name).AddComponent<NetworkView>();
         }
     }
 }

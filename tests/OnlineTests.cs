@@ -72,12 +72,17 @@ namespace Tests {
             Assert.Equal(Constants.OnlineLobby, Application.loadedLevel);
 
             // The first row of the host list, under the address field, has its Connect button at the right.
-            Peer(Constants.OnlineMenu, "type 2 Bob", "wait Arena Night [1 / 4]", "mouse 330 245 down", "run 1", "mouse 330 245 up", "wait Start", "wait (the end)");
+            Peer(Constants.OnlineMenu, "type 2 Bob", "click Blue", "click Jump3", "wait Arena Night [1 / 4]",
+                "mouse 330 245 down", "run 1", "mouse 330 245 up", "wait Start", "wait (the end)");
             Assert.True(World.RunUntil(() => Shows("Label: Bob"), 5000));
-            Peer(Constants.OnlineMenu, "type 2 Carol", "run 1", "click Connect", "wait Start", "wait (the end)");
+            Peer(Constants.OnlineMenu, "type 0 127.0.0.1", "type 2 Carol", "run 1", "click Connect", "wait Start", "wait (the end)");
             Assert.True(World.RunUntil(() => Shows("Label: Carol"), 5000));
             Assert.Equal(2, Network.connections.Length);
             Assert.True(Shows("Label: Alice"));
+            NetworkPlayerInfo bob = OnlineHelper.GetInstance().GetPlayerInfo(Network.connections[0]);
+            Assert.Equal("Bob", bob.playerName);
+            Assert.Equal("Blue", bob.bikeColor);
+            Assert.Equal(3, bob.jumpSpeed);
         }
 
         [Fact]

@@ -10,7 +10,8 @@ namespace UnityEngine {
         public NetworkStateSynchronization stateSynchronization = NetworkStateSynchronization.ReliableDeltaCompressed;
         public int group;
 
-        public NetworkViewID viewID { get { return id; } set { id = value; } }
+        /// <summary>As in the engine, a scene view has its ID before any script of the scene wakes.</summary>
+        public NetworkViewID viewID { get { if (!awoken) Awake(); return id; } set { id = value; } }
 
         /// <summary>A view of a loaded scene (not an instantiated copy) gets a scene ID made from the level
         /// and the object's path, so every process that loads the scene gives it the same ID (objects of
