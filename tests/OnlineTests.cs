@@ -58,6 +58,8 @@ namespace Tests {
             return p;
         }
 
+        string Output(int peer) { lock (outputs[peer]) return outputs[peer].ToString(); }
+
         static void Do(params string[] commands) {
             Commands c = new Commands(TextWriter.Null);
             foreach (string command in commands) c.Execute(command);
@@ -100,8 +102,52 @@ namespace Tests {
             Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
             Assert.True(client.WaitForExit(20000));
             // Back in the online menu, the client can host a game of its own.
-            Assert.Contains("Server closed connection", outputs[0].ToString());
-            Assert.Contains("Server up", outputs[0].ToString());
+            Assert.Contains("Server closed connection", Output(0));
+            Assert.Contains("Server up", Output(0));
+        }
+
+        static BikeScript[] Bikes() { return Engine.SceneObjects().Select(g => g.GetComponent<BikeScript>()).Where(b => b != null).ToArray(); }
+
+        /// <summary>From the 002 menu (it sets the game's base values) to the online menu, as that player.</summary>
+        static void OnlineMenuAs(string name) {
+            Program.Start(Constants.MenuScene);
+            Do("run 1", "click Online", "run 2", "type 2 " + name, "run 1");
+        }
+
+        [Fact]
+        public void OnlineRoundIsPlayedOnBothSidesAndTheNextOneLoads() {
+            Process host = Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
+                "wait Label: Bob", "click Start", "wait (the end)");
+            OnlineMenuAs("Bob");
+            Do("click Blue");
+            Assert.True(World.RunUntil(() => Shows("My Game ["), 5000));
+            Do("click Connect");
+            Assert.True(World.RunUntil(() => Bikes().Any(b => b.GetComponent<P1Control>() != null), 5000));
+            BikeScript[] bikes = Bikes();
+            BikeScript mine = bikes.Single(b => b.GetComponent<P1Control>() != null);
+            Assert.Equal(new[] { "", "", "Alice", "Bob" }, bikes.Select(b => b.playerName).OrderBy(n => n));
+            Assert.Equal("Blue", mine.bikeName);
+            Quaternion[] headings = bikes.Select(b => b.transform.rotation).ToArray();
+
+            // A turn asked of the host comes back as the host's turn (a press before the bike has gone
+            // a turn's length is dropped: the player presses again).
+            for (int i = 0; i < 60 && mine.transform.rotation == headings[Array.IndexOf(bikes, mine)]; i++)
+                Do("hold P1Left", "run 1", "release P1Left", "run 4");
+            Assert.NotEqual(headings[Array.IndexOf(bikes, mine)], mine.transform.rotation);
+            // The others' turns and crashes, and the end of the round, come from the host.
+            GameModerator moderator = GameModerator.GetInstance();
+            Assert.True(World.RunUntil(() => moderator.gameOver, 3000));
+            Assert.Contains(bikes, b => b.playerName == "" && b.transform.rotation != headings[Array.IndexOf(bikes, b)]);
+            Assert.Contains(bikes, b => !b.IsAlive());
+            Assert.True(World.RunUntil(() => moderator == null && GameModerator.GetInstance() != null, 1000));
+            Assert.Equal(Constants.OnlineScene, Application.loadedLevel);
+
+            Do("hold Pause", "run 1", "release Pause", "run 1");
+            Assert.True(Shows("Button: Cancel"));
+            Do("click Menu", "run 2");
+            Assert.Equal(Constants.MenuScene, Application.loadedLevel);
+            Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Output(0).Contains("Number of connections left: 0"), 10000));
         }
 
         [Fact]

@@ -367,7 +367,8 @@ namespace UnityEngine {
             payload.CopyTo(bytes, 4);
             try {
                 p.tcp.GetStream().Write(bytes, 0, bytes.Length);
-            } catch (IOException) { } // the reading thread reports the lost connection
+            } catch (IOException) { // the reading thread reports the lost connection
+            } catch (InvalidOperationException) { } // the same, once the socket knows it is no longer connected
         }
 
         static byte[] Pack(Tag tag, Action<BinaryWriter> fields) {
