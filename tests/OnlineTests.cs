@@ -151,6 +151,28 @@ namespace Tests {
         }
 
         [Fact]
+        public void APlayerWhoJoinsARoundInProgressBuildsItFromTheBufferedRpcs() {
+            Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
+                "wait Button: Start", "click Start", "wait (the end)");
+            OnlineMenuAs("Bob");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Output(0).Contains("Initializing Network Player"), 20000));
+            Do("click Connect");
+            Assert.True(World.RunUntil(() => Application.loadedLevel == Constants.OnlineScene && Bikes().Length == 4, 5000));
+            Assert.Equal(new[] { "", "", "", "Alice" }, Bikes().Select(b => b.playerName).OrderBy(n => n));
+            Assert.DoesNotContain(Bikes(), b => b.GetComponent<P1Control>() != null);
+        }
+
+        [Fact]
+        public void AHostAloneGetsThreeAIRivals() {
+            OnlineMenuAs("Alice");
+            Do("click Host", "run 2", "click Start", "run 3");
+            Assert.Equal(Constants.OnlineScene, Application.loadedLevel);
+            Assert.Equal(3, PlayerPrefs.GetInt("AIs"));
+            Assert.Equal(3, Bikes().Count(b => b.GetComponent<AIPlayer>() != null || b.GetComponent<AIPlayer3>() != null));
+            Assert.Equal("Alice", Bikes().Single(b => b.GetComponent<P1Control>() != null).playerName);
+        }
+
+        [Fact]
         public void ConnectingToAPortNobodyListensOnSaysSoAndTheMenuComesBack() {
             Program.Start(Constants.OnlineMenu);
             Do("run 1", "click Connect");
