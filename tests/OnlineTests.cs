@@ -152,7 +152,7 @@ namespace Tests {
 
         [Fact]
         public void APlayerWhoJoinsARoundInProgressBuildsItFromTheBufferedRpcs() {
-            Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
+            Process host = Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
                 "wait Button: Start", "click Start", "wait (the end)");
             OnlineMenuAs("Bob");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => Output(0).Contains("Initializing Network Player"), 20000));
@@ -160,6 +160,10 @@ namespace Tests {
             Assert.True(World.RunUntil(() => Application.loadedLevel == Constants.OnlineScene && Bikes().Length == 4, 5000));
             Assert.Equal(new[] { "", "", "", "Alice" }, Bikes().Select(b => b.playerName).OrderBy(n => n));
             Assert.DoesNotContain(Bikes(), b => b.GetComponent<P1Control>() != null);
+
+            // When the host goes, the player is back in the online menu.
+            host.Kill();
+            Assert.True(World.RunUntil(() => Application.loadedLevel == Constants.OnlineMenu, 1000));
         }
 
         [Fact]
