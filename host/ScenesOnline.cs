@@ -29,6 +29,8 @@ namespace Host {
             camera.AddComponent<OnlineLobby>().listItemPrefab = item;
         }
 
+        /// <summary>The game scene; the loader sends its RPCs through its own view and numbers the views
+        /// of the moderator, the powerup factory and the random spawner (OnlineLoader.SetNetworkViewIDs).</summary>
         static partial void BuildOnlineScene() {
             GameScene(typeof(OnlineGameModerator), typeof(OnlineLoader)).gameObject.AddComponent<NetworkView>();
             foreach (string name in new[] { "Moderator", "PowerupFactory", "RandomSpawner" }) GameObject.Find(name).AddComponent<NetworkView>();

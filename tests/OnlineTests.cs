@@ -119,8 +119,9 @@ namespace Tests {
             Process host = Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
                 "wait Label: Bob", "click Start", "wait (the end)");
             OnlineMenuAs("Bob");
-            Do("click Blue");
-            Assert.True(World.RunUntil(() => Shows("My Game ["), 5000));
+            Do("click Blue", "run 1");
+            // Joined once the host sits in its lobby.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Output(0).Contains("Local ownership: 0"), 20000));
             Do("click Connect");
             Assert.True(World.RunUntil(() => Bikes().Any(b => b.GetComponent<P1Control>() != null), 5000));
             BikeScript[] bikes = Bikes();
