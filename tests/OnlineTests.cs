@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -116,12 +117,12 @@ namespace Tests {
 
         [Fact]
         public void OnlineRoundIsPlayedOnBothSidesAndTheNextOneLoads() {
-            Process host = Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
+            Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
                 "wait Label: Bob", "click Start", "wait (the end)");
             OnlineMenuAs("Bob");
             Do("click Blue", "run 1");
             // Joined once the host sits in its lobby.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Output(0).Contains("Local ownership: 0"), 20000));
+            Assert.True(SpinWait.SpinUntil(() => Output(0).Contains("Local ownership: 0"), 20000));
             Do("click Connect");
             Assert.True(World.RunUntil(() => Bikes().Any(b => b.GetComponent<P1Control>() != null), 5000));
             BikeScript[] bikes = Bikes();
@@ -148,7 +149,7 @@ namespace Tests {
             Do("click Menu", "run 2");
             Assert.Equal(Constants.MenuScene, Application.loadedLevel);
             Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Output(0).Contains("Number of connections left: 0"), 10000));
+            Assert.True(SpinWait.SpinUntil(() => Output(0).Contains("Number of connections left: 0"), 10000));
         }
 
         [Fact]
@@ -156,7 +157,7 @@ namespace Tests {
             Process host = Peer(Constants.MenuScene, "run 1", "click Online", "wait Button: Host", "type 2 Alice", "run 1", "click Host",
                 "wait Button: Start", "click Start", "wait (the end)");
             OnlineMenuAs("Bob");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Output(0).Contains("Initializing Network Player"), 20000));
+            Assert.True(SpinWait.SpinUntil(() => Output(0).Contains("Initializing Network Player"), 20000));
             Do("click Connect");
             Assert.True(World.RunUntil(() => Application.loadedLevel == Constants.OnlineScene && Bikes().Length == 4, 5000));
             Assert.Equal(new[] { "", "", "", "Alice" }, Bikes().Select(b => b.playerName).OrderBy(n => n));
