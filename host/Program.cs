@@ -20,7 +20,8 @@ namespace Host {
                 else if (args[i] == "--script" && i + 1 < args.Length) script = args[++i];
                 else if (args[i] == "--offline") offline = true;
                 else if (args[i] == "--backend-version" && i + 1 < args.Length) backendVersion = args[++i];
-                else { Console.Error.WriteLine("usage: Host [--scene N] [--data DIR] [--script FILE] [--offline] [--backend-version V]"); return 2; }
+                else if (args[i] == "--port" && i + 1 < args.Length) OnlineHelper.listenPort = int.Parse(args[++i]);
+                else { Console.Error.WriteLine("usage: Host [--scene N] [--data DIR] [--script FILE] [--offline] [--backend-version V] [--port N]"); return 2; }
             }
             Environment.SetEnvironmentVariable("GAME_BACKEND", offline ? null : BackendServer.Start(backendVersion));
             Start(scene);
