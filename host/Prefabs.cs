@@ -257,8 +257,9 @@ namespace Host {
         public static readonly string[] ArenaNames = { "Grid", "Lava Pits", "Sand Dunes", "Forcefields", "The Edge" };
 
         /// <summary>Arena index % 5 of the five kinds: a plain grid, lava pools, sand patches, forcefields
-        /// with a spinning bar, and one whose far side has no wall, where bikes fall off the edge
-        /// (and a pad that flips them).</summary>
+        /// with a spinning bar, and one whose far side has no wall, where bikes fall off the edge (with
+        /// a pad that flips them). The pools, patches and fields lie across the lanes of the first two
+        /// spawn points (x = -20 and x = 20).</summary>
         public static GameObject Arena(int index) {
             int kind = index % ArenaNames.Length;
             GameObject arena = Node(ArenaNames[kind], null, Vector3.zero);
@@ -267,12 +268,12 @@ namespace Host {
             desc.minimapTracking = kind % 2 == 1;
             float h = ArenaHalfSize;
             if (kind == 4) {
-                // The floor stops 20 m short of the open side; past it the fall begins, and a bike
+                // The floor stops 10 m short of the open side; past it the fall begins, and a bike
                 // that falls through the death plane below is out.
-                Block("Floor", arena, new Vector3(0, -0.5f, -10), new Vector3(2 * h, 1, 2 * h - 20), "Untagged", 0, false, true);
-                Block("Edge", arena, new Vector3(0, 2, h - 16), new Vector3(2 * h, 6, 8), "TriggersFall", 2, true, false);
+                Block("Floor", arena, new Vector3(0, -0.5f, -5), new Vector3(2 * h, 1, 2 * h - 10), "Untagged", 0, false, true);
+                Block("Edge", arena, new Vector3(0, 2, h - 6), new Vector3(2 * h, 6, 8), "TriggersFall", 2, true, false);
                 Block("Abyss", arena, new Vector3(0, -30, 0), new Vector3(10 * h, 1, 10 * h), "Death", 2, true, false);
-                Block("Flip Pad", arena, new Vector3(0, 0, -30), new Vector3(6, 1, 6), "Flip", 2, true, true);
+                Block("Flip Pad", arena, new Vector3(20, 0, 30), new Vector3(6, 1, 6), "Flip", 2, true, true);
             } else {
                 Block("Floor", arena, new Vector3(0, -0.5f, 0), new Vector3(2 * h, 1, 2 * h), "Untagged", 0, false, true);
                 ArenaWall(arena, "North Wall", new Vector3(0, 2, h + 0.5f), new Vector3(2 * h + 2, 6, 1));
@@ -280,22 +281,21 @@ namespace Host {
             ArenaWall(arena, "South Wall", new Vector3(0, 2, -h - 0.5f), new Vector3(2 * h + 2, 6, 1));
             ArenaWall(arena, "East Wall", new Vector3(h + 0.5f, 2, 0), new Vector3(1, 6, 2 * h + 2));
             ArenaWall(arena, "West Wall", new Vector3(-h - 0.5f, 2, 0), new Vector3(1, 6, 2 * h + 2));
-            if (kind == 1) {
-                // Lava sits on the lava layer (17) the bikes' lava rays look for.
-                Pool(arena, "Lava Pool 1", new Vector3(-30, 0, 10), "Lava", 17).AddComponent<Lava>();
-                Pool(arena, "Lava Pool 2", new Vector3(30, 0, -10), "Lava", 17).AddComponent<Lava>();
-                foreach (Lava lava in arena.GetComponentsInChildren<Lava>()) {
+            for (int side = -1; side <= 1; side += 2) {
+                Vector3 lane = new Vector3(20 * side, 0, 0);
+                if (kind == 1) {
+                    // Lava sits on the lava layer (17) the bikes' lava rays look for.
+                    Lava lava = Pool(arena, "Lava Pool", lane, "Lava", 17).AddComponent<Lava>();
                     lava.baseMaterial = lava.renderer.material;
                     lava.overlayMaterial = Material("Lava Overlay");
+                } else if (kind == 2) {
+                    // Sand is on Unity's "Ignore Raycast" layer (2): no obstacle for the bikes' senses.
+                    Pool(arena, "Sand", lane, "Sand", 2);
+                } else if (kind == 3) {
+                    Forcefield(arena, "Forcefield", lane + new Vector3(0, 2, 0), 1.5f + side * 0.5f);
                 }
-            } else if (kind == 2) {
-                // Sand is on Unity's "Ignore Raycast" layer (2): no obstacle for the bikes' senses.
-                Pool(arena, "Sand 1", new Vector3(-30, 0, 30), "Sand", 2);
-                Pool(arena, "Sand 2", new Vector3(30, 0, -30), "Sand", 2);
-                Pool(arena, "Sand 3", new Vector3(0, 0, 0), "Sand", 2);
-            } else if (kind == 3) {
-                Forcefield(arena, "Forcefield 1", new Vector3(-30, 2, 0), 0);
-                Forcefield(arena, "Forcefield 2", new Vector3(30, 2, 0), 1);
+            }
+            if (kind == 3) {
                 GameObject bar = Block("Spinning Bar", arena, new Vector3(0, 1, 0), new Vector3(8, 2, 1), "Untagged", 0, false, true);
                 Spinning spinning = bar.AddComponent<Spinning>();
                 spinning.rotate = true;
@@ -320,22 +320,22 @@ namespace Host {
             return Block(name, arena, position, new Vector3(20, 1, 20), tag, layer, true, true);
         }
 
-        /// <summary>A 20 m wide barrier across the way that switches on and off every pulseFreq seconds;
-        /// phase 1 starts halfway through its cycle.</summary>
-        static void Forcefield(GameObject arena, string name, Vector3 position, int phase) {
+        /// <summary>A 20 m wide barrier across the way, on at first, that switches off and on every
+        /// pulseFreq (2) seconds, the first time after firstSwitch seconds.</summary>
+        static void Forcefield(GameObject arena, string name, Vector3 position, float firstSwitch) {
             GameObject go = Block(name, arena, position, new Vector3(20, 6, 0.5f), "Forcefield", 0, true, true);
             go.AddComponent<StaticAnimator>();
             Forcefield field = go.AddComponent<Forcefield>();
             field.audioSource = go.AddComponent<AudioSource>();
             field.ambientSound = Clip("forcefield hum");
-            field.timeToTransition = field.pulseFreq * (1 + phase) / 2;
+            field.timeToTransition = firstSwitch;
         }
 
-        /// <summary>The tutorial's arena: a plain grid five times as large, room for its wall and maze.</summary>
+        /// <summary>The tutorial's arena: a plain grid eight times as large, room for its wall and maze.</summary>
         public static GameObject TutorialArena() {
             GameObject arena = Node("Tutorial Arena", null, Vector3.zero);
             arena.AddComponent<ArenaDesc>().arenaName = "Tutorial";
-            float h = 5 * ArenaHalfSize;
+            float h = 8 * ArenaHalfSize;
             Block("Floor", arena, new Vector3(0, -0.5f, 0), new Vector3(2 * h, 1, 2 * h), "Untagged", 0, false, true);
             ArenaWall(arena, "North Wall", new Vector3(0, 2, h + 0.5f), new Vector3(2 * h + 2, 6, 1));
             ArenaWall(arena, "South Wall", new Vector3(0, 2, -h - 0.5f), new Vector3(2 * h + 2, 6, 1));

@@ -212,6 +212,9 @@ public class NewMenu : MonoBehaviour
             PlayerPrefs.SetInt("Screams", 1);
         if (!PlayerPrefs.HasKey("Music") || PlayerPrefs.GetInt("Music") != 0 && PlayerPrefs.GetInt("Music") != 1)
             PlayerPrefs.SetInt("Music", 1);
+        // The tutorial starts from this menu without the bike selection, which repairs the jump level.
+        if (PlayerPrefs.GetInt("FirstPlayerJump") < 1 || PlayerPrefs.GetInt("FirstPlayerJump") > 3)
+            PlayerPrefs.SetInt("FirstPlayerJump", 2);
         BikeEvolver.Clear();
     }
 

@@ -14,14 +14,18 @@ namespace UnityEngine {
 
         internal bool Takes { get { return enabled && !destroyed && gameObject.inScene && !gameObject.destroyed && gameObject.active; } }
 
-        /// <summary>The world box around the collider's turned corners.</summary>
+        /// <summary>The world box around the collider's turned corners: each half extent along a world
+        /// axis sums the box's half sizes times the absolute entries of that row of the rotation matrix.</summary>
         internal void Bounds(out Vector3 min, out Vector3 max) {
-            Quaternion r = transform.rotation;
-            Vector3 c = transform.TransformPoint(Center), h = Vector3.Scale(Size * 0.5f, transform.lossyScale);
-            Vector3 ax = r * new Vector3(h.x, 0, 0), ay = r * new Vector3(0, h.y, 0), az = r * new Vector3(0, 0, h.z);
-            Vector3 e = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x),
-                                    Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
-                                    Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+            Transform t = transform;
+            Quaternion r = t.rotation;
+            Vector3 s = t.lossyScale;
+            Vector3 c = t.position + r * Vector3.Scale(s, Center), h = Vector3.Scale(Size * 0.5f, s);
+            float x = r.x, y = r.y, z = r.z, w = r.w;
+            Vector3 e = new Vector3(
+                Mathf.Abs(1 - 2 * (y * y + z * z)) * h.x + Mathf.Abs(2 * (x * y - z * w)) * h.y + Mathf.Abs(2 * (x * z + y * w)) * h.z,
+                Mathf.Abs(2 * (x * y + z * w)) * h.x + Mathf.Abs(1 - 2 * (x * x + z * z)) * h.y + Mathf.Abs(2 * (y * z - x * w)) * h.z,
+                Mathf.Abs(2 * (x * z - y * w)) * h.x + Mathf.Abs(2 * (y * z + x * w)) * h.y + Mathf.Abs(1 - 2 * (x * x + y * y)) * h.z);
             min = c - e;
             max = c + e;
         }
