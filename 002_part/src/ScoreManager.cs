@@ -12,14 +12,17 @@ public class ScoreManager : MonoBehaviour
 	public BikeScript target;
 	public float pointsPerCrash = 100; // a choice
 	private float score = 0;
+	private float pending = 0;
 
 	/// <summary>
 	/// Waits a frame so that when both bikes crash into each other, this bike's own crash has
-	/// disabled the manager first and no points are given.
+	/// disabled the manager first and no points are given. Until then the points are pending.
 	/// </summary>
 	virtual public IEnumerator OponentCrashed()
 	{
+		pending += pointsPerCrash;
 		yield return null;
+		pending -= pointsPerCrash;
 		if (enabled)
 			score += pointsPerCrash;
 	}
@@ -32,8 +35,12 @@ public class ScoreManager : MonoBehaviour
 		enabled = false;
 	}
 
+	/// <summary>
+	/// Pending points count while the bike is still in, so the crash that ends a round (banked in
+	/// the same frame) is scored.
+	/// </summary>
 	virtual public float FinalScore()
 	{
-		return score;
+		return enabled ? score + pending : score;
 	}
 }
