@@ -88,7 +88,7 @@ namespace Tests {
         }
 
         [Fact]
-        public void APickupTakesTheFirstFreeSlotAndAnExtraLifeIsNoneOfThem() {
+        public void APickupTakesTheFirstFreeSlotAndEachTypeDoesItsPart() {
             Game002.Menu();
             PlayerPrefs.SetInt("AttemptsLeft", 2);
             Game002.Play(1, 1, 0);
@@ -117,6 +117,21 @@ namespace Tests {
             slots.acceptPowerUp(data[(int)PowerupType.OneUp]);
             Assert.Equal(3, PlayerPrefs.GetInt("AttemptsLeft"));
             Assert.DoesNotContain(slots.holdingPowerups, p => p != null && p.ptype == PowerupType.OneUp);
+
+            // Bullet time slows the game down; acceleration pushes a bike on, brakes hold it back.
+            Game002.Play(2, 0, 0);
+            data = Game002.Human().powerups.powerupData;
+            Game002.Human().powerups.triggerPowerUp(data[(int)PowerupType.BulletTime]);
+            Commands.Frames(1);
+            Assert.Equal(0.5f, Time.timeScale);
+            Game002.Play(2, 0, 0);
+            BikeScript first = Game002.Human(), second = Game002.Bike("Green");
+            data = first.powerups.powerupData;
+            first.powerups.triggerPowerUp(data[(int)PowerupType.Acceleration]);
+            second.powerups.triggerPowerUp(data[(int)PowerupType.Brakes]);
+            Commands.Frames(1);
+            Assert.True(first.AccelerationOutput() > BikeScript.bikeBaseAcceleration + 10);
+            Assert.True(second.AccelerationOutput() < 0);
         }
 
         /// <summary>Turns the first player right three times, 6 m apart, back across its own first wall.</summary>

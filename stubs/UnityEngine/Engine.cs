@@ -234,12 +234,11 @@ namespace UnityEngine {
         /// <summary>A fresh start for the host or a test: destroys every object, those kept on load too,
         /// but the bare coroutine runners (a plain MonoBehaviour) that static fields of the code hold.</summary>
         public static void Reset() {
-            // As at a program's start, no log callback is registered and the kept runners run nothing.
+            // As at a program's start, no log callback is registered (nor told of the teardown).
             Application.RegisterLogCallback(null);
             foreach (GameObject go in scene.ToArray()) {
                 bool bare = go.components.TrueForAll(c => c is Transform || c.GetType() == typeof(MonoBehaviour));
                 if (go.transform.parent == null && !(bare && go.keepOnLoad)) DestroyNow(go);
-                else if (bare) foreach (Component c in go.components) if (c is MonoBehaviour) ((MonoBehaviour)c).StopAllCoroutines();
             }
             destroyQueue.Clear();
             pendingLevel = -1;
