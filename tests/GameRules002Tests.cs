@@ -1,12 +1,16 @@
 // The rules the 002 game's rounds rest on: tournament lives and unlocks, the winner, powerup slots,
 // a crash on a wall hit. A bike is put out as the game does it, by its BlowUp.
+using System;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
 
 namespace Tests {
-    public class GameRules002Tests {
+    public class GameRules002Tests : IDisposable {
+        /// <summary>Leaves no game running (nor its time scale) to the tests that follow.</summary>
+        public void Dispose() { Engine.Reset(); }
+
         static void BlowUp(BikeScript bike) { bike.SendMessage("BlowUp", 1); }
 
         static BikeScript[] AIs() { return Game002.Bikes().Where(b => b != Game002.Human()).ToArray(); }

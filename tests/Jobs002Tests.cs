@@ -7,7 +7,10 @@ using UnityEngine;
 using Xunit;
 
 namespace Tests {
-    public class Jobs002Tests {
+    public class Jobs002Tests : IDisposable {
+        /// <summary>Leaves no game running (nor its time scale) to the tests that follow.</summary>
+        public void Dispose() { Engine.Reset(); }
+
         [Fact]
         public void MainMenuKeepsItsSettingsAndOpensEachScreen() {
             Game002.Menu();
