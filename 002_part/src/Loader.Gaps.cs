@@ -63,40 +63,20 @@ public partial class Loader
     }
 
     /// <summary>
-    /// A bike of the given colour and rider's name on the next spawn point, its layer taken from the
-    /// next free colour.
+    /// The network bikes: only OnlineLoader spawns them, an offline game spawns its bikes with SpawnBike.
     /// </summary>
     protected virtual GameObject SpawnPlayerBike(string bikeColor, string playerName)
     {
-        Transform point = NextSpawnPoint();
-        string layerName = NextName();
-        return CreateLocalBike(point.position, point.rotation, bikeColor, layerName, playerName, NetworkViewID.unassigned);
+        return null;
     }
 
-    /// <summary>
-    /// Builds a bike on this machine, coloured and textured as SpawnBike does. An offline bike's
-    /// network view is not numbered; OnlineLoader gives it the view ID.
-    /// </summary>
     public virtual GameObject CreateLocalBike(Vector3 location, Quaternion rotation, string bikeColor, string layerName, string playerName, NetworkViewID viewId)
     {
-        GameObject newBike = Instantiate(bike, location, rotation) as GameObject;
-        BikeScript script = newBike.GetComponent(typeof(BikeScript)) as BikeScript;
-        script.bikeName = bikeColor;
-        script.layerName = layerName;
-        script.playerName = playerName;
-        Transform bikeMainBody = newBike.transform.Find("Light_Wheel_Main_Body_GEO");
-        bikeMainBody.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, bikeColor);
-        bikeMainBody.renderer.material.SetTexture("_MainTex", textureMap[bikeColor] as Texture2D);
-        bikeMainBody.renderer.material.SetTexture("_Illum", luminousTextureMap[bikeColor] as Texture2D);
-        return newBike;
+        return null;
     }
 
-    /// <summary>
-    /// A bike that another machine built, built here too.
-    /// </summary>
     public virtual void CreateRemoteBike(Vector3 location, Quaternion rotation, string bikeColor, string layerName, string playerName, NetworkViewID viewId)
     {
-        CreateLocalBike(location, rotation, bikeColor, layerName, playerName, viewId);
     }
 
     /// <summary>
