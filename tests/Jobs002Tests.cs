@@ -278,7 +278,10 @@ namespace Tests {
 
         [Fact]
         public void TheTutorialAdvancesOnTurnsJumpsAndObjectives() {
+            // A jump level never chosen is repaired by the menu, or the tutorial's wall can't be cleared.
+            PlayerPrefs.DeleteKey("FirstPlayerJump");
             Game002.Menu();
+            Assert.Equal(2, PlayerPrefs.GetInt("FirstPlayerJump"));
             // The slow jump clears the tutorial's wall most easily.
             PlayerPrefs.SetInt("FirstPlayerJump", 1);
             PlayerPrefs.SetInt("PowerupsEnabled", 0);

@@ -174,7 +174,7 @@ namespace Tests {
 
         [Fact]
         public void QuickPlayIsOneGameOnThePlayersSettings() {
-            PlayerPrefs.SetInt("Speed", 2);
+            PlayerPrefs.SetFloat("Speed", 3);
             Loader.gameHasStarted = false;
             StartApp();
             ChooseMode("QuickPlayButton");
@@ -183,7 +183,7 @@ namespace Tests {
             // Unlike a first load of the 002 game scene, the game does not bounce to the 002 menu.
             Commands.Frames(2);
             Assert.Equal(0, Application.loadedLevel);
-            Assert.Equal(55.5f, BikeScript.bikeBaseMaximumSpeed, 3);
+            Assert.Equal(55.5f * 1.25f, BikeScript.bikeBaseMaximumSpeed, 3);
             Assert.Equal("Blue", Moderator.firstPlayerInfo.bikeScript.bikeName);
             Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
             TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
@@ -242,7 +242,8 @@ namespace Tests {
 
         [Fact]
         public void StartReadsTheSettingsMakesTheGuidOnceAndShowsTheMainMenu() {
-            PlayerPrefs.SetInt("Speed", 3);
+            PlayerPrefs.SetFloat("Speed", 3);
+            SelraLin.JSONClient.signedRequest = null;
             File.Delete(Path.Combine(World.DataPath, "GUID.dat"));
             File.Delete(Path.Combine(World.DataPath, "AnalyticsQueue.dat"));
             StartApp();
@@ -277,6 +278,13 @@ namespace Tests {
                 Tap("[Panel] BikeSelection/BackButton");
                 Assert.Equal(Panel.GAME_SELECTION, Shown());
             }
+            // The bike selection follows the mode chosen last: quick play goes straight to the game.
+            Tap("[Panel] GameSelection/QuickPlayButton");
+            Tap("[Panel] BikeSelection/BikeButton0", 40);
+            Assert.Equal(Panel.GAME, Shown());
+            App.GoBackToMainMenu(true);
+            Assert.True(World.RunUntil(() => Shown() == Panel.MAIN_MENU, 20));
+            Tap("[Panel] MainMenu/PlayButton");
             Tap("[Panel] GameSelection/BackButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());
             Assert.Null(AySingleton<GameMode>.instance);

@@ -171,6 +171,8 @@ namespace Tests {
             AyUtil.StringToFile("plain words", "secret.dat", true);
             Assert.DoesNotContain("plain", AyIO.StringFromFile("secret.dat"));
             Assert.Equal("plain words", AyUtil.StringFromFile("secret.dat", true));
+            AySingleton<LSApplication>.instance.purchases.Save();
+            Assert.NotEqual("", AyIO.StringFromFile("purchases.dat"));
             Assert.DoesNotContain("bits", AyIO.StringFromFile("purchases.dat"));
         }
 

@@ -81,7 +81,7 @@ public class LSApplication : AySingleton<LSApplication>
     protected override void SingletonAwake()
     {
         //app adaptable settings
-        gameSpeed = PlayerPrefs.GetInt("Speed", 2);
+        gameSpeed = (int) PlayerPrefs.GetFloat("Speed", 2);
         powerupsEnabled = GetBool("PowerupsEnabled", true);
         spawningObstaclesEnabled = GetBool("SpawningObstacles", false);
         musicEnabled = GetBool("Music", true);
@@ -118,7 +118,7 @@ public class LSApplication : AySingleton<LSApplication>
     {
         AySingleton<LSAnalytics>.instance.AppStatusChange(LSAnalytics.AppStatus.CLOSE);
 
-        PlayerPrefs.SetInt("Speed", gameSpeed);
+        PlayerPrefs.SetFloat("Speed", gameSpeed);
         SetBool("PowerupsEnabled", powerupsEnabled);
         SetBool("SpawningObstacles", spawningObstaclesEnabled);
         SetBool("Music", musicEnabled);

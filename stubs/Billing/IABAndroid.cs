@@ -24,6 +24,9 @@ public static class IABAndroid {
         }
     }
 
+    // A test's purchase ends with the world it was made in.
+    internal static void Forget() { testPurchase = null; }
+
     /// <summary>For tests only: billing is reported supported, and the next purchase of productId
     /// is reported verified with this order JSON and signature.</summary>
     public static void SimulatePurchaseForTest(string productId, string json, string signature) {
@@ -48,6 +51,11 @@ public class IABAndroidManager : MonoBehaviour {
 
     // The plugin's answers reach this object whatever scene is loaded.
     void Awake() { DontDestroyOnLoad(gameObject); }
+
+    void OnDestroy() {
+        answers.Clear();
+        IABAndroid.Forget();
+    }
 
     void Update() {
         while (answers.Count > 0) answers.Dequeue()();
