@@ -113,7 +113,7 @@ namespace Host {
             powerups.powerupButtons = new UIButton[(int)PowerupType.NumOf + 1];
             foreach (PowerupType type in new[] { PowerupType.Acceleration, PowerupType.Jump, PowerupType.Juggernaut, PowerupType.NumOf })
                 powerups.powerupButtons[(int)type] = Button(powerups.transform, type.ToString());
-            powerups.playButton = Button(powerups.transform, "PlayButton");
+            PanelButton(powerups.transform, "PlayButton", MasterPanelManager.Panel.GAME);
 
             foreach (string name in new[] { "StoreScreen", "OptionsScreen", "AboutScreen", "StoreSelectScreen" })
                 Panel(name);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The powerups store shown before a level is played again: a powerup's button buys it with bits
-/// for a slot of the next round, and the play button goes on to the game.
+/// for a slot of the next round (its play button is a PanelButton to the game).
 /// </summary>
 public class PowerupScreen : MonoBehaviour
 {
@@ -10,7 +10,6 @@ public class PowerupScreen : MonoBehaviour
 
 	// Indexed by PowerupType, the fire ring at NumOf; a powerup with no button is not sold.
 	public UIButton[] powerupButtons;
-	public UIButton playButton;
 
 	#endregion
 
@@ -31,18 +30,6 @@ public class PowerupScreen : MonoBehaviour
 					}
 				});
 			}
-		}
-		playButton.SetInputDelegate(OnPlayInput);
-	}
-	#endregion
-
-	#region Event Callbacks
-
-	private void OnPlayInput(ref POINTER_INFO ptr)
-	{
-		if(ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
-		{
-			AySingleton<LSApplication>.instance.PushGUIPanel(MasterPanelManager.Panel.GAME);
 		}
 	}
 	#endregion
