@@ -392,10 +392,7 @@ namespace Tests {
 
         public static bool Drawn(string text) { return GUI.LastFrame.Any(d => d.text == text); }
 
-        /// <summary>Runs frames until the condition holds (without World.RunUntil's pause per frame).</summary>
-        public static bool Until(Func<bool> condition, int maxFrames) {
-            for (int i = 0; i < maxFrames && !condition(); i++) Engine.Step();
-            return condition();
-        }
+        /// <summary>Runs frames until the condition holds, without a pause per frame.</summary>
+        public static bool Until(Func<bool> condition, int maxFrames) { return World.RunUntil(condition, maxFrames, false); }
     }
 }

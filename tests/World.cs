@@ -18,12 +18,13 @@ namespace Tests {
             Application.persistentDataPath = DataPath;
         }
 
-        /// <summary>Runs frames until the condition holds; false when it never did.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 20000) {
+        /// <summary>Runs frames until the condition holds; false when it never did. A pause after each
+        /// frame lets a peer process or a listener keep pace; a game alone needs none.</summary>
+        public static bool RunUntil(Func<bool> condition, int maxFrames = 20000, bool pause = true) {
             for (int i = 0; i < maxFrames; i++) {
                 if (condition()) return true;
                 Engine.Step();
-                Thread.Sleep(1);
+                if (pause) Thread.Sleep(1);
             }
             return condition();
         }
