@@ -9,7 +9,8 @@ using Panel = MasterPanelManager.Panel;
 namespace Tests {
     public class Rules003Tests {
         /// <summary>The singletons the progressions read, and a moderator whose round took the given time.</summary>
-        static void Singletons(float timeOfMatch) {
+        /// <summary>A fresh world with the main scene's singletons that the progressions read.</summary>
+        internal static void Singletons(float timeOfMatch) {
             Engine.Reset();
             new GameObject("ChHighscores").AddComponent<ChHighscores>();
             new GameObject("LSApplication").AddComponent<LSApplication>();

@@ -10,11 +10,7 @@ namespace Tests {
         [InlineData(GameMode.Name.SURVIVAL, typeof(SurvivalLevelProgression))]
         [InlineData(GameMode.Name.QUICK_PLAY, typeof(QuickPlayLevelProgression))]
         public void BuildGameModeGivesEachModeItsProgression(GameMode.Name name, Type progression) {
-            Engine.Reset();
-            // The main scene's singletons that the progressions read.
-            new GameObject("ChHighscores").AddComponent<ChHighscores>();
-            new GameObject("LSApplication").AddComponent<LSApplication>();
-            new GameObject("LSAnalytics").AddComponent<LSAnalytics>();
+            Rules003Tests.Singletons(0);
             // A mode chosen before is replaced.
             GameMode.BuildGameMode(GameMode.Name.QUICK_PLAY);
 
