@@ -97,6 +97,8 @@ namespace Host {
             WallScript script = wall.AddComponent<WallScript>();
             script.ghost = ghost;
             script.explosion = Explosion("Wall Explosion", 50);
+            // The pieces a cut makes are copies of the wall (WallScript.Split).
+            script.wallPrefab = wall;
             return Engine.MakePrefab(wall);
         }
 
@@ -269,10 +271,11 @@ namespace Host {
             float h = ArenaHalfSize;
             if (kind == 4) {
                 // The floor stops 10 m short of the open side; past it the fall begins, and a bike
-                // that falls through the death plane below is out.
+                // that falls into the death volume below (from 30 m down, deep enough that no frame's
+                // fall steps over it) is out.
                 Block("Floor", arena, new Vector3(0, -0.5f, -5), new Vector3(2 * h, 1, 2 * h - 10), "Untagged", 0, false, true);
                 Block("Edge", arena, new Vector3(0, 2, h - 6), new Vector3(2 * h, 6, 8), "TriggersFall", 2, true, false);
-                Block("Abyss", arena, new Vector3(0, -30, 0), new Vector3(10 * h, 1, 10 * h), "Death", 2, true, false);
+                Block("Abyss", arena, new Vector3(0, -530, 0), new Vector3(10 * h, 1000, 10 * h), "Death", 2, true, false);
                 Block("Flip Pad", arena, new Vector3(20, 0, 30), new Vector3(6, 1, 6), "Flip", 2, true, true);
             } else {
                 Block("Floor", arena, new Vector3(0, -0.5f, 0), new Vector3(2 * h, 1, 2 * h), "Untagged", 0, false, true);
@@ -292,7 +295,7 @@ namespace Host {
                     // Sand is on Unity's "Ignore Raycast" layer (2): no obstacle for the bikes' senses.
                     Pool(arena, "Sand", lane, "Sand", 2);
                 } else if (kind == 3) {
-                    Forcefield(arena, "Forcefield", lane + new Vector3(0, 2, 0), 1.5f + side * 0.5f);
+                    Forcefield(arena, "Forcefield", lane + new Vector3(0, 2, 0), 2 + side);
                 }
             }
             if (kind == 3) {

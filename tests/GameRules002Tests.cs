@@ -138,11 +138,11 @@ namespace Tests {
             Assert.True(second.AccelerationOutput() < 0);
         }
 
-        /// <summary>Turns the first player right three times, 6 m apart, back across its own first wall.</summary>
+        /// <summary>Turns the first player right three times, back across its own first wall.</summary>
         static BikeScript RideBackAcrossItsWall(bool juggernaut) {
             Game002.Play(2, 0, 0);
             BikeScript bike = Game002.Human();
-            Assert.True(Game002.Until(() => bike.transform.position.z > -30, 300));
+            Assert.True(Game002.Until(() => bike.transform.position.z > -20, 300));
             Game002.Press("P1Right");
             Assert.True(Game002.Until(() => bike.transform.position.x > -14, 100));
             Game002.Press("P1Right");
@@ -167,6 +167,12 @@ namespace Tests {
             bike = RideBackAcrossItsWall(true);
             Assert.True(bike.IsAlive());
             Assert.NotNull(GameObject.Find("FireTrail(Clone)"));
+            // And back across the far piece that cut left, which is cut in turn.
+            Game002.Press("P1Right");
+            Assert.True(Game002.Until(() => bike.transform.position.z > -27, 100));
+            Game002.Press("P1Right");
+            Assert.True(Game002.Until(() => bike.transform.position.x > -17, 100));
+            Assert.Equal(2, Game002.Walls(bike).Count(w => w.name == "foo"));
         }
     }
 }

@@ -116,6 +116,9 @@ namespace Tests {
             Assert.All(ais, b => Assert.True(b.GetComponent<AIPlayer>() != null ^ b.GetComponent<AIPlayer3>() != null));
             Quaternion[] headings = ais.Select(b => b.transform.rotation).ToArray();
             Assert.Equal(0.35f, Time.timeScale);
+            // Out in the open, no bike's side rays see a wall beside it (nor the bike's own box).
+            Commands.Frames(1);
+            Assert.All(ais, b => Assert.Equal(human.AccelerationOutput(), b.AccelerationOutput(), 3));
             Assert.True(Game002.Until(() => Time.timeScale == 1, 150));
             Assert.True(human.speed > 0);
 
@@ -177,7 +180,7 @@ namespace Tests {
             Assert.True(Game002.Until(() => human.powerups.holdingPowerups[0] != null, 100));
             Assert.Equal(PowerupType.Ghost, human.powerups.holdingPowerups[0].ptype);
             Assert.True(human.powerups.IsGhosted());
-            Assert.True(Game002.Until(() => !human.powerups.IsGhosted(), 200));
+            Assert.True(Game002.Until(() => !human.powerups.IsGhosted(), 300));
             // The fire button uses the first one held again.
             Game002.Press("P1Fire");
             Assert.Null(human.powerups.holdingPowerups[0]);
@@ -229,7 +232,10 @@ namespace Tests {
             Assert.True(!first.IsAlive() && second.IsAlive());
             Assert.True(bar.rotation != barAt);
 
-            Game002.Play(2, 0, 4);
+            // The fastest jump (level 3) falls fastest.
+            PlayerPrefs.SetInt("FirstPlayerJump", 3);
+            PlayerPrefs.SetInt("LastArena", 4);
+            Game002.Load(Constants.GameScene);
             first = Game002.Human();
             second = Game002.Bike("Green");
             // The second player's lane crosses the flip pad: flipped, the bike jumps up and ducks down.

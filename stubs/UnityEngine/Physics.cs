@@ -78,7 +78,7 @@ namespace UnityEngine {
             return hits.Length > 0;
         }
 
-        /// <summary>Every box the ray enters within the distance, nearest first; a box the ray starts in is not hit.</summary>
+        /// <summary>Every box the ray enters within the distance, nearest first; a box the ray starts in or on is not hit.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) {
             List<RaycastHit> hits = new List<RaycastHit>();
             Vector3 d = direction.normalized;
@@ -96,7 +96,7 @@ namespace UnityEngine {
                     enter = Mathf.Max(enter, Mathf.Min(t1, t2));
                     exit = Mathf.Min(exit, Mathf.Max(t1, t2));
                 }
-                if (enter > exit || enter < 0 || enter > distance) continue;
+                if (enter > exit || enter <= 0 || enter > distance) continue;
                 hits.Add(new RaycastHit { point = origin + d * enter, distance = enter, collider = c });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
