@@ -8,7 +8,6 @@ namespace Host {
         static partial void BuildMainScene() {
             // Singletons, before LSApplication wakes and starts.
             new GameObject("BackendDispatcher", typeof(BackendDispatcher));
-            new GameObject("LSAnalytics", typeof(LSAnalytics));
             new GameObject("ChHighscores", typeof(ChHighscores));
             Factory();
             // A choice: the EZ GUI camera's half height, in the units the panels are laid out in.
@@ -17,6 +16,8 @@ namespace Host {
             music.screams = new AudioClip[0];
             new GameObject("TutorialGameRules", typeof(TutorialGameRules));
             new GameObject("LSApplication", typeof(LSApplication));
+            // After LSApplication has set the backend client's URL: it sends the last run's events as it wakes.
+            new GameObject("LSAnalytics", typeof(LSAnalytics));
 
             MasterPanelManager panels = new GameObject("MasterPanelManager").AddComponent<MasterPanelManager>();
             panels.uiCamera = new GameObject("UICamera").AddComponent<Camera>();

@@ -149,6 +149,7 @@ namespace Tests {
             bool crashed;
             Assert.Equal(launch, new AyCrashDetector("next", out crashed).GetLastCrashInstance());
             Assert.True(crashed);
+            Request.urlPrefix = ""; // as a new process starts
             Online("1.0.0", () => {
                 Program.Start(0); // the next launch sends the crash report
                 Assert.True(World.RunUntil(() => BackendServer.Events.Any(e => (string)e["action"] == "APP_ERROR"), 300));
