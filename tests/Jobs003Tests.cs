@@ -104,6 +104,11 @@ namespace Tests {
             Assert.Equal(Panel.BUY_POWERUPS, Shown());
             Assert.Equal(4, ((ChallengeGameMode)AySingleton<GameMode>.instance).progression.CurrentLevelNumber());
             Assert.False(Application.quitRequested);
+            // The level selection shows the best score of the level won.
+            int best = AySingleton<ChHighscores>.instance.GetHighscoreForLevel(2);
+            StartApp();
+            ChooseMode("ChallengeButton");
+            Assert.Contains("ArenaSelection/Level3/Label: icy beach\nbest " + best + "\n", Commands.Screen());
         }
 
         [Fact]
