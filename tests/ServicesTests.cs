@@ -149,6 +149,16 @@ namespace Tests {
             bool crashed;
             Assert.Equal(launch, new AyCrashDetector("next", out crashed).GetLastCrashInstance());
             Assert.True(crashed);
+            // An exception a tapped button throws is reported alike: the left button, tapped each frame
+            // from when the game shows, throws until the player's bike (bike 0, owned from the start) is there.
+            File.Delete(AyIO.FullPath("purchases.dat"));
+            Program.Start(0);
+            foreach (string button in new[] { "MainMenu/PlayButton", "GameSelection/QuickPlayButton", "BikeSelection/BikeButton0" }) {
+                Commands.Frames(3);
+                Assert.True(Commands.Tap("[Panel] " + button));
+            }
+            Assert.True(World.RunUntil(() => { Commands.Tap("[Panel] GameHUD/Controls/LeftButton"); return Application.quitRequested; }, 60, false));
+            Assert.Contains("NullReferenceException", Queued());
             Online("1.0.0", () => {
                 Program.Start(0); // the next launch sends the crash report
                 Assert.True(World.RunUntil(() => BackendServer.Events.Any(e => (string)e["action"] == "APP_ERROR"), 300));

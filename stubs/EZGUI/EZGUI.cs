@@ -19,8 +19,10 @@ public class AutoSpriteControlBase : MonoBehaviour {
     public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
     public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
 
-    /// <summary>Host-facing: the control is tapped.</summary>
-    public void Tap() {
+    /// <summary>Host-facing: the control is tapped; its delegates run as the engine runs a script's message.</summary>
+    public void Tap() { Engine.Call(this, "Tapped", null); }
+
+    void Tapped() {
         POINTER_INFO ptr = new POINTER_INFO();
         ptr.evt = POINTER_INFO.INPUT_EVENT.TAP;
         if (inputDelegate != null) inputDelegate(ref ptr);
