@@ -25,7 +25,10 @@ namespace Host {
         public void Run(TextReader input) {
             string line;
             while (!Application.quitRequested && (line = input.ReadLine()) != null) {
-                if (!Execute(line)) break;
+                try { if (!Execute(line)) break; }
+                catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException || e is IndexOutOfRangeException) {
+                    output.WriteLine("cannot read the argument: " + line.Trim());
+                }
             }
         }
 
