@@ -9,6 +9,7 @@
 //   touch X Y PHASE      one touch in the next frame (PHASE: Began, Moved, Stationary, Ended)
 //   tap PATH             tap the EZ GUI button or radio button at that object path ("a/b/c")
 //   screen               print what the GUI drew last frame and the texts shown in active objects
+//                        not scaled to zero
 //   wait TEXT            run frames (about one a millisecond, so a peer process keeps pace) until the
 //                        screen shows TEXT; after 10000 frames it says so and the run ends
 //   load N               load scene N
@@ -85,7 +86,7 @@ namespace Host {
             return Screen().Contains(text);
         }
 
-        /// <summary>Taps the EZ GUI control at the path when it and its parents are active.</summary>
+        /// <summary>Taps the EZ GUI control at the path when it and its parents are active and not scaled to zero.</summary>
         public static bool Tap(string path) {
             GameObject go = GameObject.Find(path);
             AutoSpriteControlBase control = go == null ? null : go.GetComponent<AutoSpriteControlBase>();
@@ -95,11 +96,11 @@ namespace Host {
         }
 
         static bool Shown(Transform t) {
-            for (; t != null; t = t.parent) if (!t.gameObject.active) return false;
+            for (; t != null; t = t.parent) if (!t.gameObject.active || t.localScale == Vector3.zero) return false;
             return true;
         }
 
-        /// <summary>The GUI drawn last frame, then the SpriteTexts of objects shown with all their parents.</summary>
+        /// <summary>The GUI drawn last frame, then the SpriteTexts of objects shown (active, not scaled to zero) with all their parents.</summary>
         public static string Screen() {
             StringWriter s = new StringWriter();
             foreach (GUI.Drawn d in GUI.LastFrame) {
