@@ -102,6 +102,7 @@ namespace Tests {
             Assert.Equal(Constants.OnlineMenu, Application.loadedLevel);
             Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
             Assert.True(client.WaitForExit(20000));
+            client.WaitForExit(); // and its output is read to the end
             // Back in the online menu, the client can host a game of its own.
             Assert.Contains("Server closed connection", Output(0));
             Assert.Contains("Server up", Output(0));
