@@ -178,6 +178,9 @@ namespace Tests {
             Assert.Equal(PowerupType.Ghost, human.powerups.holdingPowerups[0].ptype);
             Assert.True(human.powerups.IsGhosted());
             Assert.True(Game002.Until(() => !human.powerups.IsGhosted(), 200));
+            // Its static over, the bike's body shows again.
+            Renderer body = human.transform.Find("Light_Wheel_Main_Body_GEO").renderer;
+            Assert.True(Game002.Until(() => !body.GetComponent<StaticAnimator>().playing, 5) && body.enabled);
             // The fire button uses the first one held again.
             Game002.Press("P1Fire");
             Assert.Null(human.powerups.holdingPowerups[0]);

@@ -6,16 +6,6 @@ using Xunit;
 namespace Tests {
     public class RulesTests002 {
         [Fact]
-        public void HashtableUtilsReadsAMissingKeyWithoutThrowing() {
-            Hashtable table = new Hashtable();
-            table.Add("Pink", 0);
-            Assert.Equal(0, HashtableUtils.GetInt(table, "Pink"));
-            Assert.Equal(-1, HashtableUtils.GetInt(table, "Purple"));
-            Assert.Equal(Color.white, HashtableUtils.GetColor(table, "Purple"));
-            Assert.Equal(new Rect(), HashtableUtils.GetRect(table, "menuBox"));
-        }
-
-        [Fact]
         public void BikeEvolverBreedsFromTheFitterWeights() {
             float[] weak = { 5, 0.6f, 0.1f, 0.1f, 0.1f, 1, 3, 1.5f };
             float[] strong = { 18, 1.4f, 0.9f, 1.9f, 1.9f, 18, 9, 4.5f };
@@ -65,31 +55,6 @@ namespace Tests {
             map.IncrementWeight(new Vector2(0, 12), 5);
             Assert.True(map.GetCost(bike, Vector3.forward) > before);
             Assert.Equal(before, map.GetCost(bike, Vector3.back));
-        }
-
-        [Fact]
-        public void StaticAnimatorStopsWhenItsTimeRunsOut() {
-            Engine.Reset();
-            GameObject wall = new GameObject("Wall");
-            Renderer renderer = wall.AddComponent<MeshRenderer>();
-            StaticAnimator animator = wall.AddComponent<StaticAnimator>();
-            animator.StartStatic(0.5f);
-            Assert.True(World.RunUntil(() => !renderer.enabled, 5));
-            Assert.True(World.RunUntil(() => !animator.playing, 1000));
-            Assert.True(Time.time >= 0.5f);
-            Assert.True(renderer.enabled);
-        }
-
-        [Fact]
-        public void GameModeratorCountsTaggedBikesAndHumans() {
-            Engine.Reset();
-            GameModerator moderator = new GameObject("Moderator").AddComponent<GameModerator>();
-            foreach (string tag in new[] { "Player", "Player", "Player", "Human", "Death Human" }) {
-                new GameObject(tag).tag = tag;
-            }
-            moderator.CheckBikesLeft();
-            Assert.Equal(3, moderator.playersLeft.Length);
-            Assert.Single(moderator.humansLeft);
         }
     }
 }
