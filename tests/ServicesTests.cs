@@ -184,7 +184,7 @@ namespace Tests {
             board.AddScore("bob", 50f);
             TelvetroHighscores survival = TelvetroHighscores.GetInstance();
             survival.AddScore("cy", 40f);
-            PlayerPrefs.Reload();
+            Program.Start(0);
             Assert.Equal(new[] { "bob", "cy", "ann" }, board.PrintScores().Select(s => s.playerName));
             Assert.Equal(new[] { "1bob", "2cy", "3ann" }, survival.OrganizeScores(40f).Select(s => s.playerName));
 

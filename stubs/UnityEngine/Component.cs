@@ -60,13 +60,12 @@ namespace UnityEngine {
     public sealed class Coroutine : YieldInstruction {
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly MonoBehaviour owner;
-        internal readonly string methodName;
         internal object waitingOn;
         internal float resumeAt;
         internal bool done;
         int advancedFrame = -1;
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
-            this.owner = owner; this.methodName = methodName; stack.Push(routine);
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
+            this.owner = owner; stack.Push(routine);
         }
 
         internal bool Ready() {
@@ -102,37 +101,25 @@ namespace UnityEngine {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Engine.Invocation> invocations = new List<Engine.Invocation>();
         internal bool started;
-        public bool useGUILayout = true;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine, null); }
-        Coroutine StartCoroutine(IEnumerator routine, string methodName) {
-            Coroutine co = new Coroutine(this, routine, methodName);
+        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
+        public Coroutine StartCoroutine(IEnumerator routine) {
+            Coroutine co = new Coroutine(this, routine);
             co.Advance();
             if (!co.done) coroutines.Add(co);
             return co;
         }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value) {
-            IEnumerator routine = (IEnumerator)Engine.Invoke(this, methodName, value);
-            return StartCoroutine(routine, methodName);
-        }
-        public void StopCoroutine(string methodName) {
-            foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true;
-            coroutines.RemoveAll(c => c.done);
+            return StartCoroutine((IEnumerator)Engine.Invoke(this, methodName, value));
         }
         public void StopAllCoroutines() {
             foreach (Coroutine c in coroutines) c.done = true;
             coroutines.Clear();
         }
 
-        public void Invoke(string methodName, float time) { invocations.Add(new Engine.Invocation(methodName, Time.time + time, -1)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) {
-            invocations.Add(new Engine.Invocation(methodName, Time.time + time, repeatRate));
-        }
-        public void CancelInvoke() { invocations.Clear(); }
+        public void Invoke(string methodName, float time) { invocations.Add(new Engine.Invocation(methodName, Time.time + time)); }
         public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invocations.Exists(i => i.method == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -21,8 +21,8 @@ namespace UnityEngine {
         public static Action NetworkStep;
 
         internal sealed class Invocation {
-            internal readonly string method; internal float at; internal readonly float repeat;
-            internal Invocation(string method, float at, float repeat) { this.method = method; this.at = at; this.repeat = repeat; }
+            internal readonly string method; internal readonly float at;
+            internal Invocation(string method, float at) { this.method = method; this.at = at; }
         }
 
         public static IEnumerable<GameObject> SceneObjects() { return scene.Where(g => !g.destroyed).ToArray(); }
@@ -165,7 +165,7 @@ namespace UnityEngine {
                     b.coroutines.RemoveAll(co => co.done);
                     foreach (Invocation inv in b.invocations.ToArray()) {
                         if (Time.time < inv.at || !b.enabled) continue;
-                        if (inv.repeat >= 0) inv.at += Mathf.Max(inv.repeat, 1e-4f); else b.invocations.Remove(inv);
+                        b.invocations.Remove(inv);
                         Call(b, inv.method, null);
                     }
                 }

@@ -34,7 +34,6 @@ namespace UnityEngine {
         public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
     }
 
     /// <summary>Seedable pseudo-random numbers (Unity's Random).</summary>
@@ -46,8 +45,5 @@ namespace UnityEngine {
         public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
         /// <summary>Integer range: max exclusive, as in Unity.</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static Vector2 insideUnitCircle {
-            get { float a = Range(0f, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); }
-        }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine {
 
         public static void Destroy(Object o) { Destroy(o, 0f); }
         public static void Destroy(Object o, float t) { if (!IsNull(o)) Engine.ScheduleDestroy(o, t); }
-        public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
         public static void DontDestroyOnLoad(Object o) {
             GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;

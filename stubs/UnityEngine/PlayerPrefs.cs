@@ -27,8 +27,6 @@ namespace UnityEngine {
         }
 
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data)); }
-        /// <summary>Forgets what is in memory, so the next read comes from the file.</summary>
-        public static void Reload() { store = null; }
 
         public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
         public static void DeleteKey(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); Save(); }
