@@ -30,13 +30,10 @@ namespace UnityEngine {
 
     public static partial class Application {
         static string dataPath;
-        /// <summary>The folder the host is given (--data, or the GAME_DATA setting); default under the temp dir.</summary>
+        /// <summary>The folder the host is given (--data); default under the temp dir.</summary>
         public static string persistentDataPath {
             get {
-                if (dataPath == null) {
-                    dataPath = Environment.GetEnvironmentVariable("GAME_DATA");
-                    if (string.IsNullOrEmpty(dataPath)) dataPath = Path.Combine(Path.GetTempPath(), "lightcycle-data");
-                }
+                if (dataPath == null) dataPath = Path.Combine(Path.GetTempPath(), "lightcycle-data");
                 Directory.CreateDirectory(dataPath);
                 return dataPath;
             }
