@@ -8,7 +8,6 @@ using Panel = MasterPanelManager.Panel;
 
 namespace Tests {
     public class Rules003Tests {
-        /// <summary>The singletons the progressions read, and a moderator whose round took the given time.</summary>
         /// <summary>A fresh world with the main scene's singletons that the progressions read.</summary>
         internal static void Singletons(float timeOfMatch) {
             Engine.Reset();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One row of the online lobby's player list: the row's object and its script.
+/// One row of the online lobby's player list: its script.
 /// </summary>
 public class ListItem
 {

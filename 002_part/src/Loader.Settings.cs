@@ -66,9 +66,7 @@ public partial class Loader
     }
 
     /// <summary>
-    /// Adds the control of player controlNumber (1 or 2; any other number adds nothing), as the 002
-    /// online game does: with touchControls it draws its on-screen buttons with the loader's
-    /// textures. twoPlayer marks it as one of two players.
+    /// Adds player 1's control (any other number adds nothing), as the 002 online game does.
     /// </summary>
     public virtual void AppendPlayerControl(GameObject bike, int controlNumber, bool touchControls, bool twoPlayer)
     {
@@ -82,17 +80,6 @@ public partial class Loader
             p1.jump_arrow = jump_arrow;
             p1.pause = pause;
             p1.powerup = powerup;
-        }
-        else if (controlNumber == 2)
-        {
-            P2Control p2 = bike.AddComponent(typeof(P2Control)) as P2Control;
-            p2.draw_iOS_controls = p2.use_guitextures = touchControls;
-            p2.two_player = twoPlayer;
-            p2.left_arrow = left_arrow;
-            p2.right_arrow = right_arrow;
-            p2.jump_arrow = jump_arrow;
-            p2.pause = pause;
-            p2.powerup = powerup;
         }
     }
 
