@@ -15,12 +15,12 @@ namespace Host {
             // The backend's current version: the app's own unless given.
             string backendVersion = (string)typeof(LSApplication).GetField("version", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             for (int i = 0; i < args.Length; i++) {
-                if (args[i] == "--scene" && i + 1 < args.Length) scene = int.Parse(args[++i]);
+                if (args[i] == "--scene" && i + 1 < args.Length && int.TryParse(args[i + 1], out scene)) i++;
                 else if (args[i] == "--data" && i + 1 < args.Length) Application.persistentDataPath = args[++i];
                 else if (args[i] == "--script" && i + 1 < args.Length) script = args[++i];
                 else if (args[i] == "--offline") offline = true;
                 else if (args[i] == "--backend-version" && i + 1 < args.Length) backendVersion = args[++i];
-                else if (args[i] == "--port" && i + 1 < args.Length) OnlineHelper.listenPort = int.Parse(args[++i]);
+                else if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out OnlineHelper.listenPort)) i++;
                 else { Console.Error.WriteLine("usage: Host [--scene N] [--data DIR] [--script FILE] [--offline] [--backend-version V] [--port N]"); return 2; }
             }
             Environment.SetEnvironmentVariable("GAME_BACKEND", offline ? null : BackendServer.Start(backendVersion));
