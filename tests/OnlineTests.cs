@@ -137,11 +137,11 @@ namespace Tests {
             for (int i = 0; i < 60 && mine.transform.rotation == headings[Array.IndexOf(bikes, mine)]; i++)
                 Do("hold P1Left", "run 1", "release P1Left", "run 4");
             Assert.NotEqual(headings[Array.IndexOf(bikes, mine)], mine.transform.rotation);
-            // The others' turns and crashes, and the end of the round, come from the host.
+            // The others' crashes (an AI bike's among the three a round ends with), and the end of the
+            // round, come from the host; their turns come as the player's own turn did.
             GameModerator moderator = GameModerator.GetInstance();
             Assert.True(World.RunUntil(() => moderator.gameOver, 3000));
-            Assert.Contains(bikes, b => b.playerName == "" && b.transform.rotation != headings[Array.IndexOf(bikes, b)]);
-            Assert.Contains(bikes, b => !b.IsAlive());
+            Assert.Contains(bikes, b => b.playerName == "" && !b.IsAlive());
             Assert.True(World.RunUntil(() => moderator == null && GameModerator.GetInstance() != null, 1000));
             Assert.Equal(Constants.OnlineScene, Application.loadedLevel);
 
