@@ -166,8 +166,10 @@ namespace Host {
                 Prefabs.Look(effect);
                 effect.AddComponent<AyFollower>();
                 // The fire ring burns the bikes that ride into it, but its owner's (on the owner's layer).
-                if (i == (int)PowerupType.NumOf) effect.AddComponent<BoxCollider>().isTrigger = true;
-                if (i == (int)PowerupType.NumOf) effect.transform.localScale = new Vector3(8, 2, 8);
+                if (i == (int)PowerupType.NumOf) {
+                    effect.AddComponent<BoxCollider>().isTrigger = true;
+                    effect.transform.localScale = new Vector3(8, 2, 8);
+                }
                 factory.powerupEffects[i] = Engine.MakePrefab(effect);
             }
             GameObject missile = Prefabs.Block("Missile", null, Vector3.zero, new Vector3(0.5f, 0.5f, 1), "Untagged", 0, true, true);
