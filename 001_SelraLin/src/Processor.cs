@@ -32,11 +32,13 @@ namespace SelraLin {
         private static string currentAction = "";
         public static bool showResponse = false;
 
+        private sealed class ProcessorBehaviour : MonoBehaviour {}
+
         private Processor() {
             //This lets us use coroutines and other unity things
             if (mb == null) {
                 GameObject go = new GameObject("[processor]");
-                mb = go.AddComponent<MonoBehaviour>();
+                mb = go.AddComponent<ProcessorBehaviour>();
                 GameObject.DontDestroyOnLoad(go);
             }
             requestQueue = new Queue<Request>();

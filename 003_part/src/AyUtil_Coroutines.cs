@@ -4,6 +4,8 @@ using UnityEngine;
 
 public static partial class AyUtil
 {
+	private class DummyBehaviour : MonoBehaviour {}
+
 	private static MonoBehaviour _dummyBehaviour = null;
 
 	public static MonoBehaviour dummyBehaviour
@@ -13,7 +15,7 @@ public static partial class AyUtil
 			if (_dummyBehaviour == null)
 			{
 				GameObject go = new GameObject("AyUtil.DummyBehaviour");
-				_dummyBehaviour = go.AddComponent<MonoBehaviour>();
+				_dummyBehaviour = go.AddComponent<DummyBehaviour>();
 				GameObject.DontDestroyOnLoad(go);
 			}
 			return _dummyBehaviour;

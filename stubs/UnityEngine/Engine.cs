@@ -238,12 +238,13 @@ namespace UnityEngine {
         }
 
         /// <summary>A fresh start for the host or a test: destroys every object, those kept on load too,
-        /// but the bare coroutine runners (a plain MonoBehaviour) that static fields of the code hold.</summary>
+        /// but the bare coroutine runners (an empty MonoBehaviour) that static fields of the code hold.</summary>
         public static void Reset() {
             // As at a program's start, no log callback is registered (nor told of the teardown).
             Application.RegisterLogCallback(null);
             foreach (GameObject go in scene.ToArray()) {
-                bool bare = go.components.TrueForAll(c => c is Transform || c.GetType() == typeof(MonoBehaviour));
+                bool bare = go.components.TrueForAll(c => c is Transform || (c.GetType().BaseType == typeof(MonoBehaviour)
+                    && c.GetType().GetMembers(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length == 1));
                 if (go.transform.parent == null && !(bare && go.keepOnLoad)) DestroyNow(go);
             }
             destroyQueue.Clear();

@@ -36,6 +36,8 @@ namespace UnityEngine {
         public bool CompareTag(string t) { return tag == t; }
 
         public Component AddComponent(Type type) {
+            // As in the engine, the bare MonoBehaviour is refused: an error is logged and nothing added.
+            if (type == typeof(MonoBehaviour)) { Debug.LogError("AddComponent asking for invalid type"); return null; }
             Component c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             components.Add(c);
