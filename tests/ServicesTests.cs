@@ -38,6 +38,8 @@ namespace Tests {
 
             string current = Host();
             Assert.Contains("Version number verified", current);
+            Assert.StartsWith("https://", Request.urlPrefix);
+            Assert.StartsWith("https://", new CheckVersionNumber("1", null).url);
             Assert.DoesNotContain("newer version", current);
 
             AyLog.isDebugMode = true;

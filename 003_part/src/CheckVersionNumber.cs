@@ -7,7 +7,7 @@ public class CheckVersionNumber : Command
 	string version;
 
 	public CheckVersionNumber(string versionString, System.Action<string> oldVersionCallback)
-		: base("http://prod.backend.example/lightspeeder.php")
+		: base("https://prod.backend.example/lightspeeder.php")
 	{
 		this.errorCallback = oldVersionCallback;
 		this.version = versionString;

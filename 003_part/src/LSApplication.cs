@@ -361,7 +361,7 @@ public class LSApplication : AySingleton<LSApplication>
 
 		JSONClient.signedRequest = BelvaviaUtil.GenerateSignedRequest(gui, "{}", "lightspeeder", "SIGNING_SECRET_PLACEHOLDER");
 
-		Request.urlPrefix = "http://lightspeeder.backend.example/lightspeeder";
+		Request.urlPrefix = "https://lightspeeder.backend.example/lightspeeder";
 
 		return gui;
 	}
