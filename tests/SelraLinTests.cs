@@ -29,6 +29,8 @@ namespace Tests {
             JSObject arr = JSObject.FromJSON("[{\"k\":1}]");
             Assert.True(arr.isArrayList);
             Assert.Equal("[{\"k\":1}]", arr.ToJSON());
+            string mixed = "[3,\"x\",{\"k\":1},[2],null,true,6,7,8,9,10,11]";
+            Assert.Equal(mixed, JSObject.FromJSON(mixed).ToJSON()); // in order, plain values kept
             Assert.Null(JSObject.FromJSON("not json").data);
         }
 

@@ -63,7 +63,7 @@ namespace SelraLin {
                         for (int i = 0; i < x.Count; i++) {
                             JSObject tmp = new JSObject();
                             //check if it is another hashtable. If it is, wrap it
-                            if (x[i].GetType() == typeof(Hashtable)) {
+                            if (x[i] is Hashtable) {
                                 tmp.data=x[i] as Hashtable;
                                 final.Add(tmp);
                             } else {
@@ -141,7 +141,7 @@ namespace SelraLin {
             if (o is System.Collections.ArrayList) {
                 j = ArrayListToJSObject((System.Collections.ArrayList) o);
             } else {
-                j.data =(Hashtable)o;
+                j.data = o as Hashtable;
             }
 
             //null check
@@ -159,10 +159,10 @@ namespace SelraLin {
                 //MiniJSON serializes ArrayList differently than Hashtable because
                 //it can't tell it as an arraylist.
                 StringBuilder builtString = new StringBuilder();
-                // Hashtable key order is not guaranteed, so the order of array elements may differ
-                // from the source.
-                foreach (string key in data.Keys) {
-                    //some arraylists are formed like "1" : {stuff}, "2": {stuff2}
+                // The elements are written in index order, plain values as they are.
+                for (int i = 0; i < data.Count; i++) {
+                    string key = i.ToString();
+                    //some arraylists are formed like "0" : {stuff}, "1": {stuff2}
                     //we want to convert that into [{stuff}. {stuff2}]
                     JSObject temp = new JSObject();
                     if (data[key] is ArrayList) {
@@ -170,7 +170,7 @@ namespace SelraLin {
                     } else {
                         temp.data = data[key] as Hashtable;
                     }
-                    builtString.Append(temp.ToJSON());
+                    builtString.Append(temp.data != null ? temp.ToJSON() : MiniJSON.jsonEncode(data[key]));
                     builtString.Append(',');
                 }
                 if (builtString.Length > 0) {
