@@ -60,6 +60,9 @@ namespace Tests {
             Assert.Equal(4, DataStorage.db["currencies"]["Level"].Get<int>("balance"));
             Assert.Equal(7, DataStorage.db["timestamps"].Get<int>("user_game_world"));
             Assert.True(World.RunUntil(() => File.Exists(path) && File.ReadAllText(path).Contains("game_world_shop"), 500));
+            for (int i = 0; i <= 300; i++) // replies parsed while earlier saves are still writing
+                DataStorage.parseData(JSObject.FromJSON("{\"timestamps\":{\"user\":" + i + "},\"user\":{\"n\":" + i + "}}"));
+            Assert.True(World.RunUntil(() => File.ReadAllText(path).Contains("\"n\":300"), 500));
             DataStorage.db = null;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 
@@ -27,16 +28,23 @@ namespace SelraLin {
 
         private static Dictionary<string, int> _assetSize;
 
+        private static string pendingSave = null;
+
         /// <summary>
-        /// Saving runs on a thread-pool thread, so the store may still be changing while it is
-        /// being serialized.
+        /// The store is serialized on the caller's thread; writing runs on a thread-pool thread, one
+        /// save at a time, and writes the latest copy.
         /// </summary>
         public static void SaveDB() {
+            pendingSave = db.ToJSON();
             ThreadPool.QueueUserWorkItem(new WaitCallback(SaveDBAsync));
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private static void SaveDBAsync(object state) {
-            string tmp = db.ToJSON();
+            string tmp = Interlocked.Exchange(ref pendingSave, null);
+            if (tmp == null) {
+                return;
+            }
             StreamWriter writer = null;
 
             writer = File.CreateText(fileName);
