@@ -117,6 +117,7 @@ namespace Tests {
                 JSONClient.SendRequest(slow, (t, o) => called = true);
                 World.RunUntil(() => log.ToString().Contains("Timeout! 1"));
                 Console.SetOut(console);
+                Assert.Empty(silent.Paths); // the slow answer is not waited for
                 Assert.True(log.ToString().Contains("Connection Timeout! 2"), log.ToString());
                 Assert.Contains("Connection Timeout! 1", log.ToString());
             }

@@ -90,10 +90,13 @@ namespace SelraLin {
                     duration += Time.deltaTime;
                     yield return null;
                 }
-                // Wait for the request to complete.
-                yield return www;
+                // Wait for the request to complete, unless it timed out.
+                if (duration < req.requestTimeout) {
+                    yield return www;
+                }
 
                 handleResult(ref www, req);
+                www.Dispose();
             }
         }
 
