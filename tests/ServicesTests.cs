@@ -199,6 +199,11 @@ namespace Tests {
             survival.SurvivalGameOverScore();
             Assert.Equal(300, survival.GetLevelHighScore(1));
             Assert.Equal(700, survival.GetLevelHighScore(2));
+            // The best stays: a lower score, or a score sent before this session has read the best.
+            survival.SubmitSurvivalScore(900, 3);
+            survival.SubmitSurvivalScore(400, 3);
+            new TelvetroHighscores().SubmitSurvivalScore(500, 4);
+            Assert.Equal(900, survival.GetCurrentScore());
         }
     }
 }

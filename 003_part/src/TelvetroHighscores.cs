@@ -34,9 +34,7 @@ public class TelvetroHighscores
 	
 		public void SubmitNewScore( int newScore )
 		{
-				// currentHighscore starts at zero and is reloaded only by GetCurrentScore, so
-				// until that is called, any positive score counts as a new best.
-				if( newScore > currentHighscore )
+				if( newScore > GetCurrentScore() )
 				{
 						currentHighscore = newScore;
 						PlayerPrefs.SetInt( telvetroHighscoreKey, newScore );
@@ -47,7 +45,7 @@ public class TelvetroHighscores
 		{
 				string levelIndexName = levelIndex + "LevelScore";
 				// The first score for a level is written as-is, which means the comparison below
-				// always falls to the else branch on that first call.
+				// fails on that first call.
 				if( !PlayerPrefs.HasKey( levelIndexName ) )
 				{
 						PlayerPrefs.SetInt( levelIndexName, survivalScore );
@@ -58,10 +56,7 @@ public class TelvetroHighscores
 						SurvivalLevelScore = survivalScore;
 						PlayerPrefs.SetInt( levelIndexName, survivalScore );
 				}
-				else
-				{
-						PlayerPrefs.SetInt( telvetroHighscoreKey, survivalScore );
-				}
+				SubmitNewScore( survivalScore );
 		}
 	
 		public void SurvivalGameOverScore()
