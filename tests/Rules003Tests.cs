@@ -20,6 +20,7 @@ namespace Tests {
         [Fact]
         public void ChallengeRoundsSpendLivesAndAWonLevelUnlocksTheNextAndABonusRound() {
             Singletons(12);
+            AySingleton<LSAnalytics>.instance.ExtraLifePurchased(); // counted with no level begun
             PlayerPrefs.DeleteKey("ChallengeLastUnlockedLevel");
             ChallengeLevelProgression challenge = new ChallengeLevelProgression();
             Assert.Equal(1, challenge.GetLastUnlockedArenaIndex());

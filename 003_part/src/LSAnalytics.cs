@@ -131,7 +131,7 @@ public class LSAnalytics : AySingleton<LSAnalytics>, LSApplication.PanelObserver
 			++curLevel.extraLivesUsed;
 		}
 
-		ItemPurchase(Action.GAME_PURCHASE, "one_more_try", curLevel.extraLivesUsed.ToString());
+		ItemPurchase(Action.GAME_PURCHASE, "one_more_try", curLevel != null ? curLevel.extraLivesUsed.ToString() : "0");
 	}
 
 	public void LevelFinished(GameResult result)
