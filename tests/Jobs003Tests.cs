@@ -103,6 +103,10 @@ namespace Tests {
             TapResult(Result.GAME_OVER, "RightButton");
             Assert.Equal(Panel.BUY_POWERUPS, Shown());
             Assert.Equal(4, ((ChallengeGameMode)AySingleton<GameMode>.instance).progression.CurrentLevelNumber());
+            Input.SetKey(KeyCode.Escape, true); // back goes to the main menu
+            Commands.Frames(1);
+            Input.SetKey(KeyCode.Escape, false);
+            Assert.Equal(Panel.MAIN_MENU, Shown());
             Assert.False(Application.quitRequested);
             // The level selection shows the best score of the level won.
             int best = AySingleton<ChHighscores>.instance.GetHighscoreForLevel(2);

@@ -140,7 +140,7 @@ public class LSApplication : AySingleton<LSApplication>
 
     public void RestartSceneAtPowerups()
     {
-        while (panelStack.Count > 0)
+        while (panelStack.Count > 1)
         {
             panelStack.Pop();
         }
