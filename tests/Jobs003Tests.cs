@@ -311,6 +311,10 @@ namespace Tests {
             // Too few bits: the bits store is offered instead.
             Tap("[Panel] BikeSelection/BikeButton2");
             Assert.Contains("not have enough bits", Commands.Screen());
+            // Shown again while it shrinks, the popup grows back to full size.
+            Tap("[Panel] BikeSelection/Popup/CancelButton", 1);
+            Tap("[Panel] BikeSelection/BikeButton2", 30);
+            Assert.Equal(Vector3.one, GameObject.Find("[Panel] BikeSelection/Popup").transform.localScale);
             Tap("[Panel] BikeSelection/Popup/OkButton");
             Assert.Equal(Panel.PURCHASE_BITS, Shown());
             Assert.Equal(cost - 1, App.purchases.bits.val);

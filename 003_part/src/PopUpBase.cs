@@ -20,15 +20,18 @@ public abstract class PopUpBase: MonoBehaviour
 	#region Methods
 
 	/// <summary>
-	/// A new show does not stop a running hide coroutine; both scale the same transform at once.
+	/// A new show stops a running hide, and a hide a running show: one coroutine scales at a time.
 	/// </summary>
 	protected void BaseShow()
 	{
+		StopAllCoroutines();
+		attemptingPopDown = false;
 		StartCoroutine(PopUpAnimation());
 	}
 
 	protected void BaseHide()
 	{
+		StopAllCoroutines();
 		StartCoroutine(PopDownAnimation());
 	}
 	#endregion
