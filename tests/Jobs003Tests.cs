@@ -322,10 +322,12 @@ namespace Tests {
             Commands.Frames(1);
 
             App.purchases.bits.val = cost + 100;
+            ((BikeSelectionPhase)Object.FindObjectOfType(typeof(BikeSelectionPhase))).buyBitsButtons[3] = null; // a bike sold without a button
             Tap("[Panel] BikeSelection/BikeButton2");
             Tap("[Panel] BikeSelection/Popup/OkButton");
             Assert.True(App.purchases.IsBikePurchased(2));
             Assert.Equal(100, App.purchases.bits.val);
+            Assert.False(Application.quitRequested);
             Tap("[Panel] BikeSelection/BackButton");
             Tap("[Panel] GameSelection/BackButton");
             Assert.Contains("[Panel] MainMenu/BitsCount: 100", Commands.Screen());

@@ -211,7 +211,8 @@ public class BikeSelectionPhase : MonoBehaviour
 		// Starts at 1, so bike 0 never gets its buy button hidden or its price text set.
 		for(int i = 1; i<4; i++)
 		{
-			if(p.IsBikePurchased(i) && buyBitsButtons[i] != null)
+			if(buyBitsButtons[i] == null) continue;
+			if(p.IsBikePurchased(i))
 			{
 				foreach (Transform child in buyBitsButtons[i].transform) 
 				{
