@@ -54,9 +54,9 @@ public class LSScrollMenu : MonoBehaviour
 	/// </summary>
 	public void Initialize()
 	{
-		// This is the last index at which the page is still full; it is zero or below when all
+		// This is the last index at which the page is still full; it is zero when all
 		// items fit.
-		maxIndex = numOfItems - numOfItemsOnScreen;
+		maxIndex = Mathf.Max(0, numOfItems - numOfItemsOnScreen);
 		
 		leftRenderer = leftButton.renderer;
 		rightRenderer = rightButton.renderer;
