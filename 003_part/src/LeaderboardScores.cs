@@ -95,10 +95,11 @@ public class LeaderboardScores {
 			{
 				int startIdx = Mathf.Max(0 , (i - 2));
 				int endIdx = Mathf.Min( (i + 2), idx.Count - 1);
-				int orgIdx = 0;
+				int orgIdx = organizeHighScores.Count;
 
 				for (int j = startIdx; j <= endIdx; j++)
 				{
+					if (organizeHighScores.Contains(idx[j])) continue;
 					organizeHighScores.Add(idx[j]);
 					organizeHighScores[orgIdx].playerName = ((j + 1) + organizeHighScores[orgIdx].playerName);
 					

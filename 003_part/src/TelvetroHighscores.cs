@@ -184,9 +184,10 @@ public class TelvetroHighscores
 								// a 10-entry list yields indexes 0 through 2.
 								int tempRank = Mathf.Max( 0, i - 2 );
 								int tempRankMax = Mathf.Min( i + 2, plusList.Count - 1 );
-								int tempIndex = 0;
+								int tempIndex = tempPlusList.Count;
 								for( int j = tempRank; j <= tempRankMax; j++ )
 								{
+										if( tempPlusList.Contains( plusList[ j ] ) ) continue;
 										tempPlusList.Add( plusList[ j ] );
 										// This prefixes each name with its one-based rank. The
 										// entries are shared with the list returned by
