@@ -103,6 +103,10 @@ namespace Tests {
             TapResult(Result.GAME_OVER, "RightButton");
             Assert.Equal(Panel.BUY_POWERUPS, Shown());
             Assert.Equal(4, ((ChallengeGameMode)AySingleton<GameMode>.instance).progression.CurrentLevelNumber());
+            Input.SetKey(KeyCode.Escape, true); // back goes to the main menu
+            Commands.Frames(1);
+            Input.SetKey(KeyCode.Escape, false);
+            Assert.Equal(Panel.MAIN_MENU, Shown());
             Assert.False(Application.quitRequested);
             // The level selection shows the best score of the level won.
             int best = AySingleton<ChHighscores>.instance.GetHighscoreForLevel(2);
@@ -307,6 +311,10 @@ namespace Tests {
             // Too few bits: the bits store is offered instead.
             Tap("[Panel] BikeSelection/BikeButton2");
             Assert.Contains("not have enough bits", Commands.Screen());
+            // Shown again while it shrinks, the popup grows back to full size.
+            Tap("[Panel] BikeSelection/Popup/CancelButton", 1);
+            Tap("[Panel] BikeSelection/BikeButton2", 30);
+            Assert.Equal(Vector3.one, GameObject.Find("[Panel] BikeSelection/Popup").transform.localScale);
             Tap("[Panel] BikeSelection/Popup/OkButton");
             Assert.Equal(Panel.PURCHASE_BITS, Shown());
             Assert.Equal(cost - 1, App.purchases.bits.val);
@@ -314,10 +322,12 @@ namespace Tests {
             Commands.Frames(1);
 
             App.purchases.bits.val = cost + 100;
+            ((BikeSelectionPhase)Object.FindObjectOfType(typeof(BikeSelectionPhase))).buyBitsButtons[3] = null; // a bike sold without a button
             Tap("[Panel] BikeSelection/BikeButton2");
             Tap("[Panel] BikeSelection/Popup/OkButton");
             Assert.True(App.purchases.IsBikePurchased(2));
             Assert.Equal(100, App.purchases.bits.val);
+            Assert.False(Application.quitRequested);
             Tap("[Panel] BikeSelection/BackButton");
             Tap("[Panel] GameSelection/BackButton");
             Assert.Contains("[Panel] MainMenu/BitsCount: 100", Commands.Screen());
