@@ -174,6 +174,11 @@ namespace Tests {
             Assert.Equal("retry", Shows(Result.TUTORIAL_LOSE_SCREEN, "RightButton"));
             TapResult(Result.TUTORIAL_LOSE_SCREEN, "RightButton");
             Assert.True(World.RunUntil(() => Message() == "Turn right", 300));
+            // A loss just after a pickup, before the next step's message shows, is a loss as well.
+            foreach (string control in new[] { "RightButton", "LeftButton", "JumpButton" }) Tap("[Panel] GameHUD/Controls/" + control);
+            Assert.True(World.RunUntil(() => Moderator.firstPlayerInfo.bikeScript.powerups.HasPowerUpStored(), 600));
+            Assert.Equal(Result.TUTORIAL_LOSE_SCREEN, PlayRound(false));
+            Commands.Frames(90);
             Assert.False(Application.quitRequested);
         }
 

@@ -302,8 +302,8 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 					2.0f, 
 					delegate {
 						// Reads curStep when the delay ends, not now, so it shows whichever step
-						// is current at that point.
-						msgBox.Activate(curStep.tutorialText, false);
+						// is current at that point, if any.
+						if (curStep != null) msgBox.Activate(curStep.tutorialText, false);
 					}
 				);
 			} else msgBox.Activate(curStep.tutorialText, false);
