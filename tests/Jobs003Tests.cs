@@ -221,9 +221,19 @@ namespace Tests {
             Assert.Equal("Game Over", Shows(Result.ROUND_WIN_SCREEN, "TopGraphicButton"));
             TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());
-            // A new game starts from the menu.
-            ChooseMode("SurvivalButton");
+            // A new game starts from the menu; two wins of its last level win it, and keep its score.
+            PlayerPrefs.DeleteKey("8HighScores");
+            Tap("[Panel] MainMenu/PlayButton");
+            Tap("[Panel] GameSelection/SurvivalButton");
+            ((TelvetroGameMode)AySingleton<GameMode>.instance).progression.SetCurrentLevel(9);
+            Tap("[Panel] BikeSelection/BikeButton0", 40);
             Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Equal("Congratulations\nyou won", Shows(Result.ROUND_WIN_SCREEN, "TopGraphicButton"));
+            Assert.True(PlayerPrefs.GetInt("8HighScores") > 0);
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Panel.MAIN_MENU, Shown());
             Assert.False(Application.quitRequested);
         }
 

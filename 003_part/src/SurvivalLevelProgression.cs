@@ -57,7 +57,7 @@ public class SurvivalLevelProgression : LevelProgression {
 		// Score accumulates across the whole run and is submitted only when a level is won.
 		tournamentScore += roundScore.CalculateTotal();
 		
-		if (outcome == LevelProgression.Outcome.LEVEL_WON) {
+		if (outcome == LevelProgression.Outcome.LEVEL_WON || outcome == LevelProgression.Outcome.GAME_WON) {
 			TelvetroHighscores.GetInstance().SubmitSurvivalScore(tournamentScore, curLevelIndex);
 		}
 	}
@@ -148,12 +148,12 @@ public class SurvivalLevelProgression : LevelProgression {
 		panelManager = GameModerator.GetInstance().panelManager;
 		ChallengeWinScreen.HUDSettings roundSettings = new ChallengeWinScreen.HUDSettings();
 		
-		if (theOutcome == Outcome.GAME_LOST) {
+		if (theOutcome == Outcome.GAME_LOST || theOutcome == Outcome.GAME_WON) {
 			
 			GameObject roundWinPanel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
 			RoundScreen rw = roundWinPanel.GetComponent<RoundScreen>();
 			roundSettings.topGraphicButton.active = true;
-			roundSettings.topGraphicButton.message = "Game Over";
+			roundSettings.topGraphicButton.message = theOutcome == Outcome.GAME_WON ? "Congratulations\nyou won" : "Game Over";
 			roundSettings.middleButton.active = true;
 			roundSettings.middleButton.message = "Main Menu";
 			roundSettings.middleButton.callback = GotoMenu;
