@@ -58,6 +58,8 @@ namespace Tests {
             hud.playerLivesText = new GameObject("PlayerLives").AddComponent<SpriteText>();
             hud.enemyLivesText = new GameObject("EnemyLives").AddComponent<SpriteText>();
             SurvivalLevelProgression survival = new SurvivalLevelProgression();
+            RoundScore score = RoundScore.BuildScore(18.4f, 1.5f, true, 2);
+            survival.ProcessNewScore(Outcome.ROUND_WON, score, 0);
             bool[] won = { true, false, true, false, false };
             Outcome[] outcomes = new Outcome[won.Length];
             string[] lives = new string[won.Length];
@@ -70,6 +72,9 @@ namespace Tests {
             Assert.Equal(new[] { "2/1", "1/1", "1/0", "1/2", "0/2" }, lives);
             Assert.Equal(1, survival.CurrentLevelNumber());
             Assert.Equal(1, survival.CurrentRoundNumber());
+            // The next run's level score is its own.
+            survival.ProcessNewScore(Outcome.LEVEL_WON, score, 0);
+            Assert.Equal(score.CalculateTotal(), PlayerPrefs.GetInt("0LevelScore"));
         }
 
         [Fact]

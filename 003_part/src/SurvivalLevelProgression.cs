@@ -91,6 +91,8 @@ public class SurvivalLevelProgression : LevelProgression {
 			enemyLifes = 2;
 			playerLifes = 2;
 			numberOfWinsForLevel = 0;
+			tournamentScore = 0;
+			totalScoreTime = 0f;
 		}
 	}
 	
