@@ -110,9 +110,10 @@ namespace Tests {
             PowerupType[] held = slots.holdingPowerups.Select(p => p.ptype).ToArray();
             slots.acceptPowerUp(data[(int)PowerupType.Acceleration]);
             Assert.Equal(held, slots.holdingPowerups.Select(p => p.ptype));
-            // Using a slot empties it.
+            // Using a slot empties it, and the rest of the powerup still running goes back into it.
+            PowerupType running = slots.currentPowerup.ptype;
             slots.triggerPowerUp(2);
-            Assert.Null(slots.holdingPowerups[2]);
+            Assert.Equal(running, slots.holdingPowerups[2].ptype);
             Assert.Equal(held[2], slots.currentPowerup.ptype);
 
             // An extra life is a tournament attempt for a player, nothing for an AI bike, and no slot.

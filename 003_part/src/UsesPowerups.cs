@@ -99,8 +99,10 @@ public partial class UsesPowerups : MonoBehaviour
 	{
 		if(i >= 0 && i < this.holdingPowerups.Length && this.holdingPowerups[i] != null)
 		{
-			triggerPowerUp(this.holdingPowerups[i]);
+			// The slot is emptied first, so a powerup that was still running can go back into it.
+			PowerupData data = this.holdingPowerups[i];
 			this.holdingPowerups[i] = null;
+			triggerPowerUp(data);
 		}
 	}
 	
