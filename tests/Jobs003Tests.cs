@@ -195,6 +195,14 @@ namespace Tests {
             Assert.Equal(0, Application.loadedLevel);
             Assert.Equal(55.5f * 1.25f, BikeScript.bikeBaseMaximumSpeed, 3);
             Assert.Equal("Blue", Moderator.firstPlayerInfo.bikeScript.bikeName);
+            // A powerup that fires missiles fires its seven from the bike, and they fly on.
+            BikeScript bike = Moderator.firstPlayerInfo.bikeScript;
+            PowerupData missiles = AySingleton<GameObjectFactory>.instance.GetDataFor(PowerupType.Brakes);
+            missiles.fireMissile = true;
+            bike.powerups.triggerPowerUp(missiles);
+            Object[] fired = Object.FindObjectsOfType(typeof(MissileProjectile));
+            Assert.Equal(7, fired.Length);
+            Assert.All(fired, m => Assert.InRange(Vector3.Distance(((MissileProjectile)m).transform.position, bike.transform.position), 3, 6));
             Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
             TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());

@@ -7,11 +7,9 @@ public class MissileProjectile : AyProjectile
 {
     private float timeLeft;
 
-    /// <summary>
-    /// Hides the base Start rather than overriding it.
-    /// </summary>
-    private void Start()
+    protected override void Start()
     {
+        base.Start();
         this.timeLeft = 3.0f;
     }
 

@@ -111,9 +111,9 @@ public partial class PowerupData : MonoBehaviour
 			GameObject missile = null;
         	Vector3 bikeLeftDir = bikeScript.BikeLeftDirection();
         	Vector3 bikeForward = bikeScript.BikeForwardDirection();
-			// Starts from this data object's position, 1 up and 3 ahead along the bike's forward
+			// Starts from the bike's position, 1 up and 3 ahead along the bike's forward
 			// direction.
-			Vector3 missileStart = base.gameObject.transform.position 
+			Vector3 missileStart = bikeScript.transform.position 
 				+ Vector3.up + bikeForward * 3.0f;
 			
 			MissileProjectile p = null;

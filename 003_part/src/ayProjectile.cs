@@ -13,7 +13,7 @@ public class AyProjectile : MonoBehaviour
 
     private Transform myTransform;
 
-    private void Start()
+    protected virtual void Start()
     {
         this.myTransform = this.transform;
     }
