@@ -269,6 +269,21 @@ namespace Tests {
         }
 
         [Fact]
+        public void TheMusicPlaysOnItsSettingButNotWhileTheGameIsPaused() {
+            StartApp();
+            MusicPlayer music = (MusicPlayer)Object.FindObjectOfType(typeof(MusicPlayer));
+            music.menuTrack.length = 100;
+            Commands.Frames(1);
+            Assert.True(music.audio.isPlaying);
+            music.gamePaused = true;
+            Commands.Frames(2);
+            Assert.False(music.audio.isPlaying);
+            music.gamePaused = false;
+            Commands.Frames(2);
+            Assert.True(music.audio.isPlaying);
+        }
+
+        [Fact]
         public void StartReadsTheSettingsMakesTheGuidOnceAndShowsTheMainMenu() {
             PlayerPrefs.SetFloat("Speed", 3);
             SelraLin.JSONClient.signedRequest = null;

@@ -66,8 +66,9 @@ public partial class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.Panel
 	}
 
 	public void Update() {
-		// Without LSApplication (002's scenes) the setting is read from PlayerPrefs as 002 read it.
-		bool musicCurrEnabled = LSApplication.instance != null ? LSApplication.instance.musicEnabled : PlayerPrefs.GetInt("Music") != 0;
+		// Without LSApplication (002's scenes) the setting is read from PlayerPrefs as 002 read it;
+		// a paused game plays none.
+		bool musicCurrEnabled = !_gamePaused && (LSApplication.instance != null ? LSApplication.instance.musicEnabled : PlayerPrefs.GetInt("Music") != 0);
 
 		// Polling re-plays the current clip as soon as it stops, so a changed clip starts on the
 		// next frame.
