@@ -52,9 +52,9 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 	}
 	
 	public void Deactivate() {		
-		// Once every step is done curStepIndex equals allSteps.Count and no step is showing, so
-		// there is nothing to deactivate.
-		if (curStepIndex < allSteps.Count) {		
+		// Before Activate, after an earlier Deactivate, or once every step is done (curStepIndex
+		// equals allSteps.Count) no step is showing, so there is nothing to deactivate.
+		if (active && curStepIndex < allSteps.Count) {		
 			DeactivateCurStep();
 		}		
 		active = false;
