@@ -39,7 +39,7 @@ public partial class CameraEffects : MonoBehaviour {
 			    //the particle emitters accordingly, give it the player's height
 			    stars.transform.position = new Vector3(
 			    			stars.transform.position.x,
-			    			transform.position.y,
+			    			target.transform.position.y,
 			    			stars.transform.position.z);
 			} else if (stars != null) {
 				//disable star streaks

@@ -82,7 +82,7 @@ public class LabelStroke : MonoBehaviour {
 			shadowText.transform.parent = transform;
 			// Shadow offset has length shadowDist in the local XY plane, plus a push behind the
 			// text.
-			shadowText.transform.localPosition = (Vector3)shadowDirection.normalized * shadowDist + transform.forward*0.25f;
+			shadowText.transform.localPosition = (Vector3)shadowDirection.normalized * shadowDist + Vector3.forward*0.25f;
 			shadow.text = myText.text;
 			shadow.anchor = myText.anchor;
 			shadow.alignment = myText.alignment;

@@ -20,8 +20,7 @@ public partial class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.Panel
 	//to analyze the output audio
 	private AudioListener auxListener;
 	public bool auxAudioListenerEnabled {
-		// The getter reads enabled without a null check, unlike the setter.
-		get { return auxListener.enabled; }
+		get { return auxListener != null && auxListener.enabled; }
 		set { if (auxListener != null) auxListener.enabled = value; }
 	}
 

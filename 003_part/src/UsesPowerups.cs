@@ -34,6 +34,7 @@ public partial class UsesPowerups : MonoBehaviour
 	// Use this for collision detection
 	public void acceptPowerUp(PowerupData data)
 	{
+		bool kept = data.ptype == PowerupType.OneUp;
 		if(data.ptype == PowerupType.OneUp)
 		{
 			// OneUp takes effect at once, but only on player-controlled bikes.
@@ -64,6 +65,7 @@ public partial class UsesPowerups : MonoBehaviour
 					}
 
 					this.holdingPowerups[i] = data;
+					kept = true;
 
 
 					if (this.OnPowerUpPickup != null) {
@@ -85,8 +87,9 @@ public partial class UsesPowerups : MonoBehaviour
 		{
 			GameModerator.PlayerInfo info = GameModerator.GetInstance().firstPlayerInfo;
 			
-			// There is only a powerup indicator when you play PLAYER1
-			if(this.bikeScript == info.bikeScript)
+			// There is only a powerup indicator when you play PLAYER1, and only for a pickup kept (a
+			// oneup counts at once)
+			if(kept && this.bikeScript == info.bikeScript)
 			{
 				info.hud.powerupIndicator.StartAnimation(data);
 			}
