@@ -178,6 +178,11 @@ namespace Tests {
             Assert.Equal("retry", Shows(Result.TUTORIAL_LOSE_SCREEN, "RightButton"));
             TapResult(Result.TUTORIAL_LOSE_SCREEN, "RightButton");
             Assert.True(World.RunUntil(() => Message() == "Turn right", 300));
+            // A loss just after a pickup, before the next step's message shows, is a loss as well.
+            foreach (string control in new[] { "RightButton", "LeftButton", "JumpButton" }) Tap("[Panel] GameHUD/Controls/" + control);
+            Assert.True(World.RunUntil(() => Moderator.firstPlayerInfo.bikeScript.powerups.HasPowerUpStored(), 600));
+            Assert.Equal(Result.TUTORIAL_LOSE_SCREEN, PlayRound(false));
+            Commands.Frames(90);
             Assert.False(Application.quitRequested);
         }
 
@@ -194,6 +199,14 @@ namespace Tests {
             Assert.Equal(0, Application.loadedLevel);
             Assert.Equal(55.5f * 1.25f, BikeScript.bikeBaseMaximumSpeed, 3);
             Assert.Equal("Blue", Moderator.firstPlayerInfo.bikeScript.bikeName);
+            // A powerup that fires missiles fires its seven from the bike, and they fly on.
+            BikeScript bike = Moderator.firstPlayerInfo.bikeScript;
+            PowerupData missiles = AySingleton<GameObjectFactory>.instance.GetDataFor(PowerupType.Brakes);
+            missiles.fireMissile = true;
+            bike.powerups.triggerPowerUp(missiles);
+            Object[] fired = Object.FindObjectsOfType(typeof(MissileProjectile));
+            Assert.Equal(7, fired.Length);
+            Assert.All(fired, m => Assert.InRange(Vector3.Distance(((MissileProjectile)m).transform.position, bike.transform.position), 3, 6));
             Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
             TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());
@@ -220,9 +233,19 @@ namespace Tests {
             Assert.Equal("Game Over", Shows(Result.ROUND_WIN_SCREEN, "TopGraphicButton"));
             TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
             Assert.Equal(Panel.MAIN_MENU, Shown());
-            // A new game starts from the menu.
-            ChooseMode("SurvivalButton");
+            // A new game starts from the menu; two wins of its last level win it, and keep its score.
+            PlayerPrefs.DeleteKey("8HighScores");
+            Tap("[Panel] MainMenu/PlayButton");
+            Tap("[Panel] GameSelection/SurvivalButton");
+            ((TelvetroGameMode)AySingleton<GameMode>.instance).progression.SetCurrentLevel(9);
+            Tap("[Panel] BikeSelection/BikeButton0", 40);
             Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Result.ROUND_WIN_SCREEN, PlayRound(true));
+            Assert.Equal("Congratulations\nyou won", Shows(Result.ROUND_WIN_SCREEN, "TopGraphicButton"));
+            Assert.True(PlayerPrefs.GetInt("8HighScores") > 0);
+            TapResult(Result.ROUND_WIN_SCREEN, "MiddleButton");
+            Assert.Equal(Panel.MAIN_MENU, Shown());
             Assert.False(Application.quitRequested);
         }
 
@@ -247,6 +270,21 @@ namespace Tests {
             Commands.Frames(1);
             Assert.NotEqual(at, bike.position);
             Assert.False(Application.quitRequested);
+        }
+
+        [Fact]
+        public void TheMusicPlaysOnItsSettingButNotWhileTheGameIsPaused() {
+            StartApp();
+            MusicPlayer music = (MusicPlayer)Object.FindObjectOfType(typeof(MusicPlayer));
+            music.menuTrack.length = 100;
+            Commands.Frames(1);
+            Assert.True(music.audio.isPlaying);
+            music.gamePaused = true;
+            Commands.Frames(2);
+            Assert.False(music.audio.isPlaying);
+            music.gamePaused = false;
+            Commands.Frames(2);
+            Assert.True(music.audio.isPlaying);
         }
 
         [Fact]
