@@ -260,8 +260,8 @@ namespace Host {
 
         /// <summary>Arena index % 5 of the five kinds: a plain grid, lava pools, sand patches, forcefields
         /// with a spinning bar, and one whose far side has no wall, where bikes fall off the edge (with
-        /// a pad that flips them). The pools, patches and fields lie across the lanes of the first two
-        /// spawn points (x = -20 and x = 20).</summary>
+        /// pads that flip them). The pools, patches, fields and pads lie across the lanes of the first
+        /// two spawn points (x = -20 and x = 20).</summary>
         public static GameObject Arena(int index) {
             int kind = index % ArenaNames.Length;
             GameObject arena = Node(ArenaNames[kind], null, Vector3.zero);
@@ -277,6 +277,7 @@ namespace Host {
                 Block("Edge", arena, new Vector3(0, 2, h - 6), new Vector3(2 * h, 6, 8), "TriggersFall", 2, true, false);
                 Block("Abyss", arena, new Vector3(0, -530, 0), new Vector3(10 * h, 1000, 10 * h), "Death", 2, true, false);
                 Block("Flip Pad", arena, new Vector3(20, 0, 30), new Vector3(6, 1, 6), "Flip", 2, true, true);
+                Block("Flip Pad", arena, new Vector3(-20, 0, 30), new Vector3(6, 1, 6), "Flip", 2, true, true);
             } else {
                 Block("Floor", arena, new Vector3(0, -0.5f, 0), new Vector3(2 * h, 1, 2 * h), "Untagged", 0, false, true);
                 ArenaWall(arena, "North Wall", new Vector3(0, 2, h + 0.5f), new Vector3(2 * h + 2, 6, 1));

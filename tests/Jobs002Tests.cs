@@ -241,12 +241,17 @@ namespace Tests {
             Game002.Load(Constants.GameScene);
             first = Game002.Human();
             second = Game002.Bike("Green");
-            // The second player's lane crosses the flip pad: flipped, the bike jumps up and ducks down.
+            // Both lanes cross a flip pad: flipped, a bike jumps up and ducks down.
             Assert.True(Game002.Until(() => second.flipped, 200));
             Game002.Press("P2Jump");
             Assert.Equal(Prefabs.RidingHeight + 2, second.transform.position.y, 3);
             Game002.Press("P2Duck");
             Assert.Equal(Prefabs.RidingHeight, second.transform.position.y, 3);
+            Assert.True(Game002.Until(() => first.flipped, 200));
+            Game002.Press("P1Jump");
+            Assert.Equal(Prefabs.RidingHeight + 2, first.transform.position.y, 3);
+            Game002.Press("P1Duck");
+            Assert.Equal(Prefabs.RidingHeight, first.transform.position.y, 3);
             // The first rides off the open side, falls and is out.
             Assert.True(Game002.Until(() => first.falling, 300));
             Commands.Frames(1);

@@ -222,9 +222,6 @@ public partial class P1Control : MonoBehaviour
 			ControlBike();
 		}
 
-        //Block the heightControl
-        heightControl = true;
-
         // The rects are rebuilt every frame so they follow changes in screen size.
         if(draw_iOS_controls && Time.timeScale > 0)
         {
