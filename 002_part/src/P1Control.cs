@@ -79,11 +79,11 @@ public partial class P1Control : MonoBehaviour
                     graphics[i].gameObject.layer = 15;
                 }
 
-                // Slot 0 lands on leftBtnRectTop and slot 1 on rightBtnRectTop. The arrow images
-                // are therefore mirrored against the slot names, matching the is_on_top swap in
-                // DrawControls and PollControls.
-                graphics[0].texture = right_arrow;
-                graphics[1].texture = left_arrow;
+                // Slot 0 lands on leftBtnRectTop and slot 1 on rightBtnRectTop. For the top player
+                // the arrow images are mirrored against the slot names, matching the is_on_top swap
+                // in DrawControls and PollControls.
+                graphics[0].texture = is_on_top ? right_arrow : left_arrow;
+                graphics[1].texture = is_on_top ? left_arrow : right_arrow;
                 graphics[2].texture = jump_arrow;
                 graphics[3].texture = jump_arrow;
                 graphics[4].texture = pause;
@@ -168,9 +168,12 @@ public partial class P1Control : MonoBehaviour
 
         if(bikeScript.wasBlownUp || !bikeScript.enabled)
         {
-            foreach (GUITexture gt in graphics)
+            if (use_guitextures)
             {
-                gt.enabled = false;
+                foreach (GUITexture gt in graphics)
+                {
+                    gt.enabled = false;
+                }
             }
         }
         else
