@@ -313,18 +313,19 @@ public class TutorialControl : MonoBehaviour {
     
     powerupRects = new Rect[Constants.PowerupInventorySize];
     
+    // Five fixed buttons (0-3 arrows and jump, 4 pause), then one slot per powerup. The tutorial
+    // switches them by stage, so they are made without GUITextures too, then with no texture.
+    graphics = new GUITexture[powerupRects.Length + 5];
+    for (int i = 0; i < graphics.Length; i++) {
+      graphics[i] = (GUITexture) new GameObject().AddComponent(typeof(GUITexture));
+      // With a zero scale the GUITexture is placed by pixelInset alone, in screen pixels.
+      graphics[i].transform.localScale = Vector3.zero;
+      graphics[i].name = "UIBtn" + i;
+      graphics[i].color = bikeScript.bikeColor * 0.5f;
+      graphics[i].gameObject.layer = 16;
+    }
+    
     if (use_guitextures) {
-      // Five fixed buttons (0-3 arrows and jump, 4 pause), then one slot per powerup.
-      graphics = new GUITexture[powerupRects.Length + 5];
-      for (int i = 0; i < graphics.Length; i++) {
-        graphics[i] = (GUITexture) new GameObject().AddComponent(typeof(GUITexture));
-        // With a zero scale the GUITexture is placed by pixelInset alone, in screen pixels.
-        graphics[i].transform.localScale = Vector3.zero;
-        graphics[i].name = "UIBtn" + i;
-        graphics[i].color = bikeScript.bikeColor * 0.5f;
-        graphics[i].gameObject.layer = 16;
-      }
-  
       graphics[0].texture = left_arrow;
       graphics[1].texture = right_arrow;
       graphics[2].texture = jump_arrow;
@@ -423,9 +424,10 @@ public class TutorialControl : MonoBehaviour {
     
   public virtual void OnDisable() {
 
-    for (int i = 0; i < graphics.Length; i++)
-      if (graphics[i] != null)
-        graphics[i].enabled = false;
+    if (graphics != null)
+      for (int i = 0; i < graphics.Length; i++)
+        if (graphics[i] != null)
+          graphics[i].enabled = false;
   }
   
   private void DrawControls() {
