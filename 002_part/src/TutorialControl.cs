@@ -408,6 +408,7 @@ public class TutorialControl : MonoBehaviour {
         if (Input.GetButtonDown("P2Jump")) {          
           heightControl = true;          
           bikeScript.Jump ();          
+          jumped = true;
         }          
         if (Input.GetButtonDown("P2Duck")) {          
           heightControl = true;          
