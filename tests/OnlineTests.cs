@@ -76,9 +76,9 @@ namespace Tests {
 
             // The first row of the host list, under the address field, has its Connect button at the right.
             Peer(Constants.OnlineMenu, "type 2 Bob", "click Blue", "click Jump3", "wait Arena Night [1 / 4]",
-                "mouse 330 245 down", "run 1", "mouse 330 245 up", "wait Start", "wait (the end)");
+                "mouse 330 245 down", "run 1", "mouse 330 245 up", "wait Arena: 1", "wait (the end)");
             Assert.True(World.RunUntil(() => Shows("Label: Bob"), 5000));
-            Peer(Constants.OnlineMenu, "type 0 127.0.0.1", "type 2 Carol", "run 1", "click Connect", "wait Start", "wait (the end)");
+            Peer(Constants.OnlineMenu, "type 0 127.0.0.1", "type 2 Carol", "run 1", "click Connect", "wait Arena: 1", "wait (the end)");
             Assert.True(World.RunUntil(() => Shows("Label: Carol"), 5000));
             Assert.Equal(2, Network.connections.Length);
             Assert.True(Shows("Label: Alice"));
@@ -92,11 +92,13 @@ namespace Tests {
         public void LobbySeatsBothPlayersSyncsTheClientsChoicesAndCancelLeaves() {
             Program.Start(Constants.OnlineMenu);
             Do("type 2 Alice", "run 1", "click Host", "run 2");
-            Process client = Peer(Constants.OnlineMenu, "type 2 Bob", "run 1", "click Connect", "wait Button: Start", "wait Button: Blue",
-                "click Blue", "click 3", "wait Button: Host", "click Host", "wait Button: Start", "quit");
+            // Only the host has a Start button: a press where it sits does nothing on the client.
+            Process client = Peer(Constants.OnlineMenu, "type 2 Bob", "run 1", "click Connect", "wait Arena: 1", "wait Button: Blue",
+                "mouse 330 250 down", "run 1", "mouse 330 250 up", "click Blue", "click 3", "wait Button: Host", "click Host", "wait Button: Start", "quit");
             Assert.True(World.RunUntil(() => Shows("Label: Alice") && Shows("Label: Bob"), 5000));
             NetworkPlayerInfo bob = OnlineHelper.GetInstance().GetPlayerInfo(Network.connections[0]);
             Assert.True(World.RunUntil(() => bob.bikeColor == "Blue" && bob.jumpSpeed == 3, 5000));
+            Assert.Equal(Constants.OnlineLobby, Application.loadedLevel);
 
             Do("click Cancel", "run 2");
             Assert.Equal(Constants.OnlineMenu, Application.loadedLevel);

@@ -138,7 +138,7 @@ public class OnlineLobby : MonoBehaviour
 		{
 			GUI.Label(centerLabelRectangle, "loading...");
 		}
-		else if (GUI.Button(startGameButtonRectangle, "Start"))
+		else if (Network.isServer && GUI.Button(startGameButtonRectangle, "Start"))
 		{
 			// Drops buffered RPCs in group 0 so players joining afterwards do not rebuild the
 			// lobby, before buffering LoadLevel.
