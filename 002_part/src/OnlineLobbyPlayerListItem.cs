@@ -123,19 +123,21 @@ public class OnlineLobbyPlayerListItem : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Received from other peers; assumes the slot has a player.
+	/// Received from other peers; the slot's info is updated only if present, the widget always.
 	/// </summary>
 	[RPC]
 	public virtual void UpdateColor(string newColor)
 	{
-		info.bikeColor = newColor;
+		if (info != null)
+			info.bikeColor = newColor;
 		colorWidget.SetSkin(newColor);
 	}
 
 	[RPC]
 	public virtual void UpdateJump(int newJump)
 	{
-		info.jumpSpeed = newJump;
+		if (info != null)
+			info.jumpSpeed = newJump;
 		jumpWidget.SetJump(newJump);
 	}
 
