@@ -20,6 +20,7 @@ public class ArenaSelectionScreen : MonoBehaviour
     private ArenaDesc currentArenaDesc;
     private string currentArenaName;
     private bool loadingGame = false;
+    private bool loadRequested = false;
     private bool wasUsingPowerups;
     private bool loadAsynchronously = false;
     public GUISkin guiSkin;
@@ -106,12 +107,13 @@ public class ArenaSelectionScreen : MonoBehaviour
         if (PlayerPrefs.GetInt("DeathMatch") == 1)
         {
             this.levelDemoTimeRemaining -= Time.deltaTime;
-            // Once the timer reaches zero, loadingGame stays true on every later frame, so the
-            // load or host call repeats each frame until the scene changes.
+            // Once the timer reaches zero, loadingGame stays true on every later frame; the load
+            // or host call below is made only once.
             this.loadingGame = this.levelDemoTimeRemaining <= 0;
         }
-        if (this.loadingGame)
+        if (this.loadingGame && !this.loadRequested)
         {
+            this.loadRequested = true;
             // Restores the powerup setting overridden in Start before leaving the screen.
             PlayerPrefs.SetInt("PowerupsEnabled", this.wasUsingPowerups ? 1 : 0);
             if (GameObject.Find("Online Helper") != null)
