@@ -58,7 +58,7 @@ public class ColorRadioButton
 		{
 			texture = onTexture;
 		}
-		else if (hitTestRect.Contains(Input.mousePosition))
+		else if (hitTestRect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
 		{
 			texture = overTexture;
 		}

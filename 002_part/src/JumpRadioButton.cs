@@ -51,7 +51,7 @@ public class JumpRadioButton
 		{
 			texture = onTexture;
 		}
-		else if (_hitRect.Contains(Input.mousePosition))
+		else if (_hitRect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
 		{
 			texture = overTexture;
 		}
