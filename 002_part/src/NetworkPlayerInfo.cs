@@ -30,12 +30,13 @@ public class NetworkPlayerInfo
     
     public virtual void Decode(string playerString)
     {
-        // A colon inside a name or colour shifts the fields, and fewer than three parts throws.
+        // The colour and jump speed are the last two fields, so a colon inside the name stays in
+        // it.
         string[] array = playerString.Split (
                 new char[] { ':' }
         );
-        playerName = array[0];
-        bikeColor = array[1];
-        jumpSpeed = int.Parse(array[2]);
+        playerName = string.Join(":", array, 0, array.Length - 2);
+        bikeColor = array[array.Length - 2];
+        jumpSpeed = int.Parse(array[array.Length - 1]);
     }
 }
