@@ -17,7 +17,9 @@ public class OnlineGameModerator : GameModerator
 	public override void LoadMenu()
 	{
 		// Disconnect before the helper is destroyed and the menu loads, so the session is left
-		// before its helper goes.
+		// before its helper goes; a host also takes its game off the master server's list.
+		if(Network.isServer)
+			MasterServer.UnregisterHost();
 		Network.Disconnect();
 		Destroy(GameObject.Find("Online Helper"));
 		base.LoadMenu();
