@@ -634,7 +634,7 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		UnityEngine.GUI.skin.box.fontSize = (int)18;
 		if ((bool)oM.font18)
 		{
-			UnityEngine.GUI.skin.label.font = oM.font18;
+			UnityEngine.GUI.skin.box.font = oM.font18;
 		}
 		UnityEngine.GUI.Box(oM.jumpText1, "1");
 		UnityEngine.GUI.Box(oM.jumpText2, "2");
