@@ -136,10 +136,13 @@ PlayerPrefs.GetInt("FirstPlayerJump"));
   }
     
   public virtual void Reload(){
-    // AllBuffered makes peers that connect later load the arena too.
-    if(Network.isServer)
+    // AllBuffered makes peers that connect later load the arena too; the earlier buffered loads
+    // in this view's group go first, so they load it once.
+    if(Network.isServer){
+      Network.RemoveRPCsInGroup(31);
       networkView.RPC("LoadLevel", RPCMode.AllBuffered, 
 PlayerPrefs.GetInt("LastArena"));
+    }
   }
   
   [RPC]
