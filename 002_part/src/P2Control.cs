@@ -241,9 +241,9 @@ public partial class P2Control : MonoBehaviour
             {
                 Color c = GUI.color;
                 GUI.color = up.holdingPowerups[i].color.color;
-                // The GUITexture is set up only on the frame it switches on. Later frames take the
-                // DrawTexture path.
-                if (use_guitextures && !graphics[i + 5].enabled)
+                // The GUITexture shows the icon, in the held powerup's tint; without GUITextures
+                // it is drawn here.
+                if (use_guitextures)
                 {
                     graphics[i + 5].enabled = true;
                     graphics[i + 5].color = GUI.color * .5f;
