@@ -79,11 +79,11 @@ public partial class P1Control : MonoBehaviour
                     graphics[i].gameObject.layer = 15;
                 }
 
-                // Slot 0 lands on leftBtnRectTop and slot 1 on rightBtnRectTop. The arrow images
-                // are therefore mirrored against the slot names, matching the is_on_top swap in
-                // DrawControls and PollControls.
-                graphics[0].texture = right_arrow;
-                graphics[1].texture = left_arrow;
+                // Slot 0 lands on leftBtnRectTop and slot 1 on rightBtnRectTop. For the top player
+                // the arrow images are mirrored against the slot names, matching the is_on_top swap
+                // in DrawControls and PollControls.
+                graphics[0].texture = is_on_top ? right_arrow : left_arrow;
+                graphics[1].texture = is_on_top ? left_arrow : right_arrow;
                 graphics[2].texture = jump_arrow;
                 graphics[3].texture = jump_arrow;
                 graphics[4].texture = pause;
@@ -168,9 +168,12 @@ public partial class P1Control : MonoBehaviour
 
         if(bikeScript.wasBlownUp || !bikeScript.enabled)
         {
-            foreach (GUITexture gt in graphics)
+            if (use_guitextures)
             {
-                gt.enabled = false;
+                foreach (GUITexture gt in graphics)
+                {
+                    gt.enabled = false;
+                }
             }
         }
         else
@@ -193,9 +196,9 @@ public partial class P1Control : MonoBehaviour
                     // next slot starts from the player colour again.
                     Color c = GUI.color;
                     GUI.color = up.holdingPowerups[i].color.color;
-                    // The GUITexture is set up only on the frame it switches on. Later frames
-                    // while the slot stays filled take the DrawTexture path.
-                    if(use_guitextures && !graphics[i + 5].enabled)
+                    // The GUITexture shows the icon, in the held powerup's tint; without
+                    // GUITextures it is drawn here.
+                    if(use_guitextures)
                     {
                         graphics[i + 5].enabled = true;
                         graphics[i + 5].color = GUI.color * .5f;
@@ -221,9 +224,6 @@ public partial class P1Control : MonoBehaviour
 		if(Time.timeScale > 0) {
 			ControlBike();
 		}
-
-        //Block the heightControl
-        heightControl = true;
 
         // The rects are rebuilt every frame so they follow changes in screen size.
         if(draw_iOS_controls && Time.timeScale > 0)
