@@ -274,6 +274,7 @@ namespace Tests {
 
         [Fact]
         public void TheMusicPlaysOnItsSettingButNotWhileTheGameIsPaused() {
+            PlayerPrefs.SetInt("Music", 1);
             StartApp();
             MusicPlayer music = (MusicPlayer)Object.FindObjectOfType(typeof(MusicPlayer));
             music.menuTrack.length = 100;
