@@ -174,5 +174,55 @@ namespace Tests {
             Assert.True(Game002.Until(() => bike.transform.position.x > -17, 100));
             Assert.Equal(2, Game002.Walls(bike).Count(w => w.name == "foo"));
         }
+
+        static GameObject Bar(Vector3 at, float height, int layer) {
+            return Prefabs.Block("Bar", null, at, new Vector3(10, height, 1), "Untagged", layer, false, true);
+        }
+
+        [Fact]
+        public void ABikeSensesTheNearestObstacleAheadAndTheOtherBikes() {
+            Game002.Menu();
+            Game002.Play(2, 0, 4);
+            BikeScript first = Game002.Human(), second = Game002.Bike("Green");
+            ObstacleDetector sense = first.obstacleDetector;
+            CameraScript cam = ((CameraScript[])UnityEngine.Object.FindObjectsOfType(typeof(CameraScript))).First(c => c.target == first.gameObject);
+            // The other bike is the nearest; on the way to the open side nothing lies ahead, and the
+            // camera looks at the bike itself.
+            Assert.InRange(sense.NearestPlayerDistance(), 50, 120);
+            Assert.Null(sense.FrontObstacleRaycastHit().collider);
+            Assert.True((cam.WhereToLookAt() - first.RotationFixedPoint()).magnitude < 0.01f);
+            // A kerb ahead is seen by the floor ray alone, a bar over the floor by the rays above it.
+            float z = first.transform.position.z;
+            GameObject kerb = Bar(new Vector3(-20, 0.25f, z + 30), 0.5f, 0);
+            Commands.Frames(1);
+            Assert.InRange(sense.FrontObstacleDistance(), 20, 30);
+            GameObject bar = Bar(new Vector3(-20, 2, z + 20), 2.6f, 0);
+            Commands.Frames(1);
+            UnityEngine.Object.Destroy(kerb);
+            for (int i = 0; i < 2; i++) {
+                Commands.Frames(1);
+                Assert.InRange(sense.FrontObstacleDistance(), 10, 20);
+            }
+            UnityEngine.Object.Destroy(bar);
+            kerb = Bar(new Vector3(-20, 0.25f, z + 30), 0.5f, 0);
+            Commands.Frames(3);
+            Assert.InRange(sense.FrontObstacleDistance(), 15, 30);
+            UnityEngine.Object.Destroy(kerb);
+
+            // A ghost sees no wall; what lies ahead of it keeps being measured while the bar is tracked.
+            sense = second.obstacleDetector;
+            second.powerups.triggerPowerUp(second.powerups.powerupData[(int)PowerupType.Ghost]);
+            z = second.transform.position.z;
+            Bar(new Vector3(20, 2, z - 15), 2.6f, 8);
+            Bar(new Vector3(20, 2, z - 30), 2.6f, 0);
+            Commands.Frames(10);
+            Assert.InRange(sense.FrontObstacleDistance(), 20, 30);
+            Assert.Equal(second.BikeFrontFloor().z + 60, sense.FrontArenaBoundsDistance(), 1);
+            // Riding along the open side, with no wall beside it, earns no wall bonus.
+            Assert.True(Game002.Until(() => first.transform.position.z > -20, 300));
+            Game002.Press("P1Right");
+            Commands.Frames(1);
+            Assert.Equal(BikeScript.bikeBaseAcceleration - first.Drag() * first.speed * first.speed, first.AccelerationOutput(), 3);
+        }
     }
 }

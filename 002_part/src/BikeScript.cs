@@ -916,7 +916,7 @@ public class BikeScript : MonoBehaviour {
 		}
 		else {
 			float leftAcceleration;
-			if (sense.LeftObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
+			if (sense.LeftObstacleRaycastHit().collider != null && sense.LeftObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
 				// Linear wall bonus: 4.8 at zero distance, falling to 0 at 3.6 units. At 1.8 units
 				// the bonus is -(4.8/3.6)*1.8 + 4.8 = 2.4.
 				leftAcceleration = -(wallAccelerationBonusIncrement / wallAccelerationBonusMaximumDistance)
@@ -940,7 +940,7 @@ public class BikeScript : MonoBehaviour {
 			}
 			
 			float rightAcceleration;
-			if (sense.RightObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
+			if (sense.RightObstacleRaycastHit().collider != null && sense.RightObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
 				rightAcceleration = -(wallAccelerationBonusIncrement / wallAccelerationBonusMaximumDistance)
 								*sense.RightObstacleDistance() + wallAccelerationBonusIncrement;
 				surfaceHit = sense.RightObstacleRaycastHit();

@@ -275,10 +275,9 @@ public partial class CameraScript : MonoBehaviour
         ObstacleDetector obstacleDetector = (ObstacleDetector)((GameObject)
             bikeScript.gameObject).GetComponent(typeof(ObstacleDetector));
         RaycastHit obstacleHit = obstacleDetector.FrontObstacleRaycastHit();
-        Vector3 obstaclePoint = obstacleHit.point;
+        Vector3 obstaclePoint = obstacleHit.collider != null ? obstacleHit.point : TargetFixedRotationPosition();
         // Fixed 90/10 blend between the bike point and the obstacle hit point. When the raycast
-        // hits nothing, the hit point is the default RaycastHit point, so the look point is pulled
-        // one tenth of the way toward that point.
+        // hits nothing, the look point is the bike point.
         return TargetFixedRotationPosition() * 0.9f + obstaclePoint * 0.1f;
     }
     

@@ -53,9 +53,8 @@ public class ObstacleDetector : MonoBehaviour {
 		
 		Physics.Raycast(randomPollEntryPoint, direction, out randompollObstacleRaycastHit, Mathf.Infinity, (bikeScript.powerups.IsGhosted() || bikeScript.powerups.IsJuggernaut()) ? ghostedLayerMask : obstacleLayerMask);
 		
-		// A miss leaves distance at 0, so a failed raycast reads as closer than anything and is
-		// taken as a successful poll.
-		if (randompollObstacleRaycastHit.distance + smallError >= frontObstacleDistance) {
+		// A miss is never closer; a floor ray that missed leaves any hit closer.
+		if (randompollObstacleRaycastHit.collider == null || frontObstacleRaycastHit.collider != null && randompollObstacleRaycastHit.distance + smallError >= frontObstacleDistance) {
 			lastRandomPollSuccesful = false;
 		} else {
 			lastRandomPollSuccesful = true;
@@ -78,18 +77,21 @@ public class ObstacleDetector : MonoBehaviour {
 			pos = transform.TransformPoint(lastRandomPollOrigin);
 			// The distance is refreshed from this ray on every frame rather than kept from the
 			// poll, since the bike keeps moving.
-			Physics.Raycast(pos, frontVector, out frontObstacleRaycastHit, Mathf.Infinity, obstacleLayerMask);
+			Physics.Raycast(pos, frontVector, out frontObstacleRaycastHit, Mathf.Infinity, (bikeScript.powerups.IsGhosted() || bikeScript.powerups.IsJuggernaut()) ? ghostedLayerMask : obstacleLayerMask);
 			Debug.DrawLine(pos, frontObstacleRaycastHit.point, Color.red);
 			frontObstacleDistance = frontObstacleRaycastHit.distance;
 			
 			pos = bikeScript.BikeFrontFloor();
 			RaycastHit floorObstacleRaycastHit;
+			Physics.Raycast(pos, frontVector, out floorObstacleRaycastHit, Mathf.Infinity, arenaBoundsMask);
+			frontArenaBoundsDistance = floorObstacleRaycastHit.distance;
+			Physics.Raycast(pos, frontVector, out floorObstacleRaycastHit, Mathf.Infinity, lavaBoundsMask);
+			frontLavaDistance = floorObstacleRaycastHit.distance;
 			Physics.Raycast(pos, frontVector, out floorObstacleRaycastHit, Mathf.Infinity, obstacleLayerMask);
 			
 		
-			// Bounds and lava distances are not refreshed while a poll is held; they keep their
-			// last values until the poll drops.
-			if (floorObstacleRaycastHit.distance < frontObstacleDistance) {
+			// The poll drops once its ray misses or the floor ray hits something closer.
+			if (frontObstacleRaycastHit.collider == null || floorObstacleRaycastHit.collider != null && floorObstacleRaycastHit.distance < frontObstacleDistance) {
 				lastRandomPollSuccesful = false;
 				Debug.Log("Random Poll failed");
 				//break random roll
@@ -159,7 +161,7 @@ public class ObstacleDetector : MonoBehaviour {
 		var playerGameObjects = GameObject.FindGameObjectsWithTag("Player");
 		
 		if (playerDistances == null) {
-			playerDistances = new float[3];
+			playerDistances = new float[] { float.MaxValue, float.MaxValue, float.MaxValue };
 		}
 		
 		int i = 0;
@@ -186,7 +188,7 @@ public class ObstacleDetector : MonoBehaviour {
 	
 	/// <summary>
 	/// Returns the smallest of the three slots; with no other players and a fresh array every slot
-	/// is 0, so this returns 0.
+	/// is MaxValue, so this returns MaxValue.
 	/// </summary>
 	public float NearestPlayerDistance() {
 		return Mathf.Min(playerDistances);
