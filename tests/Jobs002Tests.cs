@@ -166,6 +166,11 @@ namespace Tests {
             Assert.Null(ai.powerups.holdingPowerups[0]);
             Assert.Equal(PowerupType.Jump, ai.powerups.currentPowerup.ptype);
             Assert.True(ai.jumping);
+            // Landed, it jumps a repelling beacon close ahead.
+            Assert.True(Game002.Until(() => !ai.jumping, 200));
+            GameObject beacon = Prefabs.Block("Beacon", null, ai.transform.position + ai.BikeForwardDirection() * 8, new Vector3(10, 3, 1), "Untagged", 0, false, true);
+            beacon.AddComponent<Beacon>().repelsAI = true;
+            Assert.True(Game002.Until(() => ai.jumping, 3));
 
             Game002.Play(2, 0, 0, powerups: true);
             Assert.True(Game002.Until(() => GameObject.FindGameObjectsWithTag("Powerup").Length > 0, 300));

@@ -121,6 +121,9 @@ public class AIPlayer3 : MonoBehaviour {
 			case EvolvingBikeBrain.AIOrders.AVOID_LEFT:
 				GoRight(true);
 				break;
+			case EvolvingBikeBrain.AIOrders.JUMP:
+				bikeScript.Jump();
+				break;
 			default:
 				// The brain gets the state only when no rule has given an order.
 				brain.Update(aistate);
