@@ -248,7 +248,10 @@ namespace Tests {
             second = Game002.Bike("Green");
             // The second player's lane crosses the flip pad: flipped, the bike jumps up and ducks down.
             Assert.True(Game002.Until(() => second.flipped, 200));
+            // The flash of a flipped jump shows, its duration left at zero.
+            second.flash.GetComponent<Flash>().duration = 0;
             Game002.Press("P2Jump");
+            Assert.NotNull(GameObject.Find("Flash(Clone)"));
             Assert.Equal(Prefabs.RidingHeight + 2, second.transform.position.y, 3);
             Game002.Press("P2Duck");
             Assert.Equal(Prefabs.RidingHeight, second.transform.position.y, 3);

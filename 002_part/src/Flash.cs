@@ -14,7 +14,7 @@ public partial class Flash : MonoBehaviour {
 	void Start ()
 	{
 		// A zero duration falls back to a quarter second.
-		startDuration = (duration!=0?duration:.25f);
+		startDuration = duration = (duration!=0?duration:.25f);
 		lightSource.intensity = initialIntensity;
 		lightSource.range = .01f;
 	}
