@@ -62,6 +62,7 @@ namespace Tests {
             Commands.Frames(2);
             Assert.Equal(new[] { 0, -1 }, new[] { "CurrentLevel", "AttemptsLeft" }.Select(k => PlayerPrefs.GetInt(k)));
             Assert.True(Game002.Until(() => Game002.Drawn("You Win"), 200));
+            Assert.True(Game002.Drawn("winTexture") && !Game002.Drawn("looseTexture"));
         }
 
         [Fact]

@@ -311,6 +311,7 @@ public partial class GameModerator : MonoBehaviour
 			yield break;
 		}
 		deathMatchGameOver = true;
+		int attemptsLeft = this.attemptsLeft;
 		
 		if(humanWon)
 		{
@@ -556,7 +557,7 @@ public partial class GameModerator : MonoBehaviour
 		Rect winRect = new Rect(Screen.width/2-512, Screen.height/2 - 128 - 20, 1024, 128);
 		Rect endGameContainer = new Rect(Screen.width/2-256, Screen.height/2 - 128 - 20, 512, 170);
 		
-		GUI.DrawTexture(winRect, looseTexture);
+		GUI.DrawTexture(winRect, winTexture);
 		
 		if(GUI.Button(winButtonRect, "You Win"))
 		{
