@@ -193,6 +193,14 @@ namespace Tests {
             Game002.Press("P1Fire");
             Assert.Null(human.powerups.holdingPowerups[0]);
             Assert.True(human.powerups.IsGhosted());
+
+            // However often the factory spawns, no more than its maximum lie in the arena.
+            Game002.Play(2, 0, 0, powerups: true);
+            factory = (PowerupFactory)UnityEngine.Object.FindObjectOfType(typeof(PowerupFactory));
+            factory.meanSpawnInterval = 0.1f;
+            factory.Spawn();
+            Commands.Frames(60);
+            Assert.InRange(GameObject.FindGameObjectsWithTag("Powerup").Length, 1, factory.maxPowerupCount);
         }
 
         [Fact]

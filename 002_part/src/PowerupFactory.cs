@@ -117,6 +117,7 @@ public partial class PowerupFactory : MonoBehaviour {
     if(powerupScript)
       powerupScript.parentFactory = this;
     spawnLocations.Add(powerupClone.transform.position);       // Updates associated data structurse
+    numOfSpawnedPowerups++;
     powerupClone.networkView.viewID = viewID;
     
     // Increment the value of the influence map here.
@@ -132,5 +133,6 @@ public partial class PowerupFactory : MonoBehaviour {
   /// </summary>
   public virtual void Despawn(GameObject pu){
     spawnedPowerups.Remove(pu);
+    numOfSpawnedPowerups--;
   }
 }
