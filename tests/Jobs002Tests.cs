@@ -109,10 +109,13 @@ namespace Tests {
         [Fact]
         public void ARoundIsRiddenUntilTheHumanCrashes() {
             Game002.Menu();
+            // A jump speed never saved (a start at the game scene) is the default one.
+            PlayerPrefs.DeleteKey("JumpSpeed");
             Game002.Play(1, 3, 0);
             BikeScript human = Game002.Human();
             BikeScript[] ais = Game002.Bikes().Where(b => b != human).ToArray();
             Assert.Equal(3, ais.Length);
+            Assert.All(ais, b => Assert.Equal(27.2f, b.JumpingSpeed()));
             Assert.All(ais, b => Assert.True(b.GetComponent<AIPlayer>() != null ^ b.GetComponent<AIPlayer3>() != null));
             Quaternion[] headings = ais.Select(b => b.transform.rotation).ToArray();
             Assert.Equal(0.35f, Time.timeScale);

@@ -135,7 +135,7 @@ public class BikeScript : MonoBehaviour {
 		maxJumpHeight = WallScript.wallHeight*1.4f;
 		// maxJumpHeight must be assigned on the previous line before this, because the gravity
 		// derived here divides by it.
-		SetJumpingSpeed( PlayerPrefs.GetFloat("JumpSpeed") );
+		SetJumpingSpeed( PlayerPrefs.GetFloat("JumpSpeed", jumpingSpeed) );
 		
 		var boltInstance = Instantiate( bolt, BikeLeftRear(), transform.rotation ) as GameObject;
 		boltInstance.transform.parent = transform;

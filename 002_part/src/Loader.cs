@@ -303,7 +303,7 @@ public partial class Loader : MonoBehaviour
     {
         float speedScale = jumpLevel;
         speedScale *= 0.33333334f;
-        return PlayerPrefs.GetFloat("JumpSpeed") * speedScale;
+        return PlayerPrefs.GetFloat("JumpSpeed", baseJumpSpeed) * speedScale;
     }
     
     public new virtual void Update()
