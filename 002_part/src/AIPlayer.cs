@@ -93,7 +93,7 @@ public class AIPlayer : MonoBehaviour {
 			if (!feelLikeJumping) {									
 				// Chance of not getting the urge to jump this frame; squaring it, for a long
 				// spiral or walls on both sides, makes the urge come faster (0.99 becomes 0.98).
-				float impulseProb = Mathf.Exp(-(Time.deltaTime * Time.timeScale)/expectedFeelLikeJumpingTime);
+				float impulseProb = Mathf.Exp(-Time.deltaTime/expectedFeelLikeJumpingTime);
 				// To some extent, the player resents spiraling.
 				if (Mathf.Abs(spiralDetector) > 2)
 					impulseProb *= impulseProb;
@@ -119,7 +119,7 @@ public class AIPlayer : MonoBehaviour {
 			/* There is an exponentially decaying chance at each timestep that the
 			 * player will turn unless the player decides to jump or a wall requires it
 			 */				
-			float stayProb = Mathf.Exp(-(Time.deltaTime * Time.timeScale)/expectedActionTime);
+			float stayProb = Mathf.Exp(-Time.deltaTime/expectedActionTime);
 			// Since the player resents spiraling, the probability of exploring goes up
 			// if the player has been spiraling.
 			if (Mathf.Abs(spiralDetector) > 5)

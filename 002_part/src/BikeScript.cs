@@ -987,7 +987,7 @@ public class BikeScript : MonoBehaviour {
 	
 	// World space coordinates
 	public Vector3 BikeFront() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2)); }
-	public Vector3 BikeFrontFloor() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) - BikeScript.upVector*(bikeBoxSizeZ*BikeScript.floorFactor)); }
+	public Vector3 BikeFrontFloor() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) - BikeScript.upVector*(bikeBoxSizeY*BikeScript.floorFactor)); }
 	
 	public Vector3 BikeLeftFront() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) - BikeScript.rightVector*(bikeBoxSizeX/2)); }
 	public Vector3 BikeRightFront() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) + BikeScript.rightVector*(bikeBoxSizeX/2)); }

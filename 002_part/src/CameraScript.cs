@@ -382,6 +382,8 @@ public partial class CameraScript : MonoBehaviour
             Vector3 newPosition = transform.position;
             newPosition.y = newY;
             transform.position = newPosition;
+            // The orbit that follows places the camera at its own height, so the climb goes there too.
+            bulletTimeHeight += Time.deltaTime;
         }
         else
             cameraEffects.DeathWinkout();
