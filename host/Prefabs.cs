@@ -270,11 +270,11 @@ namespace Host {
             desc.minimapTracking = kind % 2 == 1;
             float h = ArenaHalfSize;
             if (kind == 4) {
-                // The floor stops 10 m short of the open side; past it the fall begins, and a bike
-                // that falls into the death volume below (from 30 m down, deep enough that no frame's
-                // fall steps over it) is out.
+                // The floor stops 10 m short of the open side; 2 m past it, once a bike has left the
+                // floor, the fall begins, and a bike that falls into the death volume below (from
+                // 30 m down, deep enough that no frame's fall steps over it) is out.
                 Block("Floor", arena, new Vector3(0, -0.5f, -5), new Vector3(2 * h, 1, 2 * h - 10), "Untagged", 0, false, true);
-                Block("Edge", arena, new Vector3(0, 2, h - 6), new Vector3(2 * h, 6, 8), "TriggersFall", 2, true, false);
+                Block("Edge", arena, new Vector3(0, 2, h - 4), new Vector3(2 * h, 6, 8), "TriggersFall", 2, true, false);
                 Block("Abyss", arena, new Vector3(0, -530, 0), new Vector3(10 * h, 1000, 10 * h), "Death", 2, true, false);
                 Block("Flip Pad", arena, new Vector3(20, 0, 30), new Vector3(6, 1, 6), "Flip", 2, true, true);
             } else {
