@@ -109,10 +109,13 @@ namespace Tests {
         [Fact]
         public void ARoundIsRiddenUntilTheHumanCrashes() {
             Game002.Menu();
+            // A jump speed never saved (a start at the game scene) is the default one.
+            PlayerPrefs.DeleteKey("JumpSpeed");
             Game002.Play(1, 3, 0);
             BikeScript human = Game002.Human();
             BikeScript[] ais = Game002.Bikes().Where(b => b != human).ToArray();
             Assert.Equal(3, ais.Length);
+            Assert.All(ais, b => Assert.Equal(27.2f, b.JumpingSpeed()));
             Assert.All(ais, b => Assert.True(b.GetComponent<AIPlayer>() != null ^ b.GetComponent<AIPlayer3>() != null));
             Quaternion[] headings = ais.Select(b => b.transform.rotation).ToArray();
             Assert.Equal(0.35f, Time.timeScale);
@@ -166,6 +169,11 @@ namespace Tests {
             Assert.Null(ai.powerups.holdingPowerups[0]);
             Assert.Equal(PowerupType.Jump, ai.powerups.currentPowerup.ptype);
             Assert.True(ai.jumping);
+            // Landed, it jumps a repelling beacon close ahead.
+            Assert.True(Game002.Until(() => !ai.jumping, 200));
+            GameObject beacon = Prefabs.Block("Beacon", null, ai.transform.position + ai.BikeForwardDirection() * 8, new Vector3(10, 3, 1), "Untagged", 0, false, true);
+            beacon.AddComponent<Beacon>().repelsAI = true;
+            Assert.True(Game002.Until(() => ai.jumping, 3));
 
             Game002.Play(2, 0, 0, powerups: true);
             Assert.True(Game002.Until(() => GameObject.FindGameObjectsWithTag("Powerup").Length > 0, 300));
@@ -188,6 +196,14 @@ namespace Tests {
             Game002.Press("P1Fire");
             Assert.Null(human.powerups.holdingPowerups[0]);
             Assert.True(human.powerups.IsGhosted());
+
+            // However often the factory spawns, no more than its maximum lie in the arena.
+            Game002.Play(2, 0, 0, powerups: true);
+            factory = (PowerupFactory)UnityEngine.Object.FindObjectOfType(typeof(PowerupFactory));
+            factory.meanSpawnInterval = 0.1f;
+            factory.Spawn();
+            Commands.Frames(60);
+            Assert.InRange(GameObject.FindGameObjectsWithTag("Powerup").Length, 1, factory.maxPowerupCount);
         }
 
         [Fact]
@@ -243,7 +259,10 @@ namespace Tests {
             second = Game002.Bike("Green");
             // Both lanes cross a flip pad: flipped, a bike jumps up and ducks down.
             Assert.True(Game002.Until(() => second.flipped, 200));
+            // The flash of a flipped jump shows, its duration left at zero.
+            second.flash.GetComponent<Flash>().duration = 0;
             Game002.Press("P2Jump");
+            Assert.NotNull(GameObject.Find("Flash(Clone)"));
             Assert.Equal(Prefabs.RidingHeight + 2, second.transform.position.y, 3);
             Game002.Press("P2Duck");
             Assert.Equal(Prefabs.RidingHeight, second.transform.position.y, 3);

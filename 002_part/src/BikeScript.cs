@@ -135,7 +135,7 @@ public class BikeScript : MonoBehaviour {
 		maxJumpHeight = WallScript.wallHeight*1.4f;
 		// maxJumpHeight must be assigned on the previous line before this, because the gravity
 		// derived here divides by it.
-		SetJumpingSpeed( PlayerPrefs.GetFloat("JumpSpeed") );
+		SetJumpingSpeed( PlayerPrefs.GetFloat("JumpSpeed", jumpingSpeed) );
 		
 		var boltInstance = Instantiate( bolt, BikeLeftRear(), transform.rotation ) as GameObject;
 		boltInstance.transform.parent = transform;
@@ -916,7 +916,7 @@ public class BikeScript : MonoBehaviour {
 		}
 		else {
 			float leftAcceleration;
-			if (sense.LeftObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
+			if (sense.LeftObstacleRaycastHit().collider != null && sense.LeftObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
 				// Linear wall bonus: 4.8 at zero distance, falling to 0 at 3.6 units. At 1.8 units
 				// the bonus is -(4.8/3.6)*1.8 + 4.8 = 2.4.
 				leftAcceleration = -(wallAccelerationBonusIncrement / wallAccelerationBonusMaximumDistance)
@@ -940,7 +940,7 @@ public class BikeScript : MonoBehaviour {
 			}
 			
 			float rightAcceleration;
-			if (sense.RightObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
+			if (sense.RightObstacleRaycastHit().collider != null && sense.RightObstacleDistance() <= wallAccelerationBonusMaximumDistance) {
 				rightAcceleration = -(wallAccelerationBonusIncrement / wallAccelerationBonusMaximumDistance)
 								*sense.RightObstacleDistance() + wallAccelerationBonusIncrement;
 				surfaceHit = sense.RightObstacleRaycastHit();
@@ -987,7 +987,7 @@ public class BikeScript : MonoBehaviour {
 	
 	// World space coordinates
 	public Vector3 BikeFront() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2)); }
-	public Vector3 BikeFrontFloor() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) - BikeScript.upVector*(bikeBoxSizeZ*BikeScript.floorFactor)); }
+	public Vector3 BikeFrontFloor() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) - BikeScript.upVector*(bikeBoxSizeY*BikeScript.floorFactor)); }
 	
 	public Vector3 BikeLeftFront() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) - BikeScript.rightVector*(bikeBoxSizeX/2)); }
 	public Vector3 BikeRightFront() { return transform.TransformPoint(BikeScript.forwardVector*(bikeBoxSizeZ/2) + BikeScript.rightVector*(bikeBoxSizeX/2)); }
