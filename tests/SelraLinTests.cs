@@ -120,6 +120,8 @@ namespace Tests {
                 Assert.Empty(silent.Paths); // the slow answer is not waited for
                 Assert.True(log.ToString().Contains("Connection Timeout! 2"), log.ToString());
                 Assert.Contains("Connection Timeout! 1", log.ToString());
+                // The late answer, once sent, calls nothing back either.
+                Assert.True(World.RunUntil(() => { lock (silent.Forms) return silent.Paths.Count == 1; }));
             }
             Assert.False(called);
         }
