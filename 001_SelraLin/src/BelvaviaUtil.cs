@@ -31,9 +31,8 @@ namespace SelraLin {
             // used as UTF-8 key bytes.
             string hashValue = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(encodedPayload)));
             string signature = Base64UrlEncode(hashValue);
-            string result = signature + "." + encodedPayload;
 
-            return result;
+            return signature + "." + encodedPayload;
         }
 
         /// <summary>

@@ -41,18 +41,16 @@ namespace SelraLin {
 
         [MethodImpl(MethodImplOptions.Synchronized)]
         private static void SaveDBAsync(object state) {
-            string tmp = Interlocked.Exchange(ref pendingSave, null);
-            if (tmp == null) {
+            string json = Interlocked.Exchange(ref pendingSave, null);
+            if (json == null) {
                 return;
             }
-            StreamWriter writer = null;
-
-            writer = File.CreateText(fileName);
+            StreamWriter writer = File.CreateText(fileName);
 
             if (writer == null) {
                 log("Could not open " + fileName);
             }
-            writer.WriteLine(tmp);
+            writer.WriteLine(json);
             writer.Close();
         }
 
@@ -64,11 +62,11 @@ namespace SelraLin {
         /// Turns CamelCase into snake_case, for example "HTTPServerGoal" becomes "http_server_goal"
         /// and "PinataItem" becomes "pinata_item".
         /// </summary>
-        private static string underscore(string test) {
-            var partOne = "([A-Z]+)([A-Z][a-z])";
-            var partTwo = "([a-z\\d])([A-Z])";
-            var result = Regex.Replace(test, partOne, "$1_$2");
-            result = Regex.Replace(result, partTwo, "$1_$2");
+        private static string underscore(string camelCase) {
+            var acronymThenWord = "([A-Z]+)([A-Z][a-z])";
+            var lowerThenUpper = "([a-z\\d])([A-Z])";
+            var result = Regex.Replace(camelCase, acronymThenWord, "$1_$2");
+            result = Regex.Replace(result, lowerThenUpper, "$1_$2");
             result = result.ToLower();
             return result;
         }
@@ -103,10 +101,10 @@ namespace SelraLin {
                             //Dig deeper. Since we have extensions, we need to get
                             //the data BELOW the extensions part.
                             if (subkey == "extensions") {
-                                foreach (string subkey2 in data["game_world"][subkey].GetKeys()) {
+                                foreach (string extensionName in data["game_world"][subkey].GetKeys()) {
                                     // Extension sections are flattened one level, so
                                     // "game_world.extensions.foo" is stored as "game_world_foo".
-                                    db["game_world_" + subkey2] = data["game_world"][subkey][subkey2];
+                                    db["game_world_" + extensionName] = data["game_world"][subkey][extensionName];
                                 }
                             } else {
                                 // "pinata" gets a plural "s", giving "game_world_pinatas"; all
@@ -131,16 +129,16 @@ namespace SelraLin {
                                 //nothing
                             }
                             else if (subkey == "extensions") {
-                                foreach (string subkey2 in data["user_game_world"][subkey].GetKeys()) {
-                                    foreach (string subkey4 in data["user_game_world"][subkey][subkey2].GetKeys()) {
+                                foreach (string extensionName in data["user_game_world"][subkey].GetKeys()) {
+                                    foreach (string entryId in data["user_game_world"][subkey][extensionName].GetKeys()) {
                                         // An entry marked "__DELETED__" is removed from the store;
                                         // otherwise it replaces the stored entry whole.
-                                        if (data["user_game_world"][subkey][subkey2][subkey4].Has("__DELETED__")) {
+                                        if (data["user_game_world"][subkey][extensionName][entryId].Has("__DELETED__")) {
                                             // The store key is the snake_case extension name plus
                                             // "s".
-                                            db[underscore(subkey2) + "s"][subkey4] = null;        
+                                            db[underscore(extensionName) + "s"][entryId] = null;        
                                         } else {
-                                            db[underscore(subkey2) + "s"][subkey4] = data["user_game_world"][subkey][subkey2][subkey4];
+                                            db[underscore(extensionName) + "s"][entryId] = data["user_game_world"][subkey][extensionName][entryId];
                                         }
                                     }
                                 }

@@ -18,9 +18,9 @@ namespace SelraLin {
             DateTime date = DateTime.UtcNow;
             // Date parts are not zero-padded, so ids can collide; the suffix is two digits taken
             // from a random value.
-            string request_id = date.Year.ToString() + date.Month.ToString() + date.Day.ToString() + date.Hour.ToString() +
+            string requestId = date.Year.ToString() + date.Month.ToString() + date.Day.ToString() + date.Hour.ToString() +
                                      date.Minute.ToString() + date.Second.ToString() + "c"  +
-                    (UnityEngine.Random.value).ToString("F2").Substring(2,2) +  "";
+                    UnityEngine.Random.value.ToString("F2").Substring(2,2);
             
             JSObject dict = new JSObject();
             if (DataStorage.db != null && DataStorage.db.Has("timestamps")) {
@@ -32,7 +32,7 @@ namespace SelraLin {
                 dict.Set("signed_request", signedRequest);
             }
             dict.Set("version", version);
-            dict.Set("request_id", request_id);
+            dict.Set("request_id", requestId);
             return dict;
         }
 

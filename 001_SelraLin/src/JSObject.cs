@@ -58,16 +58,16 @@ namespace SelraLin {
                     // Hashtable elements are wrapped as JSObjects that share the same table; other
                     // elements are returned as they are.
                     if (typeof(T) == typeof(System.Collections.ArrayList)) {
-                        System.Collections.ArrayList x = data[key] as System.Collections.ArrayList;
+                        System.Collections.ArrayList list = data[key] as System.Collections.ArrayList;
                         System.Collections.ArrayList final = new System.Collections.ArrayList();
-                        for (int i = 0; i < x.Count; i++) {
-                            JSObject tmp = new JSObject();
+                        for (int i = 0; i < list.Count; i++) {
+                            JSObject element = new JSObject();
                             //check if it is another hashtable. If it is, wrap it
-                            if (x[i] is Hashtable) {
-                                tmp.data=x[i] as Hashtable;
-                                final.Add(tmp);
+                            if (list[i] is Hashtable) {
+                                element.data=list[i] as Hashtable;
+                                final.Add(element);
                             } else {
-                                final.Add(x[i]);
+                                final.Add(list[i]);
                             }
                         }
                         return (T) (object) final;
@@ -75,15 +75,15 @@ namespace SelraLin {
                         return (T)data[key];
                     }
                 } else if (typeof(T) == typeof(JSObject)) {
-                    JSObject x = new JSObject();
+                    JSObject wrapper = new JSObject();
 
                     if (data[key] is Hashtable) {
-                        x.data = (Hashtable)data[key];
+                        wrapper.data = (Hashtable)data[key];
                     } else if (data[key] is System.Collections.ArrayList) {
-                        x = ArrayListToJSObject((System.Collections.ArrayList) data[key]);
+                        wrapper = ArrayListToJSObject((System.Collections.ArrayList) data[key]);
                     }
 
-                    return (T) (object) x;
+                    return (T) (object) wrapper;
                 } else if (typeof(T)== typeof(int) && data[key] is double) {
                     return (T)(object) System.Convert.ToInt32(data[key]);
                 }
@@ -136,19 +136,19 @@ namespace SelraLin {
         public static JSObject FromJSON(string json) {
             // Top-level arrays become index-keyed objects; any other non-object value leaves data
             // null.
-            object o = MiniJSON.jsonDecode(json);
-            JSObject j = new JSObject();
-            if (o is System.Collections.ArrayList) {
-                j = ArrayListToJSObject((System.Collections.ArrayList) o);
+            object parsed = MiniJSON.jsonDecode(json);
+            JSObject result = new JSObject();
+            if (parsed is System.Collections.ArrayList) {
+                result = ArrayListToJSObject((System.Collections.ArrayList) parsed);
             } else {
-                j.data = o as Hashtable;
+                result.data = parsed as Hashtable;
             }
 
             //null check
-            if (j.data == null) {
+            if (result.data == null) {
                 AyLog.Log("invalid json for parsing: " + json);
             }
-            return j;
+            return result;
         }
 
         public string ToJSON() {
@@ -164,13 +164,13 @@ namespace SelraLin {
                     string key = i.ToString();
                     //some arraylists are formed like "0" : {stuff}, "1": {stuff2}
                     //we want to convert that into [{stuff}. {stuff2}]
-                    JSObject temp = new JSObject();
+                    JSObject element = new JSObject();
                     if (data[key] is ArrayList) {
-                        temp = ArrayListToJSObject((ArrayList) data[key]);
+                        element = ArrayListToJSObject((ArrayList) data[key]);
                     } else {
-                        temp.data = data[key] as Hashtable;
+                        element.data = data[key] as Hashtable;
                     }
-                    builtString.Append(temp.data != null ? temp.ToJSON() : MiniJSON.jsonEncode(data[key]));
+                    builtString.Append(element.data != null ? element.ToJSON() : MiniJSON.jsonEncode(data[key]));
                     builtString.Append(',');
                 }
                 if (builtString.Length > 0) {
@@ -191,11 +191,11 @@ namespace SelraLin {
 
         public static JSObject ArrayListToJSObject(System.Collections.ArrayList list) {
             JSObject final = new JSObject();
-            Hashtable t = new Hashtable();
+            Hashtable table = new Hashtable();
             for (int i = 0; i < list.Count; i++) {
-                t[i.ToString()] = list [i] is JSObject ? ((JSObject)list[i]).data : list[i];
+                table[i.ToString()] = list [i] is JSObject ? ((JSObject)list[i]).data : list[i];
             }
-            final.data = t;
+            final.data = table;
             final.isArrayList = true;
             return final;
         }

@@ -24,7 +24,7 @@ namespace SelraLin {
         /// before enqueue can be used.
         /// </summary>
         static readonly Processor instance = new Processor();
-        static MonoBehaviour mb = null;
+        static MonoBehaviour behaviour = null;
 
         private static float duration = 0;
         private static Stopwatch sw = new Stopwatch();
@@ -36,13 +36,13 @@ namespace SelraLin {
 
         private Processor() {
             //This lets us use coroutines and other unity things
-            if (mb == null) {
+            if (behaviour == null) {
                 GameObject go = new GameObject("[processor]");
-                mb = go.AddComponent<ProcessorBehaviour>();
+                behaviour = go.AddComponent<ProcessorBehaviour>();
                 GameObject.DontDestroyOnLoad(go);
             }
             requestQueue = new Queue<Request>();
-            mb.StartCoroutine(ProcessRequests());
+            behaviour.StartCoroutine(ProcessRequests());
 
         }
 
