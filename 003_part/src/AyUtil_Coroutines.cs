@@ -27,11 +27,11 @@ public static partial class AyUtil
 		dummyBehaviour.StartCoroutine(DelayCallback(delay, callback));
 	}
 
-	public static void CallLater<TArg>(float delay, System.Action<TArg> callback, TArg arguement)
+	public static void CallLater<TArg>(float delay, System.Action<TArg> callback, TArg argument)
 	{
 		System.Action anon = delegate
 		{
-			callback(arguement);
+			callback(argument);
 		};
 		dummyBehaviour.StartCoroutine(DelayCallback(delay, anon));
 	}

@@ -37,7 +37,7 @@ public static partial class AyUtil
 		return result;
 	}
 
-    public static bool FileExits(string fileName)
+    public static bool FileExists(string fileName)
     {
         var path = Application.persistentDataPath + "/" + fileName;
         return File.Exists(path);
