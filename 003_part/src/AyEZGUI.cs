@@ -8,7 +8,7 @@ public class AyEZGUI : AySingleton<AyEZGUI>
 	}
 
 	public float 		screenHeight;
-	private float 	screenWidth;
+	private float 	halfScreenWidth;
 	
 	private Vector2 screenDim;
 	private Resolution curResolution;
@@ -22,37 +22,37 @@ public class AyEZGUI : AySingleton<AyEZGUI>
 	protected override void SingletonAwake()
 	{
 		screenDim = AyUtil.BuildPercentageScreenDimension();
-		screenWidth = (screenDim.x * screenHeight) / screenDim.y; 
+		halfScreenWidth = (screenDim.x * screenHeight) / screenDim.y; 
 		curResolution = Screen.currentResolution;
 	}
 	#endregion
 
 	/// <summary>
-	/// Returns the same screenWidth value that edge placement uses as the distance from centre to
+	/// Returns the same halfScreenWidth value that edge placement uses as the distance from centre to
 	/// edge.
 	/// </summary>
 	public float GetScreenHalfWidth()
 	{
-		return screenWidth;
+		return halfScreenWidth;
 	}
 
 	/// <summary>
-	/// Puts the item offset units inside the chosen edge. For example, screenWidth 17.8 and offset
+	/// Puts the item offset units inside the chosen edge. For example, halfScreenWidth 17.8 and offset
 	/// 2.2 give x = -15.6 on the left.
 	/// </summary>
 	public void PositionEdgeItem(Transform trans, Side theSide, float offset)
 	{
 		Vector3 pos = trans.localPosition;
-		float halfOffset = (theSide == Side.LEFT)? -1.0f : 1.0f;
+		float sideSign = (theSide == Side.LEFT)? -1.0f : 1.0f;
 		
-		pos.x = halfOffset * (screenWidth - offset);
+		pos.x = sideSign * (halfScreenWidth - offset);
 		trans.localPosition = pos;
 	}
 
 	public float CalculateXPos(Side side, float offset)
 	{
-		float halfOffset = (side == Side.LEFT)? -1.0f : 1.0f;
-		return halfOffset * (screenWidth - offset);
+		float sideSign = (side == Side.LEFT)? -1.0f : 1.0f;
+		return sideSign * (halfScreenWidth - offset);
 	}
 
 

@@ -13,11 +13,11 @@ public class AyFollower : MonoBehaviour
 		set
 		{
 			// Setting null throws because the transform is read straight away.
-			this.objTransform = value.transform;
+			this.targetTransform = value.transform;
 		}
 	}
 	
-	private Transform objTransform;
+	private Transform targetTransform;
 	
 	private Transform myTransform;
 
@@ -28,13 +28,13 @@ public class AyFollower : MonoBehaviour
 
     private void Update()
     {
-		if(this.objTransform != null)
+		if(this.targetTransform != null)
 		{
-	       this.myTransform.position = this.objTransform.position;
+	       this.myTransform.position = this.targetTransform.position;
 	        
 			if(this.followRotation)
 			{
-				this.myTransform.rotation = this.objTransform.rotation;
+				this.myTransform.rotation = this.targetTransform.rotation;
 			}
 		}
     }

@@ -38,14 +38,14 @@ public class AyStack<T> : IEnumerable
 	{
 		if(curIndex == maxIndex)
 		{//Resize the array
-			int newDefaultSize = (maxIndex + 1) * 2;
-			T[] bigger = new T[newDefaultSize];
+			int newSize = (maxIndex + 1) * 2;
+			T[] bigger = new T[newSize];
 			for(int i = 0; i <= maxIndex; i++)
 			{
 				bigger[i] = storage[i];
 			}
 			storage = bigger;
-			maxIndex = newDefaultSize - 1;
+			maxIndex = newSize - 1;
 		}
 		else if(curIndex > maxIndex)
 		{

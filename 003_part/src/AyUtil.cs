@@ -5,8 +5,8 @@ public static partial class AyUtil
 	public static string FormatString_SecondsToMinutes(int numOfSeconds)
 	{
 		int seconds = numOfSeconds %60;
-		string mins = seconds < 10 ? "0" + seconds : "" + seconds;
-        return Mathf.FloorToInt(numOfSeconds / 60) + ":" + mins;
+		string paddedSeconds = seconds < 10 ? "0" + seconds : "" + seconds;
+        return Mathf.FloorToInt(numOfSeconds / 60) + ":" + paddedSeconds;
 		
 	}
 

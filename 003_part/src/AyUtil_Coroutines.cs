@@ -29,11 +29,11 @@ public static partial class AyUtil
 
 	public static void CallLater<TArg>(float delay, System.Action<TArg> callback, TArg argument)
 	{
-		System.Action anon = delegate
+		System.Action boundCallback = delegate
 		{
 			callback(argument);
 		};
-		dummyBehaviour.StartCoroutine(DelayCallback(delay, anon));
+		dummyBehaviour.StartCoroutine(DelayCallback(delay, boundCallback));
 	}
 
 

@@ -71,23 +71,23 @@ public class LSScrollMenu : MonoBehaviour
 		ezGui.PositionEdgeItem(rightButton.transform, AyEZGUI.Side.RIGHT, buttonEdgeOffset);
 		
 		float totalItemSpacing = (itemEdgeOffset * numOfItemsOnScreen);
-		float screenWidth = ezGui.GetScreenHalfWidth();
+		float halfScreenWidth = ezGui.GetScreenHalfWidth();
 
 		// Items are shrunk only when they overflow. For example, offset 12.5 with 2 items gives
 		// 25, and against 17.8 the scale is about 0.71.
-		float scale = totalItemSpacing > screenWidth? screenWidth / totalItemSpacing : 1.0f;
+		float scale = totalItemSpacing > halfScreenWidth? halfScreenWidth / totalItemSpacing : 1.0f;
 		Vector3 scaleVector = new Vector3(scale, scale, scale);
 
 		
-		if(totalItemSpacing < screenWidth)
+		if(totalItemSpacing < halfScreenWidth)
 		{
-			float totalWidth = screenWidth - itemEdgeOffset;
+			float totalWidth = halfScreenWidth - itemEdgeOffset;
 			// Spreads the items across the full width with an itemEdgeOffset margin at each end.
 			scrollItemSpacing = (totalWidth * 2)/ (numOfItemsOnScreen - 1); 
 		}
 		else
 		{
-			scrollItemSpacing = (screenWidth * 2) / numOfItemsOnScreen;
+			scrollItemSpacing = (halfScreenWidth * 2) / numOfItemsOnScreen;
 			// Each item is centred in an equal slot, so the edge margin is half of one slot.
 			itemEdgeOffset = scrollItemSpacing / 2;
 		}
@@ -96,7 +96,7 @@ public class LSScrollMenu : MonoBehaviour
 		LSScrollMenuItem[] items = pivot.GetComponentsInChildren<LSScrollMenuItem>();
 		// The first item starts itemEdgeOffset inside the left edge; each next one is a spacing to
 		// the right.
-		float curOffset = itemEdgeOffset - screenWidth;
+		float curOffset = itemEdgeOffset - halfScreenWidth;
 		
 		foreach(LSScrollMenuItem item in items)
 		{

@@ -25,7 +25,7 @@ public class MissileProjectile : AyProjectile
         }
     }
 
-    public void OnTriggerEnter(Collider obj)
+    public void OnTriggerEnter(Collider other)
     {
         GameObject.Destroy (this.gameObject);
     }
