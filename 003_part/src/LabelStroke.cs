@@ -37,7 +37,6 @@ public class LabelStroke : MonoBehaviour {
 		if (myText != null) {
 			borderArray = new List<TextMesh>();
 			
-			int k = 0;
 			// Only cells where neither offset is zero are used, so strength n gives (2n)^2 copies;
 			// e.g. 1 gives 4 and 2 gives 16.
 			for (int i = -borderStrength; i <= borderStrength; i++) {
@@ -69,8 +68,6 @@ public class LabelStroke : MonoBehaviour {
 					
 					t.alignment = myText.alignment;
 					t.characterSize = myText.characterSize;
-					
-					k++;
 				}
 			}
 			
