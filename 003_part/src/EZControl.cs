@@ -13,7 +13,7 @@ public class EZControl : MonoBehaviour
 	/// </summary>
 	public class TutorialControls
 	{
-		public enum ContorlType
+		public enum ControlType
 		{
 			LEFT_TURN,
 			RIGHT_TURN,
@@ -24,14 +24,14 @@ public class EZControl : MonoBehaviour
 		private UIButton[] buttons;
 
 		/// <summary>
-		/// The buttons are given in the order of ContorlType.
+		/// The buttons are given in the order of ControlType.
 		/// </summary>
 		public TutorialControls(params UIButton[] buttons_)
 		{
 			buttons = buttons_;
 		}
 
-		public void EnableControl(ContorlType type)
+		public void EnableControl(ControlType type)
 		{
 			buttons[(int)type].gameObject.active = true;
 		}

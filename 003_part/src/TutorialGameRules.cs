@@ -256,17 +256,17 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 			case TutorialAction.TURNED_LEFT: 
 				// Controls are only added here, never taken away, so earlier skills stay usable in
 				// later steps.
-				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ContorlType.LEFT_TURN);
+				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ControlType.LEFT_TURN);
 				
 				break;
 			case TutorialAction.TURNED_RIGHT: 
-				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ContorlType.RIGHT_TURN);
+				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ControlType.RIGHT_TURN);
 				break;
 			case TutorialAction.SUCCESSFUL_JUMP:
-				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ContorlType.JUMP);
+				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ControlType.JUMP);
 				break;
 			case TutorialAction.USED_POWERUP:
-				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ContorlType.POWERUPS);
+				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ControlType.POWERUPS);
 				break;
 			case TutorialAction.PICK_UP_POWERUP: 
 				Vector3[] tutorialSpawnPoints;
@@ -275,7 +275,7 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 				// Needs powerupFactory, which is only set once Activate_Coroutine has found the
 				// arena.
 				powerupFactory.SpawnForTutorial(tutorialSpawnPoints, tutorialPowerups);
-				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ContorlType.POWERUPS);
+				controls.tutorialControls.EnableControl(EZControl.TutorialControls.ControlType.POWERUPS);
 				break;
 			case TutorialAction.KILLED_AI_BIKE:
 				Loader loader = GameObject.FindObjectOfType(typeof(Loader)) as Loader;
