@@ -265,7 +265,7 @@ public class ChallengeLevelProgression : LevelProgression
 				// on a LEVEL_WON shows this panel instead of the next-level panel.
 				if( bonusRoundNext )
 				{
-						LevelWinScreen bonusRoundWon = panelManager.GetPanelScript<LevelWinScreen>( ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN );
+						LevelWinScreen bonusRoundScreen = panelManager.GetPanelScript<LevelWinScreen>( ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN );
 						// buttons
 						unifiedSettings.topGraphicButton.active = true;
 						unifiedSettings.topGraphicButton.message = bitsEarnedForLevel.ToString();
@@ -278,10 +278,10 @@ public class ChallengeLevelProgression : LevelProgression
 						unifiedSettings.leftButton.callback = AySingleton<LSApplication>.instance.RestartScene;
 						unifiedSettings.rightButton.active = false;
 				
-						LevelWinScreen.Settings checklist = new LevelWinScreen.Settings();
-						checklist.title = "bonus round\nearned";
+						LevelWinScreen.Settings bonusRoundSettings = new LevelWinScreen.Settings();
+						bonusRoundSettings.title = "bonus round\nearned";
 				
-						bonusRoundWon.ActivateScreen( unifiedSettings, checklist );
+						bonusRoundScreen.ActivateScreen( unifiedSettings, bonusRoundSettings );
 						// activate this panel
 						panelManager.SetPanel( ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN );
 				}
@@ -308,18 +308,17 @@ public class ChallengeLevelProgression : LevelProgression
 						unifiedSettings.rightButton.callback = ()=> {AySingleton<LSAnalytics>.instance.LevelFinished( LSAnalytics.GameResult.LOSE ); RestartLevel();};
 						unifiedSettings.rightButton.message = "Restart";
 				
-						LevelWinScreen.Settings infoText = new LevelWinScreen.Settings();
-						infoText.title = "GAME\nOVER";
-						infoText.info3Title = "ROUNDS COMPLETE";
+						LevelWinScreen.Settings gameOverSettings = new LevelWinScreen.Settings();
+						gameOverSettings.title = "GAME\nOVER";
+						gameOverSettings.info3Title = "ROUNDS COMPLETE";
 				
-						gameOverHUD.ActivateScreen( unifiedSettings, infoText );
+						gameOverHUD.ActivateScreen( unifiedSettings, gameOverSettings );
 		
 						// activate this panel
 						panelManager.SetPanel( ResultsScreenPanelManager.Panel.GAME_OVER );
 				}
 				else if( theOutcome == Outcome.LEVEL_WON )
 				{
-						TelvetroHighscores highscores = TelvetroHighscores.GetInstance(); 
 						GameObject levelWinGameObject = panelManager.FindPanelObject( ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN );
 						LevelWinScreen levelWinHUD = levelWinGameObject.GetComponent<LevelWinScreen>();
 						// buttons
@@ -347,11 +346,10 @@ public class ChallengeLevelProgression : LevelProgression
 				}
 				else if( theOutcome == Outcome.GAME_WON )
 				{
-						TelvetroHighscores highscores = TelvetroHighscores.GetInstance(); 
 						GameObject levelWinGameObject = panelManager.FindPanelObject( ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN);
 						LevelWinScreen levelWinHUD = levelWinGameObject.GetComponent<LevelWinScreen>();
-						LevelWinScreen.Settings castomizedStaff = new LevelWinScreen.Settings();
-						castomizedStaff.title = "Congratulations\nyou won";
+						LevelWinScreen.Settings gameWonSettings = new LevelWinScreen.Settings();
+						gameWonSettings.title = "Congratulations\nyou won";
 				
 						// buttons
 						unifiedSettings.topGraphicButton.active = true;
@@ -365,7 +363,7 @@ public class ChallengeLevelProgression : LevelProgression
 						unifiedSettings.leftButton.callback = GameModerator.GetInstance().LoadMenu;
 						unifiedSettings.rightButton.active = false;
 				
-						levelWinHUD.ActivateScreen( unifiedSettings, castomizedStaff );
+						levelWinHUD.ActivateScreen( unifiedSettings, gameWonSettings );
 			
 						// activate this panel
 						panelManager.SetPanel( ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN );
@@ -447,7 +445,6 @@ public class ChallengeLevelProgression : LevelProgression
 
 		void TryAgain()
 		{
-				GameModerator mod = GameModerator.GetInstance();
 				AySingleton<LSApplication>.instance.RestartScene();
 		}
 		#endregion
