@@ -9,8 +9,8 @@ public class SurvivalLevelProgression : LevelProgression {
 	//arena specific variables
 	private int numberOfWinsForLevel = 0;
 
-	public int playerLifes = 2;
-	public int enemyLifes = 2;
+	public int playerLives = 2;
+	public int enemyLives = 2;
 	public float totalScoreTime = 0f;
 	private int tournamentScore = 0;
 	private int endRoundIndex = 0;
@@ -48,9 +48,7 @@ public class SurvivalLevelProgression : LevelProgression {
 		// MEDIUM from the third level on, and the speed rises from 0.4 by 0.1 a level (choices).
 		AIPlayer.DifficultySetting difficulty = (level < Round.LevelMode.LEVEL3) ?
 			AIPlayer.DifficultySetting.EASY : AIPlayer.DifficultySetting.MEDIUM;
-		Round round = new Round(roundNumber, difficulty, 0.4f + 0.1f * (int)level);
-		
-		return round;
+		return new Round(roundNumber, difficulty, 0.4f + 0.1f * (int)level);
 	}
 	
 	public override void ProcessNewScore(LevelProgression.Outcome outcome, RoundScore roundScore, int roundTotal) {
@@ -73,8 +71,8 @@ public class SurvivalLevelProgression : LevelProgression {
 				curLevelIndex++;
 				AySingleton<LSAnalytics>.instance.LevelStarted(curLevelIndex);
 				curRoundIndex = 0;
-				enemyLifes = 2;
-				playerLifes = 2;
+				enemyLives = 2;
+				playerLives = 2;
 				numberOfWinsForLevel = 0;
 				
 			} else {
@@ -88,8 +86,8 @@ public class SurvivalLevelProgression : LevelProgression {
 			// A finished run, won or lost, resets to the first round of the first level.
 			curRoundIndex = 0;
 			curLevelIndex = 0;
-			enemyLifes = 2;
-			playerLifes = 2;
+			enemyLives = 2;
+			playerLives = 2;
 			numberOfWinsForLevel = 0;
 			tournamentScore = 0;
 			totalScoreTime = 0f;
@@ -106,7 +104,7 @@ public class SurvivalLevelProgression : LevelProgression {
 
 		if (playerWon) {
 			numberOfWinsForLevel++;
-			enemyLifes -= 1;
+			enemyLives -= 1;
 			
 			float timeOfMatch = GameModerator.GetInstance().timeOfMatch;
 			totalScoreTime = totalScoreTime + timeOfMatch;
@@ -125,13 +123,13 @@ public class SurvivalLevelProgression : LevelProgression {
 				outcome = Outcome.ROUND_WON;
 			}
 		} else {
-			playerLifes -= 1;
+			playerLives -= 1;
 			// A loss in the second round with no wins so far, or any loss in the last round, ends
 			// the run.
-			bool wonFirstRound = numberOfWinsForLevel == 0 && curRoundIndex == 1;
+			bool lostFirstRound = numberOfWinsForLevel == 0 && curRoundIndex == 1;
 			bool lastRoundOfLevel = curRoundIndex == endRoundIndex;
 			
-			if (wonFirstRound || lastRoundOfLevel) {
+			if (lostFirstRound || lastRoundOfLevel) {
 				outcome = Outcome.GAME_LOST;
 			} else {
 				outcome = Outcome.ROUND_LOST;
@@ -139,9 +137,9 @@ public class SurvivalLevelProgression : LevelProgression {
 		}
 		// Requires an object named SurvivalModeHUD in the scene; the lives shown are updated after
 		// every round.
-		SurvivalModeHUD shud = GameObject.Find("SurvivalModeHUD").GetComponent<SurvivalModeHUD>();
+		SurvivalModeHUD survivalHud = GameObject.Find("SurvivalModeHUD").GetComponent<SurvivalModeHUD>();
 		
-		shud.ChangeScore(playerLifes, enemyLifes);
+		survivalHud.ChangeScore(playerLives, enemyLives);
 		return outcome;
 	}
 	
@@ -153,41 +151,41 @@ public class SurvivalLevelProgression : LevelProgression {
 		if (theOutcome == Outcome.GAME_LOST || theOutcome == Outcome.GAME_WON) {
 			
 			GameObject roundWinPanel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
-			RoundScreen rw = roundWinPanel.GetComponent<RoundScreen>();
+			RoundScreen roundWinScreen = roundWinPanel.GetComponent<RoundScreen>();
 			roundSettings.topGraphicButton.active = true;
 			roundSettings.topGraphicButton.message = theOutcome == Outcome.GAME_WON ? "Congratulations\nyou won" : "Game Over";
 			roundSettings.middleButton.active = true;
 			roundSettings.middleButton.message = "Main Menu";
 			roundSettings.middleButton.callback = GotoMenu;
 			
-			rw.ActivateScreen(roundSettings);
+			roundWinScreen.ActivateScreen(roundSettings);
 			panelManager.SetPanel(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
 			
 		} else if (theOutcome == Outcome.LEVEL_WON) {
 			TelvetroHighscores craighi = TelvetroHighscores.GetInstance();
 
-			GameObject survivalLevel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
-			LevelWinScreen lwslp = survivalLevel.GetComponent<LevelWinScreen>();
+			GameObject levelWinPanel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
+			LevelWinScreen levelWinScreen = levelWinPanel.GetComponent<LevelWinScreen>();
 			
-			int tscore = craighi.GetCurrentScore();
-			int hscore = craighi.GetSurvivalHighScore(); 
+			int currentScore = craighi.GetCurrentScore();
+			int survivalHighScore = craighi.GetSurvivalHighScore(); 
 			//set the scores to be text that the level win screen will display
 			roundSettings.topGraphicButton.active = true;
 			roundSettings.topGraphicButton.message = (0).ToString();
 			roundSettings.middleButton.active = true;
-			roundSettings.middleButton.message = (tscore).ToString();			
+			roundSettings.middleButton.message = (currentScore).ToString();			
 			roundSettings.livesText.active = true;
-			roundSettings.livesText.message = (hscore).ToString();
+			roundSettings.livesText.message = (survivalHighScore).ToString();
 			roundSettings.leftButton.active = true;
 			roundSettings.leftButton.callback = GotoMenu;
 			roundSettings.rightButton.active = true;
 			roundSettings.rightButton.callback = NextRound;
-			lwslp.ActivateScreen(roundSettings, null);
+			levelWinScreen.ActivateScreen(roundSettings, null);
 			panelManager.SetPanel(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
 			
 		} else if (theOutcome == Outcome.ROUND_LOST) {			
 			GameObject roundLossPanel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN);
-			RoundScreen rl = roundLossPanel.GetComponent<RoundScreen>();
+			RoundScreen roundLoseScreen = roundLossPanel.GetComponent<RoundScreen>();
 			roundSettings.topGraphicButton.active = true;
 			roundSettings.topGraphicButton.message = "Digital\nDestruction";
 			roundSettings.middleButton.active = true;
@@ -195,21 +193,21 @@ public class SurvivalLevelProgression : LevelProgression {
 			roundSettings.middleButton.callback = NextRound;
 			roundSettings.livesText.active = true;
 			// Shows remaining lives, already decremented by CalculateOutcome.
-			roundSettings.livesText.message = playerLifes.ToString() + " Life Left";
+			roundSettings.livesText.message = playerLives.ToString() + " Life Left";
 
-			rl.ActivateScreen(roundSettings);
+			roundLoseScreen.ActivateScreen(roundSettings);
 			panelManager.SetPanel(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN);
 			
 		} else if (theOutcome == Outcome.ROUND_WON) {
 			GameObject roundWinPanel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
-			RoundScreen rw = roundWinPanel.GetComponent<RoundScreen>();
+			RoundScreen roundWinScreen = roundWinPanel.GetComponent<RoundScreen>();
 			roundSettings.topGraphicButton.active = true;
 			roundSettings.topGraphicButton.message = "Round\nComplete";
 			roundSettings.middleButton.active = true;
 			roundSettings.middleButton.message = "Next Round";
 			roundSettings.middleButton.callback = NextRound;
 			
-			rw.ActivateScreen(roundSettings);
+			roundWinScreen.ActivateScreen(roundSettings);
 			panelManager.SetPanel(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
 		}
 		else Debug.LogError("DON'T KNOW HOW TO HANDLE: " + theOutcome.ToString());
