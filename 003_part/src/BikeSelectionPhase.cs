@@ -54,7 +54,7 @@ public class BikeSelectionPhase : MonoBehaviour
 	Settings settings;
 	#endregion
 
-	#region Lify Cycle
+	#region Life Cycle
 
 	/// <summary>
 	/// Settings are built on each enable when a GameMode instance exists, so they follow the game
@@ -92,16 +92,16 @@ public class BikeSelectionPhase : MonoBehaviour
 			bool isBikePurchased = purchasables.IsBikePurchased(index);
 			if (buyBitsButtons[index] != null && !isBikePurchased)
 			{
-				UIButton b = buyBitsButtons[index].GetComponent<UIButton>();
-				if (b != null)
+				UIButton buyButton = buyBitsButtons[index].GetComponent<UIButton>();
+				if (buyButton != null)
 				{
-					b.SetInputDelegate((ref POINTER_INFO ptr)=>
+					buyButton.SetInputDelegate((ref POINTER_INFO ptr)=>
 					{
 						// Purchase state is checked again at tap time because the bike may have
 						// been bought after this delegate was added.
 						if(ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && !purchasables.IsBikePurchased(index))
 						{
-							EnableHover(index);
+							SelectBike(index);
 						}
 					});
 				}
@@ -112,7 +112,7 @@ public class BikeSelectionPhase : MonoBehaviour
 					                             {
 					if(ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
 					{
-						EnableHover(index);
+						SelectBike(index);
 					}
 				}
 			);
@@ -151,16 +151,16 @@ public class BikeSelectionPhase : MonoBehaviour
 	/// An owned bike is selected and the next panel opens after a one second delay; an unowned bike
 	/// opens a buy or a not-enough-bits popup.
 	/// </summary>
-	private void EnableHover(int i)
+	private void SelectBike(int bikeIndex)
 	{
-		if(AySingleton<LSApplication>.instance.purchases.IsBikePurchased(i))
+		if(AySingleton<LSApplication>.instance.purchases.IsBikePurchased(bikeIndex))
 		{
 			// The bikeSelected flag ignores further taps until the delayed panel change has run.
 			if (!bikeSelected && AySingleton<GameMode>.instance != null)
 			{
 				bikeSelected = true;
 				
-				bikeNumber = i;
+				bikeNumber = bikeIndex;
 				
 				AySingleton<GameMode>.instance.firstPlayer.color = GetColor (bikeNumber);
 				
@@ -171,8 +171,8 @@ public class BikeSelectionPhase : MonoBehaviour
 		{
 			// The id is stored because the popup's ok callback takes no arguments and reads it
 			// back in FinalizePurchase.
-			selectedBikeID = i;
-			if(CanAffordBike(i))
+			selectedBikeID = bikeIndex;
+			if(CanAffordBike(bikeIndex))
 			{
 				popup.Popup(confirmPurchaseSettings);
 			}
@@ -196,9 +196,9 @@ public class BikeSelectionPhase : MonoBehaviour
 		if(CanAffordBike(bikeId))
 		{
 			AySingleton<LSApplication>.instance.purchases.bits.val -= LSPrices.GetBikeCost(bikeId);
-			Purchasables p = AySingleton<LSApplication>.instance.purchases;
-			p.PurchaseBike(bikeId);
-			p.Save();
+			Purchasables purchases = AySingleton<LSApplication>.instance.purchases;
+			purchases.PurchaseBike(bikeId);
+			purchases.Save();
 
 			AySingleton<LSAnalytics>.instance.BikePurchase(bikeId);
 			UpdateBikeMaterialsBuyButtonsAndPrice();
@@ -207,12 +207,12 @@ public class BikeSelectionPhase : MonoBehaviour
 
 	private void UpdateBikeMaterialsBuyButtonsAndPrice()
 	{
-		Purchasables p = AySingleton<LSApplication>.instance.purchases;
+		Purchasables purchases = AySingleton<LSApplication>.instance.purchases;
 		// Starts at 1, so bike 0 never gets its buy button hidden or its price text set.
 		for(int i = 1; i<4; i++)
 		{
 			if(buyBitsButtons[i] == null) continue;
-			if(p.IsBikePurchased(i))
+			if(purchases.IsBikePurchased(i))
 			{
 				foreach (Transform child in buyBitsButtons[i].transform) 
 				{
@@ -225,9 +225,9 @@ public class BikeSelectionPhase : MonoBehaviour
 			
 			// Runs for owned bikes too, so every buy button needs a "bikeCostText" child with a
 			// SpriteText.
-			Transform t = buyBitsButtons[i].transform.FindChild("bikeCostText");
-			SpriteText text = t.GetComponent<SpriteText>();
-			text.Text = LSPrices.GetBikeCost(i).ToString();
+			Transform costTextTransform = buyBitsButtons[i].transform.FindChild("bikeCostText");
+			SpriteText costText = costTextTransform.GetComponent<SpriteText>();
+			costText.Text = LSPrices.GetBikeCost(i).ToString();
 		}
 	}
 
@@ -268,18 +268,18 @@ public class BikeSelectionPhase : MonoBehaviour
 		}
 	}
 
-	private void RotateBike(int bikeNumber2)
+	private void RotateBike(int bikeIndex)
 	{
-		bikes[bikeNumber2].transform.RotateAround(bikes[bikeNumber2].transform.position, transform.up, Time.deltaTime * 1000.0f);
+		bikes[bikeIndex].transform.RotateAround(bikes[bikeIndex].transform.position, transform.up, Time.deltaTime * 1000.0f);
 	}
 
 	/// <summary>
 	/// Maps bike index to colour name: 0 Blue, 1 Pink, 2 Yellow, 3 Green. Any other index gives
 	/// null.
 	/// </summary>
-	private string GetColor(int bikeColor)
+	private string GetColor(int bikeIndex)
 	{
-		switch (bikeColor)
+		switch (bikeIndex)
 		{
 			case 3: 
 				return "Green";
