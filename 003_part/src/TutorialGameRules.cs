@@ -84,12 +84,12 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 			AySingleton<LSAnalytics>.instance.LevelFinished(LSAnalytics.GameResult.LOSE);
 		}
 		
-		ResultsScreenPanelManager panelMan = GameModerator.GetInstance().panelManager;
+		ResultsScreenPanelManager panelManager = GameModerator.GetInstance().panelManager;
 		
 		if(playerWon) {
 			ChallengeWinScreen.HUDSettings roundSettings = new ChallengeWinScreen.HUDSettings();
-			GameObject roundWinPanel = panelMan.FindPanelObject(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
-			RoundScreen rw = roundWinPanel.GetComponent<RoundScreen>();
+			GameObject roundWinPanel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
+			RoundScreen roundWinScreen = roundWinPanel.GetComponent<RoundScreen>();
 			roundSettings.topGraphicButton.active = true;
 			roundSettings.topGraphicButton.message = "Tutorial\nComplete";
 			roundSettings.middleButton.active = true;
@@ -98,8 +98,8 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 				AySingleton<LSApplication>.instance.GoBackToMainMenu(true);
 			};
 	
-			rw.ActivateScreen(roundSettings);
-			panelMan.SetPanel(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
+			roundWinScreen.ActivateScreen(roundSettings);
+			panelManager.SetPanel(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
 		} else {
 			TutorialLostScreen.Settings loseSettings = new TutorialLostScreen.Settings();
 			loseSettings.leftButton.active = true;
@@ -117,36 +117,36 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 			};
 			loseSettings.title = "tutorial\nincomplete";
 						
-			TutorialLostScreen tls = panelMan.GetPanelScript<TutorialLostScreen>(
+			TutorialLostScreen lostScreen = panelManager.GetPanelScript<TutorialLostScreen>(
 				ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN);
-			tls.SetSettings(loseSettings);
-			panelMan.SetPanel(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN);
+			lostScreen.SetSettings(loseSettings);
+			panelManager.SetPanel(ResultsScreenPanelManager.Panel.TUTORIAL_LOSE_SCREEN);
 		}
 	}
 	
 	public Loader.Settings BuildLoaderSettings() {
-		Loader.Settings setting = new Loader.Settings();
-		setting.arenaPrefab = AySingleton<GameObjectFactory>.instance.newArenas[5];
-		setting.numOfHumans = 1;
-		setting.numOfAI = 0;
+		Loader.Settings settings = new Loader.Settings();
+		settings.arenaPrefab = AySingleton<GameObjectFactory>.instance.newArenas[5];
+		settings.numOfHumans = 1;
+		settings.numOfAI = 0;
 		// A slowed game with no obstacles and no AI at the start; the AI bike only appears at the
 		// kill step.
-		setting.speedMultiplier = 0.6f;
+		settings.speedMultiplier = 0.6f;
 		
-		setting.isSpawningObstacles = false;
-		setting.numOfSpawningObstacles = 0;
+		settings.isSpawningObstacles = false;
+		settings.numOfSpawningObstacles = 0;
 		
-		setting.useNewAI = false;
-		setting.aiDifficulty = AIPlayer.DifficultySetting.MEDIUM;
-		setting.createBitsFactory = false;
+		settings.useNewAI = false;
+		settings.aiDifficulty = AIPlayer.DifficultySetting.MEDIUM;
+		settings.createBitsFactory = false;
 		
 		//do not spawn into enemy for tutorial
-		setting.aiColorPreference.Enqueue("Pink");
-		setting.aiColorPreference.Enqueue("Green");
-		setting.aiColorPreference.Enqueue("Blue");
-		setting.aiColorPreference.Enqueue("Yellow");
+		settings.aiColorPreference.Enqueue("Pink");
+		settings.aiColorPreference.Enqueue("Green");
+		settings.aiColorPreference.Enqueue("Blue");
+		settings.aiColorPreference.Enqueue("Yellow");
 		
-		return setting;
+		return settings;
 	}
 	
 	public TelvetroGameMode.GameRulesType GetRulesType() {
@@ -360,9 +360,9 @@ public class TutorialGameRules : AySingleton<TutorialGameRules>, LSApplication.P
 		positions[3] = positions[0] + new Vector3(0, 0, 30);	//right
 		positions[4] = positions[0] + new Vector3(0, 0, -30);	//left
 		//also do one that's near the bike's location
-		Vector3 spawnBehindbike = player.transform.position + player.BikeForwardDirection() * 25.0f;
-		spawnBehindbike.y = 1.5f;
-		positions[5] = spawnBehindbike;
+		Vector3 spawnAheadOfBike = player.transform.position + player.BikeForwardDirection() * 25.0f;
+		spawnAheadOfBike.y = 1.5f;
+		positions[5] = spawnAheadOfBike;
 		
 		powerupTypes = new PowerupType[6]; 
                 powerupTypes[0] = PowerupType.Acceleration;
