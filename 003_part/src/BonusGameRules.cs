@@ -29,12 +29,10 @@ public class BonusGameRules : TelvetroGameMode.GameRules
 		public void OnGameOver( bool playerWon, BikeScript winningBike, out bool doPowerupsCarryOver,out bool bonusRoundEarned )
 		{
 				GameModerator moderator = GameModerator.GetInstance();
-				GameMode mode = AySingleton<GameMode>.instance;
 		
-				RoundScore roundScore = null;
 				float bonusRoundTime = moderator.timeOfMatch;
 		
-				roundScore = RoundScore.BuildBonusScore( bonusRoundTime );
+				RoundScore roundScore = RoundScore.BuildBonusScore( bonusRoundTime );
 		
 				roundScore.bitsPickupsEarned = moderator.firstPlayerInfo.bikeScript.numCoinsCollected;
 		
@@ -42,11 +40,11 @@ public class BonusGameRules : TelvetroGameMode.GameRules
 		
 				// The conversion is 1000 score points per bit, rounded to the nearest. Example:
 				// 2600 gives 3 bits. The bits are saved at once, unlike normal rounds.
-				int bitsEar = Mathf.RoundToInt( (float)totalScore/1000.0f );
-				AySingleton<LSApplication>.instance.purchases.bits.val += bitsEar;
+				int bitsEarned = Mathf.RoundToInt( totalScore/1000.0f );
+				AySingleton<LSApplication>.instance.purchases.bits.val += bitsEarned;
 				AySingleton<LSApplication>.instance.purchases.Save();
 		
-				roundScore.bitsEarned = bitsEar;
+				roundScore.bitsEarned = bitsEarned;
 				
 				// Result 0 is reported when every bit was collected, and 1 when the bike died
 				// first.
@@ -67,7 +65,7 @@ public class BonusGameRules : TelvetroGameMode.GameRules
 				// buttons
 				unifiedSettings.topGraphicButton.active = true;
 				unifiedSettings.topGraphicButton.message = "Bonus Round\nComplete";
-				unifiedSettings.livesText.message = bitsEar.ToString() + " bits earned";
+				unifiedSettings.livesText.message = bitsEarned.ToString() + " bits earned";
 				unifiedSettings.livesText.active = true;
 				unifiedSettings.middleButton.active = true;
 				unifiedSettings.middleButton.message = "NEXT LEVEL";

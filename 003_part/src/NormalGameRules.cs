@@ -6,9 +6,9 @@ public class NormalGameRules : TelvetroGameMode.GameRules
 		private LevelProgression progression;
 
 		#region public
-		public NormalGameRules( LevelProgression pro )
+		public NormalGameRules( LevelProgression progression_ )
 		{
-				progression = pro;
+				progression = progression_;
 		}
 
 		public bool IsGameOver( GameModerator mod )
@@ -16,7 +16,7 @@ public class NormalGameRules : TelvetroGameMode.GameRules
 				return mod.bikesLeft.Count <= 1 || mod.humansLeft.Length == 0;
 		}
 
-		public void OnGameOver( bool playerWon, BikeScript winningBike, out bool doPowerupsCarryOver,out bool bonusLevelEarned )
+		public void OnGameOver( bool playerWon, BikeScript winningBike, out bool doPowerupsCarryOver,out bool bonusRoundEarned )
 		{
 				// moderator
 				GameModerator moderator = GameModerator.GetInstance();
@@ -46,11 +46,11 @@ public class NormalGameRules : TelvetroGameMode.GameRules
 						// The conversion is 1000 score points per bit, rounded. Example: 1400
 						// gives 1 bit. Lost rounds earn nothing and leave roundScore null for
 						// analytics.
-						int bitsEar = Mathf.RoundToInt( (float)totalScore/1000.0f );
+						int bitsEarned = Mathf.RoundToInt( totalScore/1000.0f );
 						// award bits
-						AySingleton<LSApplication>.instance.purchases.bits.val += bitsEar;
+						AySingleton<LSApplication>.instance.purchases.bits.val += bitsEarned;
 				
-						roundScore.bitsEarned = bitsEar;
+						roundScore.bitsEarned = bitsEarned;
 				
 						progression.ProcessNewScore( outcome, roundScore, totalScore );
 				}
@@ -73,7 +73,7 @@ public class NormalGameRules : TelvetroGameMode.GameRules
 				progression.ProcessOutcome( playerWon, outcome );
 				
 				// bonus round
-				bonusLevelEarned = progression.BonusRoundEarned( outcome );
+				bonusRoundEarned = progression.BonusRoundEarned( outcome );
 
 				// hud
 				progression.ProcessHudSettings( outcome );		
