@@ -28,28 +28,28 @@ public class LeaderboardScores {
 
 	 	for(int i = 0; i < scoreTableContentNumber; i++)
 	 	{
-			string playerRankValue = i + "LeaderBoard";
-			string playerName = i.ToString( ) + "HighScoreName";
+			string scoreKey = i + "LeaderBoard";
+			string nameKey = i.ToString( ) + "HighScoreName";
 			
-			if (PlayerPrefs.HasKey(playerRankValue))
+			if (PlayerPrefs.HasKey(scoreKey))
 			{
-				if (PlayerPrefs.GetFloat(playerRankValue) < oldTime)
+				if (PlayerPrefs.GetFloat(scoreKey) < oldTime)
 				{
-					float tempNum = PlayerPrefs.GetFloat(playerRankValue);
-					string tempName = PlayerPrefs.GetString(playerName);
+					float tempTime = PlayerPrefs.GetFloat(scoreKey);
+					string tempName = PlayerPrefs.GetString(nameKey);
 					
-					PlayerPrefs.SetFloat(playerRankValue, oldTime);
-					PlayerPrefs.SetString(playerName, oldName);
+					PlayerPrefs.SetFloat(scoreKey, oldTime);
+					PlayerPrefs.SetString(nameKey, oldName);
 					
-				 	oldTime = tempNum;
+				 	oldTime = tempTime;
 					oldName = tempName;
 				
 				}
 			}
 			else
 			{
-				PlayerPrefs.SetFloat(playerRankValue, oldTime);
-				PlayerPrefs.SetString(playerName, oldName);
+				PlayerPrefs.SetFloat(scoreKey, oldTime);
+				PlayerPrefs.SetString(nameKey, oldName);
 				
 				// Once an empty slot is filled, zero is carried forward, which writes a zero entry
 				// into each remaining empty slot.
@@ -61,7 +61,7 @@ public class LeaderboardScores {
 		
 	public List<TimeList> PrintScores()
 	{
-		List<TimeList> idx = new List<TimeList>();
+		List<TimeList> scores = new List<TimeList>();
 
  	 	for(int i = 0; i <= scoreTableContentNumber; i++)
 	 	{
@@ -73,11 +73,11 @@ public class LeaderboardScores {
 			
 			else
 			{
-				idx.Add(new TimeList( PlayerPrefs.GetFloat(i + "LeaderBoard"), PlayerPrefs.GetString(i.ToString( ) + "HighScoreName")));
+				scores.Add(new TimeList( PlayerPrefs.GetFloat(i + "LeaderBoard"), PlayerPrefs.GetString(i.ToString( ) + "HighScoreName")));
 			}
 		}
 		
-		return (idx);
+		return (scores);
 	}
 		
 	/// <summary>
@@ -86,29 +86,29 @@ public class LeaderboardScores {
 	/// </summary>
 	public List<TimeList> OrganizeScores(float totalScoreTime)
 	{
-		List<TimeList> idx = PrintScores();
-		List<TimeList> organizeHighScores = new List<TimeList>();
+		List<TimeList> scores = PrintScores();
+		List<TimeList> organizedScores = new List<TimeList>();
 
-		for (int i = 0; i < idx.Count; i++)
+		for (int i = 0; i < scores.Count; i++)
 		{
-			if (idx[i].time == totalScoreTime)
+			if (scores[i].time == totalScoreTime)
 			{
 				int startIdx = Mathf.Max(0 , (i - 2));
-				int endIdx = Mathf.Min( (i + 2), idx.Count - 1);
-				int orgIdx = organizeHighScores.Count;
+				int endIdx = Mathf.Min( (i + 2), scores.Count - 1);
+				int orgIdx = organizedScores.Count;
 
 				for (int j = startIdx; j <= endIdx; j++)
 				{
-					if (organizeHighScores.Contains(idx[j])) continue;
-					organizeHighScores.Add(idx[j]);
-					organizeHighScores[orgIdx].playerName = ((j + 1) + organizeHighScores[orgIdx].playerName);
+					if (organizedScores.Contains(scores[j])) continue;
+					organizedScores.Add(scores[j]);
+					organizedScores[orgIdx].playerName = ((j + 1) + organizedScores[orgIdx].playerName);
 					
 					orgIdx++;
 				}
 			}
 		}
 		
-		return (organizeHighScores);
+		return (organizedScores);
 	}
 }
 	
@@ -117,9 +117,9 @@ public class TimeList
 	public float time;
 	public string playerName;
 	
-	public TimeList(float t_, string name)
+	public TimeList(float time_, string name)
 	{
-		time = t_;
+		time = time_;
 		playerName = name;
 	}
 }

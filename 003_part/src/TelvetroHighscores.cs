@@ -43,18 +43,17 @@ public class TelvetroHighscores
 
 		public void SubmitSurvivalScore( int survivalScore, int levelIndex )
 		{
-				string levelIndexName = levelIndex + "LevelScore";
+				string levelScoreKey = levelIndex + "LevelScore";
 				// The first score for a level is written as-is, which means the comparison below
 				// fails on that first call.
-				if( !PlayerPrefs.HasKey( levelIndexName ) )
+				if( !PlayerPrefs.HasKey( levelScoreKey ) )
 				{
-						PlayerPrefs.SetInt( levelIndexName, survivalScore );
+						PlayerPrefs.SetInt( levelScoreKey, survivalScore );
 				}
-				int SurvivalLevelScore = PlayerPrefs.GetInt( levelIndexName );
-				if( SurvivalLevelScore < survivalScore )
+				int storedLevelScore = PlayerPrefs.GetInt( levelScoreKey );
+				if( storedLevelScore < survivalScore )
 				{
-						SurvivalLevelScore = survivalScore;
-						PlayerPrefs.SetInt( levelIndexName, survivalScore );
+						PlayerPrefs.SetInt( levelScoreKey, survivalScore );
 				}
 				SubmitNewScore( survivalScore );
 		}
@@ -63,41 +62,41 @@ public class TelvetroHighscores
 		{
 				for(int i = 0; i < 10; i++)
 				{
-						string levelLevelIndex = i + "HighScores";
-						string YourScore = i + "LevelScore";
-						if( !PlayerPrefs.HasKey( levelLevelIndex ) )
+						string highScoresKey = i + "HighScores";
+						string levelScoreKey = i + "LevelScore";
+						if( !PlayerPrefs.HasKey( highScoresKey ) )
 						{
-								PlayerPrefs.SetInt( levelLevelIndex, PlayerPrefs.GetInt( YourScore ) );
+								PlayerPrefs.SetInt( highScoresKey, PlayerPrefs.GetInt( levelScoreKey ) );
 						}
-						int highscore = PlayerPrefs.GetInt( YourScore );
-						if( highscore > PlayerPrefs.GetInt( levelLevelIndex ) )
+						int levelScore = PlayerPrefs.GetInt( levelScoreKey );
+						if( levelScore > PlayerPrefs.GetInt( highScoresKey ) )
 						{
-								PlayerPrefs.SetInt( levelLevelIndex, highscore );
+								PlayerPrefs.SetInt( highScoresKey, levelScore );
 						}
 						// The per-run level score is merged into the lasting best and then
 						// deleted, so the next survival run starts from empty.
-						PlayerPrefs.DeleteKey( YourScore );
+						PlayerPrefs.DeleteKey( levelScoreKey );
 				}
 		}
 	
 		public int GetLevelHighScore( int levelIndex )
 		{
-				int ScoreTotal = 0;
+				int highScore = 0;
 				// levelIndex here is one-based: the stored keys use levelIndex minus one. A best
 				// of zero gives way to the per-run score.
 				if( PlayerPrefs.HasKey( levelIndex - 1 + "HighScores" ) )
 				{
-						ScoreTotal = PlayerPrefs.GetInt( levelIndex - 1 + "HighScores" );
-						if( ScoreTotal == 0 || ScoreTotal < PlayerPrefs.GetInt( levelIndex - 1 + "LevelScore" ) )
+						highScore = PlayerPrefs.GetInt( levelIndex - 1 + "HighScores" );
+						if( highScore == 0 || highScore < PlayerPrefs.GetInt( levelIndex - 1 + "LevelScore" ) )
 						{
-								ScoreTotal = PlayerPrefs.GetInt( levelIndex - 1 + "LevelScore" );
+								highScore = PlayerPrefs.GetInt( levelIndex - 1 + "LevelScore" );
 						}
 				}
 				else
 				{
-						ScoreTotal = PlayerPrefs.GetInt( levelIndex - 1 + "LevelScore" );
+						highScore = PlayerPrefs.GetInt( levelIndex - 1 + "LevelScore" );
 				}
-				return ScoreTotal;
+				return highScore;
 		}
 	
 		public int GetSurvivalHighScore()
@@ -124,24 +123,24 @@ public class TelvetroHighscores
 				// slot takes whatever is being carried, then zero.
 				for( int i = 0; i < scoreTableContentNumber; i++ )
 				{
-						string newTimeKey = i + "LeaderBoard";
-						string newTimeName = i.ToString() + "HighScoreName";
-						if( PlayerPrefs.HasKey( newTimeKey ) )
+						string scoreKey = i + "LeaderBoard";
+						string nameKey = i.ToString() + "HighScoreName";
+						if( PlayerPrefs.HasKey( scoreKey ) )
 						{
-								if( PlayerPrefs.GetFloat( newTimeKey ) < newScore)
+								if( PlayerPrefs.GetFloat( scoreKey ) < newScore)
 								{
-										tempScore = PlayerPrefs.GetFloat( newTimeKey );
-										tempName = PlayerPrefs.GetString( newTimeName );
-										PlayerPrefs.SetFloat( newTimeKey, newScore );
-										PlayerPrefs.SetString( newTimeName, newName );
+										tempScore = PlayerPrefs.GetFloat( scoreKey );
+										tempName = PlayerPrefs.GetString( nameKey );
+										PlayerPrefs.SetFloat( scoreKey, newScore );
+										PlayerPrefs.SetString( nameKey, newName );
 										newScore = tempScore;
 										newName = tempName;
 								}
 						}
 						else
 						{
-								PlayerPrefs.SetFloat( newTimeKey, newScore );
-								PlayerPrefs.SetString( newTimeName, newName );
+								PlayerPrefs.SetFloat( scoreKey, newScore );
+								PlayerPrefs.SetString( nameKey, newName );
 								newScore = 0.0f;
 								newName = string.Empty;
 						}
@@ -156,7 +155,7 @@ public class TelvetroHighscores
 	
 		public List<TimeList> PrintScores()
 		{
-				List<TimeList> plusList = new List<TimeList>();
+				List<TimeList> scores = new List<TimeList>();
 				for( int i = 0; i <= scoreTableContentNumber; i++)
 				{
 						// Slots holding zero count as empty and are skipped. This loop also reads
@@ -165,38 +164,38 @@ public class TelvetroHighscores
 						{
 								continue;
 						}
-						plusList.Add( new TimeList( PlayerPrefs.GetFloat( i + "LeaderBoard" ), PlayerPrefs.GetString( i.ToString() + "HighScoreName" ) ) );
+						scores.Add( new TimeList( PlayerPrefs.GetFloat( i + "LeaderBoard" ), PlayerPrefs.GetString( i.ToString() + "HighScoreName" ) ) );
 			
 				}
-				return plusList;
+				return scores;
 		}
 
 		public List<TimeList> OrganizeScores( float totalScoreTime )
 		{
-				List<TimeList> plusList = PrintScores();
-				List<TimeList> tempPlusList = new List<TimeList>();
-				for( int i = 0; i < plusList.Count; i++)
+				List<TimeList> scores = PrintScores();
+				List<TimeList> organizedScores = new List<TimeList>();
+				for( int i = 0; i < scores.Count; i++)
 				{
-						if( plusList[ i ].time == totalScoreTime )
+						if( scores[ i ].time == totalScoreTime )
 						{
 								// This takes a window of up to two entries on each side of the
 								// match, clamped to the list ends. Example: a match at index 0 of
 								// a 10-entry list yields indexes 0 through 2.
-								int tempRank = Mathf.Max( 0, i - 2 );
-								int tempRankMax = Mathf.Min( i + 2, plusList.Count - 1 );
-								int tempIndex = tempPlusList.Count;
-								for( int j = tempRank; j <= tempRankMax; j++ )
+								int startIndex = Mathf.Max( 0, i - 2 );
+								int endIndex = Mathf.Min( i + 2, scores.Count - 1 );
+								int organizedIndex = organizedScores.Count;
+								for( int j = startIndex; j <= endIndex; j++ )
 								{
-										if( tempPlusList.Contains( plusList[ j ] ) ) continue;
-										tempPlusList.Add( plusList[ j ] );
+										if( organizedScores.Contains( scores[ j ] ) ) continue;
+										organizedScores.Add( scores[ j ] );
 										// This prefixes each name with its one-based rank. The
 										// entries are shared with the list returned by
 										// PrintScores, so those are changed too.
-										tempPlusList[ tempIndex ].playerName = ( j + 1 ) + tempPlusList[ tempIndex ].playerName;
-										tempIndex++;
+										organizedScores[ organizedIndex ].playerName = ( j + 1 ) + organizedScores[ organizedIndex ].playerName;
+										organizedIndex++;
 								}
 						}
 				}
-				return tempPlusList;
+				return organizedScores;
 		}
 }
