@@ -77,12 +77,12 @@ public class ChHighscores : AySingleton<ChHighscores>
 										// Saved keys are level indexes as strings. Keys at or
 										// above the current level count are skipped, so a file
 										// written with more levels will not overflow the array.
-										foreach( string levelStr in scoresJsObj.GetKeys() )
+										foreach( string levelKey in scoresJsObj.GetKeys() )
 										{
-												int levelNumber = int.Parse( levelStr );
-												if( levelNumber < highscores.Length )
+												int levelIndex = int.Parse( levelKey );
+												if( levelIndex < highscores.Length )
 												{
-														highscores[levelNumber] = scoresJsObj.Get<int>( levelStr );
+														highscores[levelIndex] = scoresJsObj.Get<int>( levelKey );
 												}
 										}
 								}
