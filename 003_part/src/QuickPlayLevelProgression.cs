@@ -11,7 +11,7 @@ public class QuickPlayLevelProgression : LevelProgression
 	protected override void BuildLevels()
 	{
 		base.BuildLevels();
-		// The Speed option maps to the speed as the 002 quick play maps it: (speed + 2) / 4.
+		// The Speed option maps to the speed as the Loader's quick play maps it: (speed + 2) / 4.
 		levels[0].rounds[0].speedMultiplier = (AySingleton<LSApplication>.instance.gameSpeed + 2) * 0.25f;
 	}
 
