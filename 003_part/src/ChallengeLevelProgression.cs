@@ -129,16 +129,15 @@ public class ChallengeLevelProgression : LevelProgression
 	
 		private Level BuildCircuitLevel( int stageIndex, int startingLives, string name, ArenaThumbnail.ArenaName image, AIPlayer.DifficultySetting difficulty, float speed, params int[] aiNumbers )
 		{
-				Level level = null;
 				// Each aiNumbers entry becomes one round, so the array length sets the round
 				// count: the tutorial has 1 round and every other level has 3.
-				level = new Level( stageIndex, 3 );
+				Level level = new Level( stageIndex, 3 );
 				level.startingLives = startingLives;
 				level.name = name;
 				level.arenaImageType = image;
-				foreach( int i in aiNumbers )
+				foreach( int numOfAI in aiNumbers )
 				{
-						level.rounds.Add( new Round( i, difficulty, speed ) );
+						level.rounds.Add( new Round( numOfAI, difficulty, speed ) );
 				}
 		
 				return level;
