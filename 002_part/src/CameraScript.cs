@@ -234,8 +234,8 @@ public partial class CameraScript : MonoBehaviour
     {
         // Aims from the sweet point rather than the camera position, so the rotation is the one
         // the camera would have if it sat on the pivot.
-        Vector3 target = WhereToLookAt() - SweetPoint3();
-        Quaternion wellRotatedLookRotation = Quaternion.LookRotation(target,
+        Vector3 lookDirection = WhereToLookAt() - SweetPoint3();
+        Quaternion wellRotatedLookRotation = Quaternion.LookRotation(lookDirection,
             (!isUpsideDown) ? (Vector3.up) : (-Vector3.up));
         Quaternion cameraRotation = transform.rotation;
         // The Slerp factor is cameraAngularSpeed * deltaTime, so at 5 and 60 fps each frame closes
@@ -478,26 +478,26 @@ public partial class CameraScript : MonoBehaviour
 
     void DrawHUD()
     {
-        // xFactor is -1 normally and +1 upside down. Negative rect heights flip the HUD for the
+        // flipFactor is -1 normally and +1 upside down. Negative rect heights flip the HUD for the
         // top split-screen half.
-        int xFactor = ((isUpsideDown) ? (1) : (-1));
+        int flipFactor = ((isUpsideDown) ? (1) : (-1));
         int yMargin = ((isUpsideDown) ? (Screen.height / 2) : (0));
         Rect hudRect = new Rect();
         if (isTwoPlayer)
-            hudRect = new Rect(Screen.width / 2 - 217, Screen.height / 2 - xFactor * 193, 434, xFactor*193);
+            hudRect = new Rect(Screen.width / 2 - 217, Screen.height / 2 - flipFactor * 193, 434, flipFactor*193);
         else
             // 193 is the height of the HUD
             hudRect = new Rect(Screen.width/2 - 217, Screen.height - 193, 434, 193);
         if (target!= null)
         {
-            BikeScript bs = (BikeScript)target.GetComponent(typeof(BikeScript));
+            BikeScript targetBike = (BikeScript)target.GetComponent(typeof(BikeScript));
 
             if (font45)
                 GUI.skin.label.font = font45;
 
             Rect middleTopTextRect = new Rect((float)(Screen.width / 2 - 450), 
-                camera.pixelHeight/2 - 50, 900, -xFactor * 200);
-            if (bs.falling)
+                camera.pixelHeight/2 - 50, 900, -flipFactor * 200);
+            if (targetBike.falling)
                 GUI.Label(middleTopTextRect, "Off the edge!");
 
             // The countdown shows the remaining slow-motion time in real seconds, rounded up.
@@ -508,11 +508,11 @@ public partial class CameraScript : MonoBehaviour
             // The powerup label is drawn into the same rect after the countdown, so both can
             // overlap. Under 3 seconds, a countdown powerup shows the rounded-up seconds instead
             // of its message.
-            if (bs != null && userPowerups.currentPowerup != null)
+            if (targetBike != null && userPowerups.currentPowerup != null)
                 GUI.Label (middleTopTextRect, (userPowerups.powerupTimeLeft <= 3 && userPowerups.currentPowerup.hasCountdown) ? Mathf.CeilToInt (userPowerups.powerupTimeLeft). ToString() : userPowerups.currentPowerup.message);
 
 			Color oldColor = GUI.color;
-			GUI.color = bs.bikeColor;
+			GUI.color = targetBike.bikeColor;
 			float alpha = 1.0f;
 			Color newColor = GUI.color;
 			newColor.a = alpha;
