@@ -99,11 +99,11 @@ public partial class P1Control : MonoBehaviour
     {
         if (graphics != null)
         {
-            foreach (GUITexture g in graphics)
+            foreach (GUITexture graphic in graphics)
             {
-                if (g != null)
+                if (graphic != null)
                 {
-                    g.enabled = false;
+                    graphic.enabled = false;
                 }
             }
         }
@@ -170,9 +170,9 @@ public partial class P1Control : MonoBehaviour
         {
             if (use_guitextures)
             {
-                foreach (GUITexture gt in graphics)
+                foreach (GUITexture graphic in graphics)
                 {
-                    gt.enabled = false;
+                    graphic.enabled = false;
                 }
             }
         }
@@ -186,16 +186,16 @@ public partial class P1Control : MonoBehaviour
                 GUI.DrawTexture(rightBtnRectBot, jump_arrow);
             }
             
-            UsesPowerups up = bikeScript.powerups;
+            UsesPowerups userPowerups = bikeScript.powerups;
             int i = 0;
-            for (i = 0; i < up.holdingPowerups.Length; i++)
+            for (i = 0; i < userPowerups.holdingPowerups.Length; i++)
             {
-                if (up.holdingPowerups[i] != null)
+                if (userPowerups.holdingPowerups[i] != null)
                 {
                     // The current tint is saved so each powerup icon uses its own colour and the
                     // next slot starts from the player colour again.
-                    Color c = GUI.color;
-                    GUI.color = up.holdingPowerups[i].color.color;
+                    Color playerTint = GUI.color;
+                    GUI.color = userPowerups.holdingPowerups[i].color.color;
                     // The GUITexture shows the icon, in the held powerup's tint; without
                     // GUITextures it is drawn here.
                     if(use_guitextures)
@@ -208,7 +208,7 @@ public partial class P1Control : MonoBehaviour
                     {
                         GUI.DrawTexture(powerupRects[i], powerup);
                     }
-                    GUI.color = c;
+                    GUI.color = playerTint;
                 }
                 else if(use_guitextures)
                 {

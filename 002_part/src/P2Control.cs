@@ -202,11 +202,11 @@ public partial class P2Control : MonoBehaviour
     {
         if (graphics != null)
         {
-            foreach (GUITexture g in graphics)
+            foreach (GUITexture graphic in graphics)
             {
-                if (g != null)
+                if (graphic != null)
                 {
-                    g.enabled = false;
+                    graphic.enabled = false;
                 }
             }
         }
@@ -233,14 +233,14 @@ public partial class P2Control : MonoBehaviour
             GUI.DrawTexture(rightBtnRectBot, jump_arrow);
         }
 
-        UsesPowerups up = bikeScript.powerups;
+        UsesPowerups userPowerups = bikeScript.powerups;
         int i = 0;
-        for (i = 0; i < up.holdingPowerups.Length; i++)
+        for (i = 0; i < userPowerups.holdingPowerups.Length; i++)
         {
-            if (up.holdingPowerups[i] != null)
+            if (userPowerups.holdingPowerups[i] != null)
             {
-                Color c = GUI.color;
-                GUI.color = up.holdingPowerups[i].color.color;
+                Color playerTint = GUI.color;
+                GUI.color = userPowerups.holdingPowerups[i].color.color;
                 // The GUITexture shows the icon, in the held powerup's tint; without GUITextures
                 // it is drawn here.
                 if (use_guitextures)
@@ -253,7 +253,7 @@ public partial class P2Control : MonoBehaviour
                 {
                     GUI.DrawTexture(powerupRects[i], powerup);
                 }
-                GUI.color = c;
+                GUI.color = playerTint;
             }
             else if (use_guitextures)
             {
@@ -284,16 +284,16 @@ public partial class P2Control : MonoBehaviour
         {
             bikeScript.Jump();
         }
-        UsesPowerups up = bikeScript.powerups;
-        for(int i = 0; i < up.holdingPowerups.Length; i++)
+        UsesPowerups userPowerups = bikeScript.powerups;
+        for(int i = 0; i < userPowerups.holdingPowerups.Length; i++)
         {
-            if(up.holdingPowerups[i] != null)
+            if(userPowerups.holdingPowerups[i] != null)
             {
                 // An icon can be tapped, or the number keys 1 and up fire the matching slot. Empty
                 // slots are skipped.
                 if(iOSButton(powerupRects[i]) || Input.GetKey((i + 1).ToString()))
                 {
-                    up.triggerPowerUp(i);
+                    userPowerups.triggerPowerUp(i);
                     // At most one powerup fires per frame.
                     break;
                 }
