@@ -16,9 +16,9 @@ public partial class FireTrail : MonoBehaviour
 		startAmount = emitter.maxEmission;
 	}
 		
-	public virtual void BeginTrail(BikeScript tar, float length, Color trailColor,bool oneShot)
+	public virtual void BeginTrail(BikeScript targetBike, float length, Color trailColor,bool oneShot)
 	{
-		target = tar;
+		target = targetBike;
 		// With no target the trail stays where it was spawned.
 		if(target!=null)transform.position=target.transform.position + target.BikeForwardDirection()*distanceAhead;
 		timeLeft = length;

@@ -51,9 +51,9 @@ public partial class Powerup : MonoBehaviour {
     // OneUp doubles in size and sits at 1.5× its height (y 2 becomes 3). It loses its Beacon.
     if(pType == PowerupType.OneUp){
       model.transform.localScale *= 2;
-      float offset = model.transform.position.y * 1.5f;
+      float raisedHeight = model.transform.position.y * 1.5f;
       Vector3 adjustedPosition = model.transform.position;
-      adjustedPosition.y = offset;
+      adjustedPosition.y = raisedHeight;
       model.transform.position = adjustedPosition;
       Destroy((Beacon) gameObject.GetComponent(typeof(Beacon)));
     }

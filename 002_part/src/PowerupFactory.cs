@@ -100,19 +100,19 @@ public partial class PowerupFactory : MonoBehaviour {
   
   [RPC]
   public virtual void SpawnAt(int x, int y, int z, NetworkViewID viewID){
-    Vector3 loc = new Vector3(x, y, z);
+    Vector3 location = new Vector3(x, y, z);
     // Clears only the chosen type, and only powerups made by this factory.
     if(clearOnSpawn){
       Powerup[] powerups = (Powerup[]) FindObjectsOfType(typeof(Powerup));
-      foreach(Powerup p in powerups)
-        if(p.pType == powerupTypeToClear && p.parentFactory == this)
-          Destroy(p.gameObject);
+      foreach(Powerup powerup in powerups)
+        if(powerup.pType == powerupTypeToClear && powerup.parentFactory == this)
+          Destroy(powerup.gameObject);
     }
     Debug.Log("Creating powerup");
     GameObject powerupClone = (GameObject) 
       Instantiate(powerupPrefab);     // Creates the powerup
     // The offset is applied on top of the prefab's own position and rotation.
-    powerupClone.transform.Translate(loc);                            // Moves to location
+    powerupClone.transform.Translate(location);                            // Moves to location
     Powerup powerupScript = (Powerup) powerupClone.GetComponent(typeof(Powerup));
     if(powerupScript)
       powerupScript.parentFactory = this;
@@ -131,8 +131,8 @@ public partial class PowerupFactory : MonoBehaviour {
   /// <summary>
   /// Called by a powerup just before it destroys itself.
   /// </summary>
-  public virtual void Despawn(GameObject pu){
-    spawnedPowerups.Remove(pu);
+  public virtual void Despawn(GameObject powerup){
+    spawnedPowerups.Remove(powerup);
     numOfSpawnedPowerups--;
   }
 }

@@ -73,8 +73,8 @@ public partial class PowerupData : MonoBehaviour
 			
 			lightsTransform.renderer.material = bikeScript.ghostedMaterial;
 			
-			StaticAnimator s = ((StaticAnimator)bikeScript.transform.Find("Light_Wheel_Main_Body_GEO").GetComponent(typeof(StaticAnimator)));
-			s.StartStatic(this.length);
+			StaticAnimator bodyStatic = ((StaticAnimator)bikeScript.transform.Find("Light_Wheel_Main_Body_GEO").GetComponent(typeof(StaticAnimator)));
+			bodyStatic.StartStatic(this.length);
 
 		}
 
@@ -116,7 +116,7 @@ public partial class PowerupData : MonoBehaviour
 			Vector3 missileStart = bikeScript.transform.position 
 				+ Vector3.up + bikeForward * 3.0f;
 			
-			MissileProjectile p = null;
+			MissileProjectile projectile = null;
 			// Seven missiles spaced 1.2 apart, from -3.6 to +3.6 sideways; speed is 30 plus three
 			// times the bike speed.
 			for(int i = -3; i <= 3; i++)
@@ -126,8 +126,8 @@ public partial class PowerupData : MonoBehaviour
 				missile.transform.position = 
 					missileStart + bikeLeftDir * (i * 1.2f);
 
-				p = missile.GetComponent<MissileProjectile>();
-				p.BeginProjectile(bikeForward, 
+				projectile = missile.GetComponent<MissileProjectile>();
+				projectile.BeginProjectile(bikeForward, 
 				                  30.0f 
 				                  + bikeScript.speed * 3.0f);
 			}
@@ -158,13 +158,13 @@ public partial class PowerupData : MonoBehaviour
 		// in place.
 		if(this.juggernauted || this.ghosted)
 		{
-			string playerName = bikeScript.bikeName;
+			string bikeName = bikeScript.bikeName;
 
-			if(this.shieldObjects.ContainsKey(playerName) && this.shieldObjects[playerName] != null)
+			if(this.shieldObjects.ContainsKey(bikeName) && this.shieldObjects[bikeName] != null)
 			{
-				GameObject shieldObject = this.shieldObjects[playerName];
+				GameObject shieldObject = this.shieldObjects[bikeName];
 				GameObject.Destroy(shieldObject);
-				this.shieldObjects[playerName] = null;
+				this.shieldObjects[bikeName] = null;
 			}
 		}
 

@@ -14,9 +14,9 @@ public partial class UsesPowerups : MonoBehaviour
 		this.powerupStack = new Stack();
 	}
 
-	public void InitializePowerups(int slotSize)
+	public void InitializePowerups(int slotCount)
 	{
-		this.holdingPowerups = new PowerupData[slotSize];
+		this.holdingPowerups = new PowerupData[slotCount];
 		TelvetroGameMode gameMode = AySingleton<GameMode>.instance as TelvetroGameMode;
 		if(gameMode != null)
 		{
@@ -115,11 +115,11 @@ public partial class UsesPowerups : MonoBehaviour
 		if(this.powerupStack.Count != 0 && this.currentPowerup != null 
 			&& this.currentPowerup.ptype != PowerupType.OneUp)
 		{
-			PowerupData pData = (PowerupData)Instantiate(this.powerupStack.Pop() as PowerupData);
-			pData.length = this.powerupTimeLeft;
+			PowerupData interruptedPowerup = (PowerupData)Instantiate(this.powerupStack.Pop() as PowerupData);
+			interruptedPowerup.length = this.powerupTimeLeft;
 
 			this.DisableCurrentPowerup();
-			this.acceptPowerUp(pData);
+			this.acceptPowerUp(interruptedPowerup);
 
 		}
 		
@@ -179,11 +179,11 @@ public partial class UsesPowerups : MonoBehaviour
 		if(this.currentPowerup.jumpBonus != 1.0f)
 		{
 			CameraScript[] cameras = (CameraScript[])FindObjectsOfType(typeof(CameraScript));
-			foreach (CameraScript c in cameras)
+			foreach (CameraScript cameraScript in cameras)
 			{
-				if(c.target == this.gameObject)
+				if(cameraScript.target == this.gameObject)
 				{
-					c.jumping = false;
+					cameraScript.jumping = false;
 				}
 			}
 		}
