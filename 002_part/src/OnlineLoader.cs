@@ -89,11 +89,11 @@ public partial class OnlineLoader : Loader {
                                      //objects on its own.
 
     cam.AddComponent(typeof(AudioListener));
-    GameObject ScoreManagerClone =
+    GameObject scoreManagerClone =
       (GameObject) Instantiate(scoreManager, new Vector3(0,0,0),
                                         Quaternion.identity);
-    ((ScoreManager)ScoreManagerClone.GetComponent(typeof(ScoreManager))).target = (BikeScript) currentPlayer.GetComponent(typeof(BikeScript));
-    camScript.scoreManager = (ScoreManager)ScoreManagerClone.GetComponent(typeof(ScoreManager)); 
+    ((ScoreManager)scoreManagerClone.GetComponent(typeof(ScoreManager))).target = (BikeScript) currentPlayer.GetComponent(typeof(BikeScript));
+    camScript.scoreManager = (ScoreManager)scoreManagerClone.GetComponent(typeof(ScoreManager)); 
     
     camScript.SetSpeedometerOffset(singlePlayerCameraOffset);
     
@@ -110,15 +110,15 @@ public partial class OnlineLoader : Loader {
       return null;
     Transform spawnPoint = NextSpawnPoint();
     // Bots use the next name as both colour and layer, and have an empty player name.
-    string loc = NextName();
+    string bikeName = NextName();
     string playerName = string.Empty;
     // The view ID is allocated once so the local bike and every remote copy share it.
     NetworkViewID viewId = Network.AllocateViewID();
     
     GameObject clone = CreateLocalBike(spawnPoint.position,
                                  spawnPoint.rotation,
-                                 loc,
-                                 loc,
+                                 bikeName,
+                                 bikeName,
                                  playerName,
                                  viewId);
     
@@ -127,8 +127,8 @@ public partial class OnlineLoader : Loader {
     networkView.RPC("CreateRemoteBike", RPCMode.OthersBuffered,
                     spawnPoint.position,
                     spawnPoint.rotation,
-                    loc,
-                    loc,
+                    bikeName,
+                    bikeName,
                     playerName,
                     viewId);
     
@@ -172,10 +172,10 @@ public partial class OnlineLoader : Loader {
     GameObject clone = (GameObject)
       Instantiate(bike, location, rotation);
     ((NetworkView) clone.GetComponent("NetworkView")).viewID = viewId;
-    BikeScript bikeinfo = (BikeScript)clone.GetComponent("BikeScript");
-    bikeinfo.bikeName = bikeColor;
-    bikeinfo.layerName = layerName;
-    bikeinfo.playerName = playerName;
+    BikeScript bikeInfo = (BikeScript)clone.GetComponent("BikeScript");
+    bikeInfo.bikeName = bikeColor;
+    bikeInfo.layerName = layerName;
+    bikeInfo.playerName = playerName;
     Transform model = clone.transform.Find(
       "Light_Wheel_Main_Body_GEO");
     model.renderer.material.color = (Color) GameModerator.colorMap[bikeColor];

@@ -122,11 +122,11 @@ public partial class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.Panel
 
 		// Random.value can return 1, which would index one past the end; the clamp keeps it in
 		// range.
-		int n = (int)(screams.Length * r);
-		n = Mathf.Clamp (n, 0, screams.Length - 1);
+		int index = (int)(screams.Length * r);
+		index = Mathf.Clamp (index, 0, screams.Length - 1);
 
 		// With no screams this returns null.
-		return screams.Length > 0 ? screams[n] : null;
+		return screams.Length > 0 ? screams[index] : null;
 	}
 
 	public void OnAppPanelChange(MasterPanelManager.Panel oldPanel, MasterPanelManager.Panel newPanel) {		
