@@ -272,8 +272,8 @@ public partial class CameraScript : MonoBehaviour
     /// </summary>
     public Vector3 WhereToLookAt()
     {
-        ObstacleDetector obstacleDetector = (ObstacleDetector)((GameObject)
-            bikeScript.gameObject).GetComponent(typeof(ObstacleDetector));
+        ObstacleDetector obstacleDetector = (ObstacleDetector)
+            bikeScript.gameObject.GetComponent(typeof(ObstacleDetector));
         RaycastHit obstacleHit = obstacleDetector.FrontObstacleRaycastHit();
         Vector3 obstaclePoint = obstacleHit.collider != null ? obstacleHit.point : TargetFixedRotationPosition();
         // Fixed 90/10 blend between the bike point and the obstacle hit point. When the raycast
@@ -481,7 +481,6 @@ public partial class CameraScript : MonoBehaviour
         // flipFactor is -1 normally and +1 upside down. Negative rect heights flip the HUD for the
         // top split-screen half.
         int flipFactor = ((isUpsideDown) ? (1) : (-1));
-        int yMargin = ((isUpsideDown) ? (Screen.height / 2) : (0));
         Rect hudRect = new Rect();
         if (isTwoPlayer)
             hudRect = new Rect(Screen.width / 2 - 217, Screen.height / 2 - flipFactor * 193, 434, flipFactor*193);
@@ -495,7 +494,7 @@ public partial class CameraScript : MonoBehaviour
             if (font45)
                 GUI.skin.label.font = font45;
 
-            Rect middleTopTextRect = new Rect((float)(Screen.width / 2 - 450), 
+            Rect middleTopTextRect = new Rect(Screen.width / 2 - 450, 
                 camera.pixelHeight/2 - 50, 900, -flipFactor * 200);
             if (targetBike.falling)
                 GUI.Label(middleTopTextRect, "Off the edge!");
@@ -513,9 +512,8 @@ public partial class CameraScript : MonoBehaviour
 
 			Color oldColor = GUI.color;
 			GUI.color = targetBike.bikeColor;
-			float alpha = 1.0f;
 			Color newColor = GUI.color;
-			newColor.a = alpha;
+			newColor.a = 1.0f;
 			GUI.color = newColor;
 			
             GUI.DrawTexture(hudRect, hudTexture);

@@ -45,7 +45,7 @@ public partial class HoveringCamera : MonoBehaviour
         
         // The moderator lookup runs every frame, so the Moderator object must exist while this
         // camera is active.
-        GameModerator moderator = (GameModerator)(((GameObject)GameObject.Find("Moderator")).
+        GameModerator moderator = (GameModerator)(GameObject.Find("Moderator").
             GetComponent(typeof(GameModerator)));
         Vector3 cameraTarget =  moderator.CenterOfAttention() - transform.position;
         Quaternion wellRotatedLookRotation = Quaternion.LookRotation(cameraTarget);
