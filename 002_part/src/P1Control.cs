@@ -156,8 +156,6 @@ public partial class P1Control : MonoBehaviour
 
     private void DrawControls()
     {
-        GUISkin backup = GUI.skin;
-
         GUI.skin = guiSkin;
         Color saveColor = GUI.color;
         GUI.color = bikeScript.bikeColor;
@@ -187,8 +185,7 @@ public partial class P1Control : MonoBehaviour
             }
             
             UsesPowerups userPowerups = bikeScript.powerups;
-            int i = 0;
-            for (i = 0; i < userPowerups.holdingPowerups.Length; i++)
+            for (int i = 0; i < userPowerups.holdingPowerups.Length; i++)
             {
                 if (userPowerups.holdingPowerups[i] != null)
                 {

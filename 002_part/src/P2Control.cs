@@ -214,8 +214,6 @@ public partial class P2Control : MonoBehaviour
 
     private void DrawControls()
     {
-        GUISkin backup = GUI.skin;
-
         GUI.skin = guiSkin;
         Color saveColor = GUI.color;
         GUI.color = bikeScript.bikeColor;
@@ -234,8 +232,7 @@ public partial class P2Control : MonoBehaviour
         }
 
         UsesPowerups userPowerups = bikeScript.powerups;
-        int i = 0;
-        for (i = 0; i < userPowerups.holdingPowerups.Length; i++)
+        for (int i = 0; i < userPowerups.holdingPowerups.Length; i++)
         {
             if (userPowerups.holdingPowerups[i] != null)
             {
