@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The moderator's members that Update and OnlineGameModerator need beyond GameModerator.cs.
+/// The round's bikes left, and the round controls OnlineGameModerator overrides: restarting or
+/// changing the arena, the end of an online round and a joining player's settings.
 /// </summary>
 public partial class GameModerator
 {
