@@ -12,7 +12,7 @@ public class RandomSpawn : MonoBehaviour
     public float radius;
     public Vector3 offset;
     
-    private GameObject obj;
+    private GameObject instance;
     
     public virtual void Start()
     {
@@ -20,38 +20,37 @@ public class RandomSpawn : MonoBehaviour
         // The prefab appears at this object's position shifted by offset, with this object's
         // rotation.
         Vector3 position = transform.position + offset;
-        obj = (GameObject) UnityEngine.Object.Instantiate(prefab, position, transform.rotation);
-        Component[] components = obj.GetComponentsInChildren(typeof(Renderer));
-        foreach (Component component in components)
+        instance = (GameObject) UnityEngine.Object.Instantiate(prefab, position, transform.rotation);
+        Component[] renderers = instance.GetComponentsInChildren(typeof(Renderer));
+        foreach (Component rendererComponent in renderers)
         {
-            (component as Renderer).enabled = false;
+            (rendererComponent as Renderer).enabled = false;
         }
-        Component[] componentInChildren = obj.GetComponentsInChildren(typeof(Collider));
-        foreach (Component component2 in componentInChildren)
+        Component[] colliders = instance.GetComponentsInChildren(typeof(Collider));
+        foreach (Component colliderComponent in colliders)
         {
-            (component2 as Collider).enabled = false;
+            (colliderComponent as Collider).enabled = false;
         }
         // Renderers and colliders are disabled first, then the whole hierarchy is deactivated, so
         // nothing shows or collides until Spawn.
-        obj.gameObject.SetActiveRecursively(false);
+        instance.gameObject.SetActiveRecursively(false);
     }
     
     public virtual void Spawn()
     {
         // The true argument includes inactive children, which every child still is after Start
         // deactivated the hierarchy.
-        Component[] components = obj.GetComponentsInChildren(typeof(Renderer), true);
-        foreach (Component component in components)
+        Component[] renderers = instance.GetComponentsInChildren(typeof(Renderer), true);
+        foreach (Component rendererComponent in renderers)
         {
-            (component as Renderer).enabled = true;
-            StaticAnimator component2 = (StaticAnimator) component.GetComponent(typeof(StaticAnimator)) as StaticAnimator;
+            (rendererComponent as Renderer).enabled = true;
         }
-        Component[] componentInChildren = obj.GetComponentsInChildren(typeof(Collider), true);
-        foreach (Component component3 in componentInChildren)
+        Component[] colliders = instance.GetComponentsInChildren(typeof(Collider), true);
+        foreach (Component colliderComponent in colliders)
         {
-            (component3 as Collider).enabled = true;
+            (colliderComponent as Collider).enabled = true;
         }
-        // Start must have run first; until then obj is unassigned.
-        obj.gameObject.SetActiveRecursively(true);
+        // Start must have run first; until then instance is unassigned.
+        instance.gameObject.SetActiveRecursively(true);
     }
 }

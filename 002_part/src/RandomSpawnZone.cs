@@ -66,18 +66,18 @@ public class RandomSpawnZone : MonoBehaviour
         {
             // Each slot takes a random prefab, spot and rotation, and the same values are sent so
             // every peer builds the same list.
-            int num = UnityEngine.Random.Range(0, spawns.Length);
-            Vector3 vector = RandomSpot();
-            Quaternion quaternion = RandomRot();
-            Generate(i, num, vector, quaternion);
+            int prefabIndex = UnityEngine.Random.Range(0, spawns.Length);
+            Vector3 spot = RandomSpot();
+            Quaternion rotation = RandomRotation();
+            Generate(i, prefabIndex, spot, rotation);
             if (Network.isServer)
             {
                 networkView.RPC("Generate", RPCMode.OthersBuffered, new object[]
                 {
                     i,
-                    num,
-                    vector,
-                    quaternion
+                    prefabIndex,
+                    spot,
+                    rotation
                 });
             }
             Debug.Log(RuntimeServices.op_Addition("Will spawn at ", spawnList[i].transform.position));
@@ -122,11 +122,11 @@ public class RandomSpawnZone : MonoBehaviour
         // timer stays expired and the same slot is retried on every frame.
         if (!RuntimeServices.EqualityOperator (spawnList, null) && currentSpawn != spawnList.Length && timeToNextSpawn <= 0)
         {
-            DoNotSpawnOnThis[] objs = (DoNotSpawnOnThis[]) UnityEngine.Object.FindObjectsOfType(typeof(DoNotSpawnOnThis)) as DoNotSpawnOnThis[];
+            DoNotSpawnOnThis[] blockers = UnityEngine.Object.FindObjectsOfType(typeof(DoNotSpawnOnThis)) as DoNotSpawnOnThis[];
             nextSpawnSpot = spawnList[currentSpawn].transform.position;
             // CanSpawn may replace nextSpawnSpot with a fresh random spot, and that replaced spot
             // is the one used and sent below.
-            if (CanSpawn(nextSpawnSpot, spawnList[currentSpawn].radius, objs, maxSpawnTries))
+            if (CanSpawn(nextSpawnSpot, spawnList[currentSpawn].radius, blockers, maxSpawnTries))
             {
                 SpawnHere(currentSpawn, nextSpawnSpot);
                 if (Network.peerType == NetworkPeerType.Server)
@@ -164,7 +164,7 @@ public class RandomSpawnZone : MonoBehaviour
     private Vector3 RandomSpot() {
         // Y is always 0; the Rect's x and y map to world X and Z. For example, a rect at (0,0)
         // sized 10 by 20 gives X in 0 to 10 and Z in 0 to 20.
-        var x = new Vector3 (
+        var spot = new Vector3 (
             UnityEngine.Random.Range(spawnArea.x, spawnArea.x + spawnArea.width), 
             0, 
             UnityEngine.Random.Range(spawnArea.y, spawnArea.y + spawnArea.height)
@@ -173,31 +173,31 @@ public class RandomSpawnZone : MonoBehaviour
         // An exact match with an existing spawn's position draws again, recursing until the spot
         // is new.
         foreach (RandomSpawn spawn in spawnList)
-            if (spawn && x == spawn.transform.position)
+            if (spawn && spot == spawn.transform.position)
                 return RandomSpot ();
-        return x;
+        return spot;
     }
     
-    private Quaternion RandomRot()
+    private Quaternion RandomRotation()
     {
         // Range with int bounds excludes 4, so the yaw is 90, 180 or 270 degrees and never 0.
         return Quaternion.Euler(0, UnityEngine.Random.Range(1, 4) * 90f, 0);
     }
     
-    private bool CanSpawn(Vector3 position, float radius, DoNotSpawnOnThis[] objs, int minTries)
+    private bool CanSpawn(Vector3 position, float radius, DoNotSpawnOnThis[] blockers, int triesLeft)
     {
         Debug.Log(RuntimeServices.op_Addition("Trying to spawn at ", position));
 
         // When the tries run out the spawn is refused, but only if blockers exist; with no
         // blockers any spot passes.
-        if(minTries == 0 && objs.Length > 0){
+        if(triesLeft == 0 && blockers.Length > 0){
             return false;
         }
-        foreach (DoNotSpawnOnThis br in objs) {
-            if (!br.CanSpawnHere(position, radius)) {
+        foreach (DoNotSpawnOnThis blocker in blockers) {
+            if (!blocker.CanSpawnHere(position, radius)) {
                 // A single blocked check abandons this spot and retries a new random spot with one
                 // fewer try.
-                return CanSpawn (RandomSpot (), radius, objs, minTries - 1);
+                return CanSpawn (RandomSpot (), radius, blockers, triesLeft - 1);
             }
         }
 
