@@ -95,13 +95,13 @@ public partial class Loader : MonoBehaviour
         luminousTextureMap[GameModerator.playerFourString] = playerFourLuminousTexture;
         // The arena count is saved for code that reads the NumArenas preference.
         PlayerPrefs.SetInt("NumArenas", numDeathMatchArenas);
-        int index = (!PlayerPrefs.HasKey("LastArena")) ? 1 : PlayerPrefs.GetInt("LastArena");
+        int arenaIndex = (!PlayerPrefs.HasKey("LastArena")) ? 1 : PlayerPrefs.GetInt("LastArena");
         if (PlayerPrefs.GetInt("DeathMatch") != 0)
         {
             // CurrentLevel counts from 1, so level 1 gives index 0. A missing key gives -1, and
             // the modulo below does not fix negative numbers.
-            index = PlayerPrefs.GetInt("CurrentLevel", 0) - 1;
-            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Unlocked", index), 1);
+            arenaIndex = PlayerPrefs.GetInt("CurrentLevel", 0) - 1;
+            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Unlocked", arenaIndex), 1);
         }
         if (tutorialMode)
         {
@@ -111,9 +111,9 @@ public partial class Loader : MonoBehaviour
         }
         else
         {
-            Debug.Log(RuntimeServices.op_Addition("index: ", index.ToString()));
+            Debug.Log(RuntimeServices.op_Addition("index: ", arenaIndex.ToString()));
             // The modulo wraps levels past the array length back onto earlier arenas.
-            arena = Instantiate(arenas[index % arenas.Length], new Vector3(), Quaternion.identity) as GameObject;
+            arena = Instantiate(arenas[arenaIndex % arenas.Length], new Vector3(), Quaternion.identity) as GameObject;
         }
         spawnPointsUsed = 0;
         int numHumans;
@@ -160,7 +160,7 @@ public partial class Loader : MonoBehaviour
         if (PlayerPrefs.GetInt ("DeathMatch") == 1 && PlayerPrefs.GetInt ("CurrentLevel") > arenas.Length 
             || PlayerPrefs.GetInt ("DeathMatch") == 0 && PlayerPrefs.GetInt ("SpawnRandoms") == 1) {
             Debug.Log (PlayerPrefs.GetInt ("SpawnRandoms", 0));
-            RandomSpawnZone[] zones = (RandomSpawnZone[]) UnityEngine.Object.FindObjectsOfType(
+            RandomSpawnZone[] zones = UnityEngine.Object.FindObjectsOfType(
                 typeof(RandomSpawnZone)
             ) as RandomSpawnZone[];
             // Quick play gets 3 to 6 obstacles, since the upper bound is excluded. In a tournament
@@ -169,8 +169,8 @@ public partial class Loader : MonoBehaviour
                 ? UnityEngine.Random.Range (3, 7)
                         : PlayerPrefs.GetInt ("CurrentLevel") + 3  - arenas.Length;
             
-            foreach (var spawn in zones)
-                spawn.StartCoroutine(spawn.GenerateSpawns(count));
+            foreach (var zone in zones)
+                zone.StartCoroutine(zone.GenerateSpawns(count));
         }
         // AI bikes spawn after any human bikes, so humans take the first spawn points and their
         // preferred colours.
@@ -198,21 +198,20 @@ public partial class Loader : MonoBehaviour
     /// </summary>
     private void SetupSinglePlayer()
     {
-        Loader loader = this;
         P1Control p1 = null;
         P2Control p2 = null;
-        TutorialControl tp = null;
+        TutorialControl tutorialControl = null;
         Screen.orientation = ScreenOrientation.LandscapeLeft;
         GameObject playerBike = SpawnBike();
         
         if (tutorialMode)
         {
-            tp = playerBike.AddComponent("TutorialControl") as TutorialControl;
-            tp.left_arrow = left_arrow;
-            tp.right_arrow = right_arrow;
-            tp.jump_arrow = jump_arrow;
-            tp.pause = pause;
-            tp.powerup = powerup;
+            tutorialControl = playerBike.AddComponent("TutorialControl") as TutorialControl;
+            tutorialControl.left_arrow = left_arrow;
+            tutorialControl.right_arrow = right_arrow;
+            tutorialControl.jump_arrow = jump_arrow;
+            tutorialControl.pause = pause;
+            tutorialControl.powerup = powerup;
         }
         else
         {
@@ -228,7 +227,7 @@ public partial class Loader : MonoBehaviour
             p2.powerup = powerup;
         }
         minimapCamera1.target = playerBike;
-        minimapCamera1.trackTarget = ((arena.GetComponent(typeof(ArenaDesc)) as ArenaDesc) as ArenaDesc).minimapTracking;
+        minimapCamera1.trackTarget = (arena.GetComponent(typeof(ArenaDesc)) as ArenaDesc).minimapTracking;
         var playerCam = Instantiate(playerCamera, bike.transform.position, bike.transform.rotation) as GameObject;
         var camScript = playerCam.GetComponent(typeof(CameraScript)) as CameraScript;
         // Lifts the camera to the bike's height less 0.84.
@@ -238,16 +237,16 @@ public partial class Loader : MonoBehaviour
         camScript.minimap = minimapCamera1;
         GameObject scores = Instantiate (scoreManager, new Vector3 (), Quaternion.identity) as GameObject;
         (scores.GetComponent (typeof(ScoreManager)) as ScoreManager).target = 
-                ((playerBike.GetComponent (typeof(BikeScript)) as BikeScript) as BikeScript);
+                playerBike.GetComponent (typeof(BikeScript)) as BikeScript;
         camScript.scoreManager = (scores.GetComponent (typeof(ScoreManager)) as ScoreManager);
         camScript.SetSpeedometerOffset (singlePlayerCameraOffset);
         int jumpLevel = UnityEngine.PlayerPrefs.GetInt ("FirstPlayerJump");
         // The jump level is scaled in thirds; for example level 3 gives the full JumpSpeed
         // preference.
-        int playerBikeJumpSpeed = (int) loader.GetJumpSpeed(jumpLevel);
+        int playerBikeJumpSpeed = (int) GetJumpSpeed(jumpLevel);
         (playerBike.GetComponent (typeof(BikeScript)) as BikeScript).SetJumpingSpeed(playerBikeJumpSpeed);
         if (tutorialMode)
-            tp.guiSkin = skin;
+            tutorialControl.guiSkin = skin;
         else 
         {
             p1.guiSkin = skin;
@@ -274,8 +273,8 @@ public partial class Loader : MonoBehaviour
         {
             // Tournament speed starts at 0.5 and rises by 1/numDeathMatchArenas per level; with 5
             // arenas, level 3 gives 0.5 + 2 × 0.2 = 0.9.
-            speedScale = 1f / (float) numDeathMatchArenas;
-            speedScale *= (float) (PlayerPrefs.GetInt("CurrentLevel") - 1);
+            speedScale = 1f / numDeathMatchArenas;
+            speedScale *= PlayerPrefs.GetInt("CurrentLevel") - 1;
             speedScale += 0.5f;
             Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("In tournament mode level ", PlayerPrefs.GetInt("CurrentLevel")), " speed = "), speedScale));
         }
@@ -377,11 +376,11 @@ public partial class Loader : MonoBehaviour
         float rand = UnityEngine.Random.value;
         // Rounding rand × 11 gives 0 to 11. Both ends are half as likely as the rest, and 0 and 1
         // share scream1.
-        int each = (int) (rand * 11 + 0.5f);
-        Debug.Log(each);
+        int screamIndex = (int) (rand * 11 + 0.5f);
+        Debug.Log(screamIndex);
         AudioClip scream = null;
         
-        switch (each)
+        switch (screamIndex)
         {
             case 0:
             case 1:
@@ -429,9 +428,9 @@ public partial class Loader : MonoBehaviour
         Transform point = NextSpawnPoint();
         GameObject newBike = Instantiate (bike, point.position, point.rotation) as GameObject;
         string bikeColor = NextName ();
-        BikeScript script = (BikeScript) (newBike.GetComponent(typeof(BikeScript))) as BikeScript;
-        Debug.Log(RuntimeServices.op_Addition("script: ", script));
-        script.bikeName = bikeColor;
+        BikeScript bikeScript = newBike.GetComponent(typeof(BikeScript)) as BikeScript;
+        Debug.Log(RuntimeServices.op_Addition("script: ", bikeScript));
+        bikeScript.bikeName = bikeColor;
         // The child mesh is looked up by name, so the bike prefab must contain it.
         Transform bikeMainBody = newBike.transform.Find("Light_Wheel_Main_Body_GEO");
         bikeMainBody.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, bikeColor);
@@ -444,29 +443,28 @@ public partial class Loader : MonoBehaviour
 
     public void SpawnAIBike()
     {
-        Loader loader = this;
         var playerBike = (settings != null) ? SpawnSettingsBike(NextAIColor()) : SpawnBike();
         // Add scream
-        AudioSource script = playerBike.AddComponent(typeof(AudioSource)) as AudioSource;
-        script.playOnAwake = false;
-        script.loop = false;
-        script.bypassEffects = true;
-        script.volume = 1.0f;
-        script.rolloffMode = AudioRolloffMode.Linear;
-        script.clip = loader.RandomScream();
+        AudioSource screamSource = playerBike.AddComponent(typeof(AudioSource)) as AudioSource;
+        screamSource.playOnAwake = false;
+        screamSource.loop = false;
+        screamSource.bypassEffects = true;
+        screamSource.volume = 1.0f;
+        screamSource.rolloffMode = AudioRolloffMode.Linear;
+        screamSource.clip = RandomScream();
         // Values at or above OldAISpawnProbability choose AIPlayer3; values below choose the older
         // AIPlayer.
         if ((settings != null) ? settings.useNewAI : UnityEngine.Random.value >= Constants.OldAISpawnProbability)
         {
             Debug.Log("Using AI 2");
             AIPlayer3 ai = playerBike.AddComponent(typeof(AIPlayer3)) as AIPlayer3;
-            ai.scream = script;
+            ai.scream = screamSource;
         }
         else
         {
             Debug.Log("Using AI 1");
             AIPlayer ai = playerBike.AddComponent(typeof(AIPlayer)) as AIPlayer;
-            ai.scream = script;
+            ai.scream = screamSource;
             if (settings != null)
                 ai.difficulty = settings.aiDifficulty;
         }
