@@ -390,7 +390,7 @@ public partial class GameModerator : MonoBehaviour
 		
 		foreach(ScoreManager manager in scoreManagers)
 		{
-			if(((manager as ScoreManager).GetComponent(typeof(ScoreManager)) as ScoreManager).enabled) activeScoreManagers.Add(manager);
+			if((manager.GetComponent(typeof(ScoreManager)) as ScoreManager).enabled) activeScoreManagers.Add(manager);
 		}
 		
 		return activeScoreManagers;
@@ -510,8 +510,8 @@ public partial class GameModerator : MonoBehaviour
 		GUI.skin.button.normal.background = standardButton;
 		
 		//Message
-		Rect buttonOfShameRect = new Rect(Screen.width/2-256, Screen.height/2 - 21, 512, 42);
-		if(GUI.Button(buttonOfShameRect, "You won $" + cashWonAmount + "!"))
+		Rect wonCashRect = new Rect(Screen.width/2-256, Screen.height/2 - 21, 512, 42);
+		if(GUI.Button(wonCashRect, "You won $" + cashWonAmount + "!"))
 		{
 			// Clearing the flag lets OnGUI go back to the Menu and versatile buttons.
 			specialButtonsActive = false; // Actually now just an acknowledgement button
@@ -531,7 +531,6 @@ public partial class GameModerator : MonoBehaviour
 		
 		Rect buttonOfShameRect = new Rect(Screen.width/2-85, Screen.height/2 - 21, 170, 42);
 		Rect loseRect = new Rect(Screen.width/2-512, Screen.height/2 - 128 - 20, 1024, 128);
-		Rect endGameContainer = new Rect(Screen.width/2-256, Screen.height/2 - 128 - 20, 512, 170);
 		
 		GUI.DrawTexture(loseRect, looseTexture);
 		
@@ -555,7 +554,6 @@ public partial class GameModerator : MonoBehaviour
 		
 		Rect winButtonRect = new Rect(Screen.width/2-85, Screen.height/2 - 21, 170, 42);
 		Rect winRect = new Rect(Screen.width/2-512, Screen.height/2 - 128 - 20, 1024, 128);
-		Rect endGameContainer = new Rect(Screen.width/2-256, Screen.height/2 - 128 - 20, 512, 170);
 		
 		GUI.DrawTexture(winRect, winTexture);
 		
@@ -695,12 +693,12 @@ public partial class GameModerator : MonoBehaviour
 	{
 		UnityScript.Lang.Array scoreManagers = ActiveScoreManagers();
 		
-		foreach(Object obj in scoreManagers)
+		foreach(Object manager in scoreManagers)
 		{
-			ScoreManager scorer = ((obj as ScoreManager).GetComponent(typeof(ScoreManager)) as ScoreManager);
+			ScoreManager scorer = ((manager as ScoreManager).GetComponent(typeof(ScoreManager)) as ScoreManager);
 			// Each active manager hears about the crash: as its own bike's crash or as an
 			// opponent's.
-			if(bikeScript != scorer.target) scorer.StartCoroutine(scorer.OponentCrashed());
+			if(bikeScript != scorer.target) scorer.StartCoroutine(scorer.OpponentCrashed());
 			else scorer.SelfCrashed();
 		}
 		

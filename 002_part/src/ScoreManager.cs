@@ -18,7 +18,7 @@ public class ScoreManager : MonoBehaviour
 	/// Waits a frame so that when both bikes crash into each other, this bike's own crash has
 	/// disabled the manager first and no points are given. Until then the points are pending.
 	/// </summary>
-	virtual public IEnumerator OponentCrashed()
+	virtual public IEnumerator OpponentCrashed()
 	{
 		pending += pointsPerCrash;
 		yield return null;
