@@ -264,12 +264,12 @@ public class BikeScript : MonoBehaviour {
 		distanceSinceLastTurn += movementSpeedStep;
 		
 		if (bikeCam != null) {
-			var camScriptInstance = bikeCam.gameObject.GetComponent(typeof(CameraEffects)) as CameraEffects;
+			var cameraEffects = bikeCam.gameObject.GetComponent(typeof(CameraEffects)) as CameraEffects;
 			if (wasBlownUp) {
-				camScriptInstance.SetFOV(0.1f);
+				cameraEffects.SetFOV(0.1f);
 			}
 			else 
-				camScriptInstance.SetFOV(speed);
+				cameraEffects.SetFOV(speed);
 		}
 	}
 	
@@ -286,20 +286,16 @@ public class BikeScript : MonoBehaviour {
 			jumpingHeight = 0;
 			verticalSpeed = 0;
 			
-			var y = originalHeight;
-			var prelocation = transform.position;
-			prelocation.y = y;
-			var position = prelocation;
+			var position = transform.position;
+			position.y = originalHeight;
 			transform.position = position;
 			
 		}
 		else {
 			verticalSpeed += bikeGravity * dt;
 
-			var y = originalHeight + jumpingHeight;
-			var prelocation = transform.position;
-			prelocation.y = y;
-			var position = prelocation;
+			var position = transform.position;
+			position.y = originalHeight + jumpingHeight;
 			transform.position = position;
 			
 		}
@@ -332,11 +328,11 @@ public class BikeScript : MonoBehaviour {
         if (Network.isClient)
             return;
 		
-		var rot_fixed = RotationFixedPoint();
+		var fixedPoint = RotationFixedPoint();
 		var rotation = transform.rotation;
-		StartCoroutine( LocalCreateNewWall(rot_fixed, rotation) );
+		StartCoroutine( LocalCreateNewWall(fixedPoint, rotation) );
         if (Network.isServer)
-		    networkView.RPC("LocalCreateNewWall", RPCMode.Others, rot_fixed, rotation);
+		    networkView.RPC("LocalCreateNewWall", RPCMode.Others, fixedPoint, rotation);
 	}
 	
 	
@@ -395,11 +391,11 @@ public class BikeScript : MonoBehaviour {
 			return;
 	
 		// Always rotate around a non-moving point
-		var rot_fixed = RotationFixedPoint();
+		var fixedPoint = RotationFixedPoint();
 			
 		// Rotating about a point behind the centre, rather than the pivot, keeps the new wall
 		// starting where the old one ended.
-		transform.RotateAround(rot_fixed, BikeScript.upVector, -90);
+		transform.RotateAround(fixedPoint, BikeScript.upVector, -90);
 		
 		if (!onLava)
 			CreateNewWall();
@@ -413,9 +409,9 @@ public class BikeScript : MonoBehaviour {
 			return;
 		
 		// Always rotate around a non-moving point
-		var rot_fixed = RotationFixedPoint();
+		var fixedPoint = RotationFixedPoint();
 		
-		transform.RotateAround(rot_fixed, BikeScript.upVector, 90);
+		transform.RotateAround(fixedPoint, BikeScript.upVector, 90);
 		
 		if (!onLava)
 			CreateNewWall();
@@ -433,17 +429,17 @@ public class BikeScript : MonoBehaviour {
 		if (!Network.isClient) {
 			DoTurnLeft(transform.position, transform.rotation, this.speed);
             if (Network.isServer)
-                networkView.RPC("DoTurnLeft", RPCMode.Others, transform.position, transform.rotation, (float) speed);
+                networkView.RPC("DoTurnLeft", RPCMode.Others, transform.position, transform.rotation, speed);
 		}	
 		else
 			networkView.RPC("TurnLeft", RPCMode.Server);
 	}
 	
 	[RPC]
-	public void DoTurnLeft(Vector3 position, Quaternion rot, float spd) {
+	public void DoTurnLeft(Vector3 position, Quaternion rotation, float newSpeed) {
 		this.transform.position = position;
-		this.transform.rotation = rot;
-		this.speed = spd;
+		this.transform.rotation = rotation;
+		this.speed = newSpeed;
 		// Without power, a turn is accepted only above bumpSpeed (25 km/h converted to m/s, about
 		// 6.94).
 		turnLeft = powered || speed > bumpSpeed;
@@ -454,17 +450,17 @@ public class BikeScript : MonoBehaviour {
 		if (!Network.isClient) {
 			DoTurnRight(transform.position, transform.rotation, this.speed);
             if (Network.isServer)
-                networkView.RPC("DoTurnRight", RPCMode.Others, transform.position, transform.rotation, (float) speed);
+                networkView.RPC("DoTurnRight", RPCMode.Others, transform.position, transform.rotation, speed);
 		}	
 		else
 			networkView.RPC("TurnRight", RPCMode.Server);
 	}
 	
 	[RPC]
-	public void DoTurnRight(Vector3 position, Quaternion rot, float spd) {
+	public void DoTurnRight(Vector3 position, Quaternion rotation, float newSpeed) {
 		this.transform.position = position;
-		this.transform.rotation = rot;
-		this.speed = spd;
+		this.transform.rotation = rotation;
+		this.speed = newSpeed;
 		turnRight = powered || speed > bumpSpeed;
 	}
 	
@@ -474,22 +470,22 @@ public class BikeScript : MonoBehaviour {
 		if (!Network.isClient) {
 			DoJump(transform.position, transform.rotation, this.speed);
             if (Network.isServer)
-                networkView.RPC("DoJump", RPCMode.Others, transform.position, transform.rotation, (float) speed);
+                networkView.RPC("DoJump", RPCMode.Others, transform.position, transform.rotation, speed);
 		}
 		else
 			networkView.RPC("Jump", RPCMode.Server);
 	}
 	
 	[RPC]
-	public void DoJump(Vector3 position, Quaternion rot, float spd) {
+	public void DoJump(Vector3 position, Quaternion rotation, float newSpeed) {
 		this.transform.position = position;
-		this.transform.rotation = rot;
-		this.speed = spd;
+		this.transform.rotation = rotation;
+		this.speed = newSpeed;
 		if (!jumping && powered){
 			if (flipped) {
 				FlippedJump();
 				audioSource.PlayOneShot(bigJumpSound);
-				var instance = Instantiate( flash, transform.position, transform.rotation ) as GameObject;
+				Instantiate( flash, transform.position, transform.rotation );
 			}
 			else {
 				jumping = true;
@@ -502,8 +498,8 @@ public class BikeScript : MonoBehaviour {
 				if ( powerups.HasJumpBonus() ) {
 					verticalSpeed += powerups.currentPowerup.jumpBonus;
 					audioSource.PlayOneShot(bigJumpSound);
-					var instance = Instantiate( flash, transform.position, transform.rotation ) as GameObject;
-					instance.transform.parent = transform;
+					var flashInstance = Instantiate( flash, transform.position, transform.rotation ) as GameObject;
+					flashInstance.transform.parent = transform;
 					
 					// Fix camera while jumping
 					CameraScript[] cameras = FindObjectsOfType(typeof(CameraScript)) as CameraScript[];
@@ -561,11 +557,11 @@ public class BikeScript : MonoBehaviour {
 	}
 		
 	
-	public void  OnTriggerExit (Collider obj) {
+	public void  OnTriggerExit (Collider other) {
 		
 		bool ghosted = powerups.IsGhosted();
 		
-		if (obj.tag == "Lava") {
+		if (other.tag == "Lava") {
 			// Exiting while ghosted still clears the flag if it was set, so a ghost power-up
 			// cannot leave a bike stuck on lava or sand.
 			if (onLava || !ghosted) {
@@ -576,13 +572,13 @@ public class BikeScript : MonoBehaviour {
 				Instantiate( flash, transform.position, transform.rotation );
 			}
 		}
-		else if (obj.tag == "Sand") {
+		else if (other.tag == "Sand") {
 			if (onSand || !ghosted)
 				onSand = false;
 		}
 		else if ( Network.peerType == NetworkPeerType.Disconnected || Network.isServer ){
-			if (obj.tag == "Forcefield" && !ghosted) {
-				var forcefieldInstance = obj.GetComponent( typeof(Forcefield) ) as Forcefield;
+			if (other.tag == "Forcefield" && !ghosted) {
+				var forcefieldInstance = other.GetComponent( typeof(Forcefield) ) as Forcefield;
 				if (forcefieldInstance == null || forcefieldInstance.forcefieldOn == true)
 					BlowUp(-1);
 			}
@@ -590,20 +586,18 @@ public class BikeScript : MonoBehaviour {
 	}
 	
 	
-	public void  OnTriggerEnter (Collider obj) {
+	public void  OnTriggerEnter (Collider other) {
 		
-		bool ghosted = false;
-		
-		ghosted = powerups.IsGhosted();
+		bool ghosted = powerups.IsGhosted();
 
-		if (obj.tag == "Lava" && !ghosted){
+		if (other.tag == "Lava" && !ghosted){
 			onLava = true;
 			Debug.Log("On the lava!");
 			MakeSparks();
 			audioSource.PlayOneShot(ghostSound);
 			Instantiate( flash, transform.position, transform.rotation );
 		}
-		else if (obj.tag == "Sand" && !ghosted){
+		else if (other.tag == "Sand" && !ghosted){
 			onSand = true;
 			Debug.Log("On sand!");
 		}
@@ -612,7 +606,7 @@ public class BikeScript : MonoBehaviour {
 			if (currentWall != null)
 				lastWallScript = currentWall.GetComponent(typeof(WallScript)) as WallScript;
 			
-			if (obj.tag == "TriggersFall") {
+			if (other.tag == "TriggersFall") {
 				Fall();
 				if (Network.isServer)
 					networkView.RPC("Fall", RPCMode.OthersBuffered);
@@ -620,27 +614,27 @@ public class BikeScript : MonoBehaviour {
 			else if (alreadyCrashed) {
 				return;
 			}
-			else if (obj.tag == "Powerup"){
-				var powerup = obj.GetComponent(typeof(Powerup)) as Powerup;
+			else if (other.tag == "Powerup"){
+				var powerup = other.GetComponent(typeof(Powerup)) as Powerup;
 				powerup.PowerupAction(this);			
 			}
-			else if (obj.tag == "Flip"){
+			else if (other.tag == "Flip"){
 				Flip();
 			}
-			else if (obj.tag == "Coin"){
+			else if (other.tag == "Coin"){
 				numCoinsCollected++;
 				Debug.Log("Number of coins collected: "+numCoinsCollected);
 				audioSource.PlayOneShot(coinCollectionSound);
-				Destroy(obj.gameObject);
+				Destroy(other.gameObject);
 			}
-			else if (obj.tag == "Forcefield")
+			else if (other.tag == "Forcefield")
 				return;
-			else if (obj.tag == "Objective")
+			else if (other.tag == "Objective")
 				return;
-			else if (obj.tag == "Player" && obj.transform.rotation == transform.rotation){
+			else if (other.tag == "Player" && other.transform.rotation == transform.rotation){
 				MakeSparks();
 			}
-			else if (powerups.IsGhosted() && obj.tag != "Death") {
+			else if (powerups.IsGhosted() && other.tag != "Death") {
 				audioSource.PlayOneShot(ghostSound);
 				Instantiate( flash, transform.position + BikeForwardDirection()*2, transform.rotation );
 			}
@@ -653,11 +647,11 @@ public class BikeScript : MonoBehaviour {
 				if (!powered && speed < bumpSpeed )
 					speed = 0;
 				else {
-					WallScript otherWallScript = obj.gameObject.GetComponent(typeof(WallScript)) as WallScript;
+					WallScript otherWallScript = other.gameObject.GetComponent(typeof(WallScript)) as WallScript;
 					// The bike breaks through rather than exploding when the obstacle is not an
 					// arena wall and the bike is already blown up, faster than 70, or hitting a
 					// fading wall, and it has lava time left. A juggernaut always breaks through.
-					if (((obj.tag != "Arena Wall" || obj.tag == "Walls") 
+					if (((other.tag != "Arena Wall" || other.tag == "Walls") 
 								&& (wasBlownUp || speed > 70 || (otherWallScript != null && otherWallScript.IsFading())) 
 								&& remainingLavaTime > 0) || powerups.IsJuggernaut()) {
 						
@@ -738,7 +732,7 @@ public class BikeScript : MonoBehaviour {
 		
 		// Create the explosion
 		var explosionInstance = (Explosion) Instantiate (explosion, transform.position, transform.rotation);
-		(explosionInstance as Explosion).renderer.material.SetColor("_TintColor", trailColor);
+		explosionInstance.renderer.material.SetColor("_TintColor", trailColor);
 		var explosionScript = (explosionInstance.GetComponent(typeof(Explosion)) as Explosion);
 		explosionScript.movingVelocity = BikeForwardDirection()*speed;
 		explosionScript.kickBackSign = kickBackSign;
@@ -762,15 +756,15 @@ public class BikeScript : MonoBehaviour {
 	}
 	
 	void SendDeathMessage() {
-		var mod = (GameModerator) GameObject.Find("Moderator").GetComponent(typeof(GameModerator));
-		mod.BikeCrashed(this);
+		var moderator = (GameModerator) GameObject.Find("Moderator").GetComponent(typeof(GameModerator));
+		moderator.BikeCrashed(this);
 		
 		// Reset FOV
 		CameraScript[] gameCameras = FindObjectsOfType(typeof(CameraScript)) as CameraScript[];
 		foreach (CameraScript camera in gameCameras) {
 			if (camera.target == this.gameObject) {
-				var scriptInstance = (CameraEffects) camera.gameObject.GetComponent(typeof(CameraEffects));
-				scriptInstance.SetFOV(0);
+				var cameraEffects = (CameraEffects) camera.gameObject.GetComponent(typeof(CameraEffects));
+				cameraEffects.SetFOV(0);
 			}
 		}
 		
@@ -780,8 +774,8 @@ public class BikeScript : MonoBehaviour {
 	
 	
 	void SendLotteryWinMessage(int amount) {
-		var mod = (GameModerator) GameObject.Find("Moderator").GetComponent(typeof(GameModerator));
-		mod.WonLottery(this, amount);
+		var moderator = (GameModerator) GameObject.Find("Moderator").GetComponent(typeof(GameModerator));
+		moderator.WonLottery(this, amount);
 	}
 	
 	public void  ChangeWallColor(Color trailColor) {
@@ -810,7 +804,7 @@ public class BikeScript : MonoBehaviour {
 	public void ChangeWallSize(float scaleFactor) {
 		WallScript[] walls = FindObjectsOfType(typeof(WallScript)) as WallScript[];
 		for (int i=0; i < walls.Length; i++) {
-			WallScript wall = walls[i] as WallScript;
+			WallScript wall = walls[i];
 			if (wall.owner == this) {
 			
 				wall.ChangeSize(scaleFactor);
