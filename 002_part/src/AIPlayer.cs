@@ -312,8 +312,8 @@ public class AIPlayer : MonoBehaviour {
 		if (timeSinceLastScream >= 5) {
 			// Starts playback after a random delay of up to 22050 samples, so screams are out of
 			// step.
-			ulong time = (ulong) (22050 * Random.value);
-			scream.Play(time);
+			ulong delay = (ulong) (22050 * Random.value);
+			scream.Play(delay);
 			timeSinceLastScream = 0;
 		}
 		

@@ -204,10 +204,10 @@ public class AIPlayer3 : MonoBehaviour {
 	/// brain decide.
 	/// </summary>
 	public virtual EvolvingBikeBrain.AIOrders Mood(ObstacleDetector obstacleDetector) {
-		EvolvingBikeBrain.AIOrders returnVal;
-		RaycastHit hit = obstacleDetector.FrontObstacleRaycastHit();
-		RaycastHit hit2 = obstacleDetector.LeftObstacleRaycastHit();
-		RaycastHit hit3 = obstacleDetector.RightObstacleRaycastHit();
+		EvolvingBikeBrain.AIOrders order;
+		RaycastHit frontHit = obstacleDetector.FrontObstacleRaycastHit();
+		RaycastHit leftHit = obstacleDetector.LeftObstacleRaycastHit();
+		RaycastHit rightHit = obstacleDetector.RightObstacleRaycastHit();
 		
 		/* First priority is to get off the lava.
 		 */
@@ -218,102 +218,102 @@ public class AIPlayer3 : MonoBehaviour {
 					&& obstacleDetector.LeftLavaDistance() < obstacleDetector.FrontLavaDistance()
 					&& (obstacleDetector.LeftObstacleDistance() - 
 					obstacleDetector.LeftLavaDistance() > BikeScript.Length()))
-				returnVal = EvolvingBikeBrain.AIOrders.TURN_LEFT;
+				order = EvolvingBikeBrain.AIOrders.TURN_LEFT;
 			else if (obstacleDetector.RightLavaDistance() < obstacleDetector.LeftLavaDistance()
 					&& obstacleDetector.RightLavaDistance() < obstacleDetector.FrontLavaDistance()
 					&& (obstacleDetector.RightObstacleDistance() - 
 					obstacleDetector.RightLavaDistance() > BikeScript.Length()))
-				returnVal = EvolvingBikeBrain.AIOrders.TURN_RIGHT;
+				order = EvolvingBikeBrain.AIOrders.TURN_RIGHT;
 			else if (obstacleDetector.FrontObstacleDistance() - 
 					obstacleDetector.FrontLavaDistance() < BikeScript.Length())
-				returnVal = EvolvingBikeBrain.AIOrders.JUMP;
+				order = EvolvingBikeBrain.AIOrders.JUMP;
 			else
-				returnVal = EvolvingBikeBrain.AIOrders.GO_STRAIGHT;
+				order = EvolvingBikeBrain.AIOrders.GO_STRAIGHT;
 		}
 		else { // Yes, it was worth indenting for this
 			// Target powerups if they are near.
-			if (hit.collider != null) {
-				if (hit.collider.tag == "Powerup") {
-					returnVal = EvolvingBikeBrain.AIOrders.GO_STRAIGHT;
-					return returnVal;
+			if (frontHit.collider != null) {
+				if (frontHit.collider.tag == "Powerup") {
+					order = EvolvingBikeBrain.AIOrders.GO_STRAIGHT;
+					return order;
 				}
-				if (hit.collider.GetComponent(typeof(Beacon)) != null) {
-					Beacon b = (Beacon)hit.collider.GetComponent(typeof(Beacon));
-					if (b.repelsAI) {
+				if (frontHit.collider.GetComponent(typeof(Beacon)) != null) {
+					Beacon beacon = (Beacon)frontHit.collider.GetComponent(typeof(Beacon));
+					if (beacon.repelsAI) {
 						// A repelling beacon ahead, within its distance now or after this frame's
 						// travel, makes the bike scream and jump.
-						if (obstacleDetector.FrontObstacleDistance() <= b.startRepelDistance 
+						if (obstacleDetector.FrontObstacleDistance() <= beacon.startRepelDistance 
 						|| obstacleDetector.FrontObstacleDistance() - bikeScript.Speed() 
-						* Time.deltaTime <= b.startRepelDistance) {
+						* Time.deltaTime <= beacon.startRepelDistance) {
 							Scream();
-							returnVal = EvolvingBikeBrain.AIOrders.JUMP;
-							return returnVal;
+							order = EvolvingBikeBrain.AIOrders.JUMP;
+							return order;
 						}
 					}
-					if (b.attractsAI
-					&& obstacleDetector.FrontObstacleDistance() <= b.maxAttractDistance) {
+					if (beacon.attractsAI
+					&& obstacleDetector.FrontObstacleDistance() <= beacon.maxAttractDistance) {
 						// An attracting beacon ahead makes the bike try to accelerate; DISREGARD
 						// falls through to the brain.
 						bikeScript.powerups.TryUsePowerup(PowerupType.Acceleration);
-						returnVal = EvolvingBikeBrain.AIOrders.DISREGARD;
-						return returnVal;
+						order = EvolvingBikeBrain.AIOrders.DISREGARD;
+						return order;
 					}
 				}
 			}
-			if (hit2.collider != null) {
-				if (hit2.collider.tag == "Powerup") {
-					returnVal = EvolvingBikeBrain.AIOrders.TURN_LEFT;
-					return returnVal;
+			if (leftHit.collider != null) {
+				if (leftHit.collider.tag == "Powerup") {
+					order = EvolvingBikeBrain.AIOrders.TURN_LEFT;
+					return order;
 				}
-				if (hit2.collider.GetComponent(typeof(Beacon)) != null) {
-						Beacon b = (Beacon)hit2.collider.GetComponent(typeof(Beacon));
-						if (b.attractsAI 
-						&& obstacleDetector.LeftObstacleDistance() <= b.maxAttractDistance
-						&& obstacleDetector.LeftObstacleDistance() > b.minAttractDistance) {
-							returnVal = EvolvingBikeBrain.AIOrders.TURN_LEFT;
-							return returnVal;
+				if (leftHit.collider.GetComponent(typeof(Beacon)) != null) {
+						Beacon beacon = (Beacon)leftHit.collider.GetComponent(typeof(Beacon));
+						if (beacon.attractsAI 
+						&& obstacleDetector.LeftObstacleDistance() <= beacon.maxAttractDistance
+						&& obstacleDetector.LeftObstacleDistance() > beacon.minAttractDistance) {
+							order = EvolvingBikeBrain.AIOrders.TURN_LEFT;
+							return order;
 						}
 						// A side beacon repels only when it is within a quarter of its distance
 						// and the opposite side is within two response times of travel.
-						if (b.repelsAI
-						&& obstacleDetector.LeftObstacleDistance() <= b.startRepelDistance * 0.25f
+						if (beacon.repelsAI
+						&& obstacleDetector.LeftObstacleDistance() <= beacon.startRepelDistance * 0.25f
 						&& obstacleDetector.LeftObstacleDistance() - bikeScript.Speed() 
-						* Time.deltaTime <= b.startRepelDistance * 0.25f 
+						* Time.deltaTime <= beacon.startRepelDistance * 0.25f 
 						&& obstacleDetector.RightObstacleDistance() < bikeScript.Speed() 
 						* responseTime * 2) {
-							returnVal = EvolvingBikeBrain.AIOrders.AVOID_LEFT;
-							return returnVal;
+							order = EvolvingBikeBrain.AIOrders.AVOID_LEFT;
+							return order;
 						}				
 				}
 			}
-			if (hit3.collider != null) {
-				if (hit3.collider.tag == "Powerup") {
-					returnVal = EvolvingBikeBrain.AIOrders.TURN_RIGHT;
-					return returnVal;
+			if (rightHit.collider != null) {
+				if (rightHit.collider.tag == "Powerup") {
+					order = EvolvingBikeBrain.AIOrders.TURN_RIGHT;
+					return order;
 				}
-				if (hit3.collider.GetComponent(typeof(Beacon)) != null) {
-						Beacon b = (Beacon)hit3.collider.GetComponent(typeof(Beacon));
-						if (b.attractsAI 
-						&& obstacleDetector.RightObstacleDistance() <= b.maxAttractDistance
-						&& obstacleDetector.RightObstacleDistance() > b.minAttractDistance) {
-							returnVal = EvolvingBikeBrain.AIOrders.TURN_RIGHT;
-							return returnVal;
+				if (rightHit.collider.GetComponent(typeof(Beacon)) != null) {
+						Beacon beacon = (Beacon)rightHit.collider.GetComponent(typeof(Beacon));
+						if (beacon.attractsAI 
+						&& obstacleDetector.RightObstacleDistance() <= beacon.maxAttractDistance
+						&& obstacleDetector.RightObstacleDistance() > beacon.minAttractDistance) {
+							order = EvolvingBikeBrain.AIOrders.TURN_RIGHT;
+							return order;
 						}
-						if (b.repelsAI
-						&& obstacleDetector.RightObstacleDistance() <= b.startRepelDistance * 0.25f
+						if (beacon.repelsAI
+						&& obstacleDetector.RightObstacleDistance() <= beacon.startRepelDistance * 0.25f
 						&& obstacleDetector.RightObstacleDistance() - 
-						bikeScript.Speed() * Time.deltaTime <= b.startRepelDistance * 0.25f
+						bikeScript.Speed() * Time.deltaTime <= beacon.startRepelDistance * 0.25f
 						&& obstacleDetector.LeftObstacleDistance() < bikeScript.Speed() * responseTime * 2) {
-							returnVal = EvolvingBikeBrain.AIOrders.AVOID_RIGHT;
-							return returnVal;
+							order = EvolvingBikeBrain.AIOrders.AVOID_RIGHT;
+							return order;
 						}				
 				}
 			}
 			/* Otherwise, move randomly
 			 */
-			returnVal = EvolvingBikeBrain.AIOrders.NONE;
+			order = EvolvingBikeBrain.AIOrders.NONE;
 		}
-		return returnVal;
+		return order;
 	}
 	
 	/* For ease-of-use, AIs only have to call Scream() if they know it's a good idea.
@@ -327,8 +327,8 @@ public class AIPlayer3 : MonoBehaviour {
 			return;
 		if (timeSinceLastScream >= 5) {
 			Debug.Log("AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAhhhh!!!!!");
-			ulong time = (ulong) (22050 * Random.value);
-			scream.Play(time);
+			ulong delay = (ulong) (22050 * Random.value);
+			scream.Play(delay);
 			timeSinceLastScream = 0;
 		}
 	}
@@ -352,9 +352,9 @@ public class AIPlayer3 : MonoBehaviour {
 				if(hit.collider.tag == "Walls"
 				 && hit.transform.GetComponent(typeof(WallScript)) != null)
 				{
-					WallScript w = (WallScript)hit.transform.GetComponent(typeof(WallScript));
+					WallScript wallScript = (WallScript)hit.transform.GetComponent(typeof(WallScript));
 					// If it is near the end of the wall
-					if((w.Length()/2 - WallScript.wallThickness*2) 
+					if((wallScript.Length()/2 - WallScript.wallThickness*2) 
 						 < (transform.position + 
 						  bikeScript.BikeForwardDirection() * hit.distance
 						  - hit.transform.position).magnitude)
