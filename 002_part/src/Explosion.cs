@@ -27,10 +27,8 @@ public class Explosion : MonoBehaviour
 	
 	public void Start()
 	{
-		Explosion ex = this;
-		
 		//correctly link the sound emitter to audio sources
-		explodeSoundEmitter.clip = ex.RandomSound();
+		explodeSoundEmitter.clip = RandomSound();
 				
 		//emit particles once at the beginning
 		emitter.Emit(particleNumber);
@@ -38,7 +36,7 @@ public class Explosion : MonoBehaviour
 		//pass their velocity
 		var particles = emitter.particles;
 		
-		Vector3 v;
+		Vector3 direction;
 		
 		for (int i = 0; i < particles.Length; i++)
 		{
@@ -46,11 +44,11 @@ public class Explosion : MonoBehaviour
 			//to transform world position of center
 			//the result is the voctor between center position
 			//and particle, thus the direction vector
-			v = particles[i].position - transform.position;
+			direction = particles[i].position - transform.position;
 			
 			//normalize direction to make it only direction
 			//default size is 1
-			v.Normalize();
+			direction.Normalize();
 			
 			//multiply it with the explosion size
 			if( kickBack )
@@ -58,14 +56,14 @@ public class Explosion : MonoBehaviour
 				// With kickBackSign 1, particles go outward and away from the moving object and
 				// up; with -1 the outward term is zero and they go along the motion with less
 				// lift.
-				particles[i].velocity = ((kickBackSign+1)/2 * v // direcion forward/backward
+				particles[i].velocity = ((kickBackSign+1)/2 * direction // direcion forward/backward
 								- kickBackSign*movingVelocity.normalized // direction away from  colliding object
 								+ ((kickBackSign+1.5f)/2 * Vector3.up)) // some upward motion
 								* (explosionPower * UnityEngine.Random.value);
 			}
 			else
 			{
-				particles[i].velocity = v * explosionPower + movingVelocity;
+				particles[i].velocity = direction * explosionPower + movingVelocity;
 			}
 		}
 		
@@ -115,9 +113,9 @@ public class Explosion : MonoBehaviour
 			crashSoundEmitter.pitch = crashSoundPitch;
 		}
 		explodeSoundEmitter.pitch = explodeSoundPitch;
-		FilmstripAnimator fsa = GetComponent(typeof(FilmstripAnimator)) as FilmstripAnimator;
-		if (fsa != null)
-			fsa.targetMaterial = renderer.material;
+		FilmstripAnimator filmstripAnimator = GetComponent(typeof(FilmstripAnimator)) as FilmstripAnimator;
+		if (filmstripAnimator != null)
+			filmstripAnimator.targetMaterial = renderer.material;
 	}
 	
 }

@@ -12,11 +12,11 @@ public class Forcefield : MonoBehaviour {
 	public void Update () {
 		//if during static animation, disable it
 		timeToTransition -= Time.deltaTime;
-		StaticAnimator sa = GetComponent(typeof(StaticAnimator)) as StaticAnimator;
+		StaticAnimator staticAnimator = GetComponent(typeof(StaticAnimator)) as StaticAnimator;
 		// When the timer runs out, static still playing is stopped first and the switch happens on
 		// a later frame.
-		if (timeToTransition <= 0 && sa.playing) {
-			sa.StopStatic();
+		if (timeToTransition <= 0 && staticAnimator.playing) {
+			staticAnimator.StopStatic();
 		} else if (timeToTransition <= 0) {
 				// The server tells clients to switch every field, while it and offline play switch
 				// only this one, each field running on its own timer.
@@ -27,9 +27,9 @@ public class Forcefield : MonoBehaviour {
 				if (Network.peerType == NetworkPeerType.Server || Network.peerType == NetworkPeerType.Disconnected) {
 					TransitionField(forcefieldOn);
 				}
-		} else if (timeToTransition <= Constants.ForcefieldStaticThreshold && !sa.playing) {
+		} else if (timeToTransition <= Constants.ForcefieldStaticThreshold && !staticAnimator.playing) {
 			renderer.enabled = true;
-			sa.StartStatic(timeToTransition);
+			staticAnimator.StartStatic(timeToTransition);
 		}
 	}
 	
@@ -37,10 +37,10 @@ public class Forcefield : MonoBehaviour {
 	public void TransitionAllFields(bool currentValue)
 	{
 		GameObject[] fields = GameObject.FindGameObjectsWithTag("Forcefield");
-		foreach(GameObject g in fields)
+		foreach(GameObject field in fields)
 		{
-			Forcefield f = g.GetComponent(typeof(Forcefield)) as Forcefield;
-			f.TransitionField(currentValue);
+			Forcefield forcefield = field.GetComponent(typeof(Forcefield)) as Forcefield;
+			forcefield.TransitionField(currentValue);
 		}
 	}
 	

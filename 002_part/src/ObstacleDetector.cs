@@ -49,21 +49,21 @@ public class ObstacleDetector : MonoBehaviour {
 		lastRandomPollOrigin = BikeScript.forwardVector * BikeScript.bikeBoxSizeZ / 2 + Vector3.Lerp(- BikeScript.rightVector * (BikeScript.bikeBoxSizeX / 2), BikeScript.rightVector * (BikeScript.bikeBoxSizeX/2), Random.value); 
 		Vector3 randomPollEntryPoint = transform.TransformPoint(lastRandomPollOrigin);
 		Vector3 direction = bikeScript.BikeForwardDirection();
-		RaycastHit randompollObstacleRaycastHit;
+		RaycastHit randomPollObstacleRaycastHit;
 		
-		Physics.Raycast(randomPollEntryPoint, direction, out randompollObstacleRaycastHit, Mathf.Infinity, (bikeScript.powerups.IsGhosted() || bikeScript.powerups.IsJuggernaut()) ? ghostedLayerMask : obstacleLayerMask);
+		Physics.Raycast(randomPollEntryPoint, direction, out randomPollObstacleRaycastHit, Mathf.Infinity, (bikeScript.powerups.IsGhosted() || bikeScript.powerups.IsJuggernaut()) ? ghostedLayerMask : obstacleLayerMask);
 		
 		// A miss is never closer; a floor ray that missed leaves any hit closer.
-		if (randompollObstacleRaycastHit.collider == null || frontObstacleRaycastHit.collider != null && randompollObstacleRaycastHit.distance + smallError >= frontObstacleDistance) {
-			lastRandomPollSuccesful = false;
+		if (randomPollObstacleRaycastHit.collider == null || frontObstacleRaycastHit.collider != null && randomPollObstacleRaycastHit.distance + smallError >= frontObstacleDistance) {
+			lastRandomPollSuccessful = false;
 		} else {
-			lastRandomPollSuccesful = true;
-			frontObstacleRaycastHit = randompollObstacleRaycastHit;
-			frontObstacleDistance = randompollObstacleRaycastHit.distance;
+			lastRandomPollSuccessful = true;
+			frontObstacleRaycastHit = randomPollObstacleRaycastHit;
+			frontObstacleDistance = randomPollObstacleRaycastHit.distance;
 		}
 	}
 	
-	private bool lastRandomPollSuccesful;
+	private bool lastRandomPollSuccessful;
 	private Vector3 lastRandomPollOrigin;
 	
 	public void Update() {
@@ -72,7 +72,7 @@ public class ObstacleDetector : MonoBehaviour {
 		
 		// After a successful poll, the same origin is cast again each frame so a thin obstacle off
 		// the centre line stays tracked until the floor ray finds something closer.
-		if(lastRandomPollSuccesful) {
+		if(lastRandomPollSuccessful) {
 			//check if random barrier is closer
 			pos = transform.TransformPoint(lastRandomPollOrigin);
 			// The distance is refreshed from this ray on every frame rather than kept from the
@@ -92,7 +92,7 @@ public class ObstacleDetector : MonoBehaviour {
 		
 			// The poll drops once its ray misses or the floor ray hits something closer.
 			if (frontObstacleRaycastHit.collider == null || floorObstacleRaycastHit.collider != null && floorObstacleRaycastHit.distance < frontObstacleDistance) {
-				lastRandomPollSuccesful = false;
+				lastRandomPollSuccessful = false;
 				Debug.Log("Random Poll failed");
 				//break random roll
 				frontObstacleRaycastHit = floorObstacleRaycastHit;
@@ -165,12 +165,12 @@ public class ObstacleDetector : MonoBehaviour {
 		}
 		
 		int i = 0;
-		foreach (GameObject o in playerGameObjects) {
-			if (o != gameObject) {
+		foreach (GameObject player in playerGameObjects) {
+			if (player != gameObject) {
 				// After each write the next slot is set to MaxValue, so slots with no player read
 				// as infinitely far; slots beyond the last player seen this frame can keep last
 				// frame's values.
-				playerDistances[i] = (transform.position - o.transform.position).magnitude;
+				playerDistances[i] = (transform.position - player.transform.position).magnitude;
 				i++;
 				if (i < 3) {
 					playerDistances[i] = float.MaxValue;

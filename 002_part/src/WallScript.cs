@@ -60,10 +60,10 @@ public class WallScript : MonoBehaviour
 		}
 
 		if (fade) {
-			Vector3 p;
-			p = transform.position;
-			p.y = p.y - Time.deltaTime*fadeSpeed;
-			transform.position = p;
+			Vector3 position;
+			position = transform.position;
+			position.y = position.y - Time.deltaTime*fadeSpeed;
+			transform.position = position;
 			// A wall sinks at fadeSpeed per second; below a quarter of its height it starts
 			// static, and once a full height under zero it is destroyed along with its ghost.
 			if (transform.position.y < -wallHeight)
@@ -80,9 +80,9 @@ public class WallScript : MonoBehaviour
 		// If something changes the scale directly, this grows the wall back to the stored length
 		// while keeping that value, because ChangeLength would add to it.
 		if (transform.localScale.z != length) {
-			float len = length;
+			float storedLength = length;
 			ChangeLength(length - transform.localScale.z);
-			length = len;
+			length = storedLength;
 		}
 	}
 	
@@ -93,18 +93,18 @@ public class WallScript : MonoBehaviour
 	public void ChangeLength(float amount) {
 		var newScaleFactor = transform.localScale.z + amount;
 		
-		Vector3 p = transform.localScale;
-		Vector3 p2;
-		p.z = newScaleFactor;
-		transform.localScale = p;
+		Vector3 scale = transform.localScale;
+		Vector3 ghostScale;
+		scale.z = newScaleFactor;
+		transform.localScale = scale;
 		
 		// Scale grows both ways about the centre, so the wall moves forward by half the change to
 		// keep its start end fixed: for example growing by 2 moves it forward 1.
 		transform.Translate(0,0,amount / 2);
 		
-		p2 = ghost.transform.localScale; 
-		p2.z = newScaleFactor;
-		ghost.transform.localScale = p2;
+		ghostScale = ghost.transform.localScale; 
+		ghostScale.z = newScaleFactor;
+		ghost.transform.localScale = ghostScale;
 		ghost.transform.Translate(0,0,amount/2);
 		
 		length = length + amount;
@@ -134,8 +134,8 @@ public class WallScript : MonoBehaviour
 		fade = true;
 		enabled = true;
 		if (predecessorWall != null) {
-			WallScript w = predecessorWall.GetComponent(typeof(WallScript)) as WallScript; 
-			w.StartFading();
+			WallScript predecessorScript = predecessorWall.GetComponent(typeof(WallScript)) as WallScript; 
+			predecessorScript.StartFading();
 		}
 	}
 	
@@ -156,9 +156,8 @@ public class WallScript : MonoBehaviour
 	}
 	
 	public Vector3 EndPoint() {
-		var vec = transform.TransformDirection(new Vector3(0,0,1)).normalized;
-		Vector3 pos = initialPosition + (length * vec);
-		return pos;
+		var direction = transform.TransformDirection(new Vector3(0,0,1)).normalized;
+		return initialPosition + (length * direction);
 	}
 	
 	/// <summary>
@@ -171,39 +170,39 @@ public class WallScript : MonoBehaviour
 			return;
 		}
 		
-		Vector3 vec = transform.TransformDirection(new Vector3(0,0,1)).normalized;
-		Vector3 endPoint = initialPosition + (length * vec);
-		Vector3 splitPoint = initialPosition + ((holePos - initialPosition).magnitude * vec);
+		Vector3 direction = transform.TransformDirection(new Vector3(0,0,1)).normalized;
+		Vector3 endPoint = initialPosition + (length * direction);
+		Vector3 splitPoint = initialPosition + ((holePos - initialPosition).magnitude * direction);
 		float segmentTwoLength = (endPoint - splitPoint).magnitude;
 		float segmentOneLength = (splitPoint - initialPosition).magnitude;
 		
-		WallScript lastSeg = null;
-		GameObject newGO = null;
+		WallScript newSegment = null;
+		GameObject newWall = null;
 		
 		// If this is still the owner's live segment, a new one is started first so the trail does
 		// not keep extending a wall that was cut.
 		if (owner != null && owner.currentWall == gameObject) {
 			owner.CreateNewWall();
 		}
-		newGO = Instantiate(wallPrefab, new Vector3(splitPoint.x, transform.position.y, splitPoint.z), transform.rotation) as GameObject;
-		newGO.layer = gameObject.layer;
-		newGO.renderer.material = owner.wallMaterial;
-		lastSeg = newGO.GetComponent(typeof(WallScript)) as WallScript;
-		lastSeg.SetPredecessor(predecessorWall);
-		lastSeg.owner = owner;
+		newWall = Instantiate(wallPrefab, new Vector3(splitPoint.x, transform.position.y, splitPoint.z), transform.rotation) as GameObject;
+		newWall.layer = gameObject.layer;
+		newWall.renderer.material = owner.wallMaterial;
+		newSegment = newWall.GetComponent(typeof(WallScript)) as WallScript;
+		newSegment.SetPredecessor(predecessorWall);
+		newSegment.owner = owner;
 		
-		lastSeg.name = "foo";
-		lastSeg.lifeSpan = lifeSpan;
-		SetPredecessor(newGO);
-		lastSeg.ChangeLength(holeSize);
+		newSegment.name = "foo";
+		newSegment.lifeSpan = lifeSpan;
+		SetPredecessor(newWall);
+		newSegment.ChangeLength(holeSize);
 				
-		lastSeg.staticAnimation.StartStatic(staticAnimation.staticTimeRemaining);
+		newSegment.staticAnimation.StartStatic(staticAnimation.staticTimeRemaining);
 		
 		// The new segment takes the far part past the hole, and this wall is cut to the near part;
 		// a part left at zero or less length is dropped two heights under the floor.
-		lastSeg.length = segmentTwoLength - (holeSize / 2);
-		if (lastSeg.length <= 0) {
-			lastSeg.transform.Translate(0,-wallHeight * 2,0);
+		newSegment.length = segmentTwoLength - (holeSize / 2);
+		if (newSegment.length <= 0) {
+			newSegment.transform.Translate(0,-wallHeight * 2,0);
 		}
 		ChangeLength(segmentOneLength - length - holeSize);
 		if (length < 0) {
