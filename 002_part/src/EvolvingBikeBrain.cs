@@ -70,18 +70,17 @@ public class EvolvingBikeBrain
 
 	private void Decide()
 	{
-		float[] d = state.obstacleDistances;
-		float[] w = weights;
+		float[] distances = state.obstacleDistances;
 		int turnsLeftOverRight = state.turnCounts[0] - state.turnCounts[1];
-		float straight = w[OPEN_SPACE] * (d[0] + w[KEEP_STRAIGHT]) - w[INFLUENCE] * state.influences[0];
-		float left = w[OPEN_SPACE] * d[1] + w[OPEN_DIAGONAL] * d[3] - w[INFLUENCE] * state.influences[1] - w[TURN_BALANCE] * turnsLeftOverRight;
-		float right = w[OPEN_SPACE] * d[2] + w[OPEN_DIAGONAL] * d[4] - w[INFLUENCE] * state.influences[2] + w[TURN_BALANCE] * turnsLeftOverRight;
-		bool straightOpen = d[0] >= w[REACTION_DISTANCE];
-		bool leftOpen = d[1] >= w[SIDE_CLEARANCE];
-		bool rightOpen = d[2] >= w[SIDE_CLEARANCE];
+		float straight = weights[OPEN_SPACE] * (distances[0] + weights[KEEP_STRAIGHT]) - weights[INFLUENCE] * state.influences[0];
+		float left = weights[OPEN_SPACE] * distances[1] + weights[OPEN_DIAGONAL] * distances[3] - weights[INFLUENCE] * state.influences[1] - weights[TURN_BALANCE] * turnsLeftOverRight;
+		float right = weights[OPEN_SPACE] * distances[2] + weights[OPEN_DIAGONAL] * distances[4] - weights[INFLUENCE] * state.influences[2] + weights[TURN_BALANCE] * turnsLeftOverRight;
+		bool straightOpen = distances[0] >= weights[REACTION_DISTANCE];
+		bool leftOpen = distances[1] >= weights[SIDE_CLEARANCE];
+		bool rightOpen = distances[2] >= weights[SIDE_CLEARANCE];
 
 		ShouldTurnLeft = leftOpen && (!rightOpen || left >= right) && (!straightOpen || left > straight);
 		ShouldTurnRight = rightOpen && !ShouldTurnLeft && (!straightOpen || right > straight);
-		ShouldJump = state.canJump && !ShouldTurnLeft && !ShouldTurnRight && d[0] < w[JUMP_DISTANCE];
+		ShouldJump = state.canJump && !ShouldTurnLeft && !ShouldTurnRight && distances[0] < weights[JUMP_DISTANCE];
 	}
 }
