@@ -266,34 +266,30 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 
 	public virtual void Start()
 	{
-		OnlineMenu that = this;
-		that.loadingGame = false;
-		int num = 0;
-		UnityEngine.Vector3 position = that.bike1.transform.position;
-		float num2;
+		this.loadingGame = false;
+		UnityEngine.Vector3 position = this.bike1.transform.position;
 		// This places the preview bike at x 0 and keeps its y and z.
-		position.x = (float)(num2 = (float)num);
-		UnityEngine.Vector3 vector;
-		that.bike1.transform.position = vector = position;
-		that.aiToggled = true;
-		that.playerSwipeBox1 = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 160), (float)128, (float)320, (float)400);
-		that.bikeColorTextures = new UnityEngine.Texture2D[][] { new UnityEngine.Texture2D[] { that.pinkOff, that.pinkOn }, new UnityEngine.Texture2D[] { that.greenOff, that.greenOn }, new UnityEngine.Texture2D[] { that.yellowOff, that.yellowOn }, new UnityEngine.Texture2D[] { that.blueOff, that.blueOn } };
-		that.textureMap = new UnityEngine.Texture2D[4];
-		that.textureMap[0] = that.playerOneTexture;
-		that.textureMap[1] = that.playerTwoTexture;
-		that.textureMap[2] = that.playerThreeTexture;
-		that.textureMap[3] = that.playerFourTexture;
-		that.luminousTextureMap = new UnityEngine.Texture2D[4];
-		that.luminousTextureMap[0] = that.playerOneLuminousTexture;
-		that.luminousTextureMap[1] = that.playerTwoLuminousTexture;
-		that.luminousTextureMap[2] = that.playerThreeLuminousTexture;
-		that.luminousTextureMap[3] = that.playerFourLuminousTexture;
-		that.SetDefaultValues();
-		that.InitializeButtonRectangles();
-		that.InitBikes();
+		position.x = 0f;
+		this.bike1.transform.position = position;
+		this.aiToggled = true;
+		this.playerSwipeBox1 = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 160), (float)128, (float)320, (float)400);
+		this.bikeColorTextures = new UnityEngine.Texture2D[][] { new UnityEngine.Texture2D[] { this.pinkOff, this.pinkOn }, new UnityEngine.Texture2D[] { this.greenOff, this.greenOn }, new UnityEngine.Texture2D[] { this.yellowOff, this.yellowOn }, new UnityEngine.Texture2D[] { this.blueOff, this.blueOn } };
+		this.textureMap = new UnityEngine.Texture2D[4];
+		this.textureMap[0] = this.playerOneTexture;
+		this.textureMap[1] = this.playerTwoTexture;
+		this.textureMap[2] = this.playerThreeTexture;
+		this.textureMap[3] = this.playerFourTexture;
+		this.luminousTextureMap = new UnityEngine.Texture2D[4];
+		this.luminousTextureMap[0] = this.playerOneLuminousTexture;
+		this.luminousTextureMap[1] = this.playerTwoLuminousTexture;
+		this.luminousTextureMap[2] = this.playerThreeLuminousTexture;
+		this.luminousTextureMap[3] = this.playerFourLuminousTexture;
+		this.SetDefaultValues();
+		this.InitializeButtonRectangles();
+		this.InitBikes();
 		// -1 matches no colour index, so the first Update always applies the material and textures
 		// to the preview bike.
-		that.bikeSkin1 = -1;
+		this.bikeSkin1 = -1;
 		UnityEngine.Debug.Log((object)"Online Menu Start");
 	}
 
@@ -301,12 +297,12 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 	{
 		UnityEngine.Debug.Log((object)"Initializing bikes");
 		this.bike1Prefs = new global::System.Collections.Hashtable();
-		global::System.Collections.Hashtable hashtable = new global::System.Collections.Hashtable();
+		global::System.Collections.Hashtable otherBikePrefs = new global::System.Collections.Hashtable();
 		this.bike1Prefs.Add((object)"menuBox", (object)this.playerMenuBox1);
 		// This needs colorSelectionMap, which Awake fills before Start runs, and a colour name
 		// that SetDefaultValues has already validated.
 		this.bike1Prefs.Add((object)"selectedColor", OnlineMenu.colorSelectionMap[(object)UnityEngine.PlayerPrefs.GetString("FirstPlayerColor")]);
-		this.bike1Prefs.Add((object)"otherBike", (object)hashtable);
+		this.bike1Prefs.Add((object)"otherBike", (object)otherBikePrefs);
 		// The pref is 1..3, and it is stored here as 0..2.
 		this.bike1Prefs.Add((object)"jumpSetting", (object)(UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") - 1));
 		this.bike1Prefs.Add((object)"controls", (object)"Z/X and SPACE");
@@ -318,12 +314,11 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 			UnityEngine.Debug.Log((object)swipeDetector.swipeArea);
 			swipeDetector.swipeFuncX = (UnityEngine.Vector2 v) => 
 			{
-				int num = (int)RuntimeServices.UnboxInt32(this.bike1Prefs["selectedColor"]);
-				OnlineMenu that = this;
+				int selectedColor = RuntimeServices.UnboxInt32(this.bike1Prefs["selectedColor"]);
 				// A swipe with negative x moves to the next colour (+1) and a positive or zero x
 				// moves to the previous one (-1). SwitchBikeColour wraps the result, so 3 + 1
 				// gives 0 and 0 - 1 gives 3.
-				that.SwitchBikeColour(this.bike1Prefs, num + ((!(v.x >= 0) ? 1 : -1)));
+				this.SwitchBikeColour(this.bike1Prefs, selectedColor + ((!(v.x >= 0) ? 1 : -1)));
 			};
 		}
 	}
@@ -345,23 +340,22 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		if (this.bikeSkin1 != HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor"))
 		{
 			UnityEngine.Transform transform = this.bike1.transform.Find("Light_Wheel_Main_Body_GEO");
-			int @int = HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor");
-			transform.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[@int]);
-			transform.renderer.material.SetTexture("_MainTex", (UnityEngine.Texture)this.textureMap[@int]);
-			transform.renderer.material.SetTexture("_Illum", (UnityEngine.Texture)this.luminousTextureMap[@int]);
+			int selectedColor = HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor");
+			transform.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]);
+			transform.renderer.material.SetTexture("_MainTex", (UnityEngine.Texture)this.textureMap[selectedColor]);
+			transform.renderer.material.SetTexture("_Illum", (UnityEngine.Texture)this.luminousTextureMap[selectedColor]);
 			UnityEngine.Transform transform2 = this.bike1.transform.Find("Light_Wheel_Lights_GEO");
-			transform2.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[@int]));
+			transform2.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]));
 			UnityEngine.Material material = transform2.renderer.material;
 			// The lights material is also assigned to the renderer on the bike's root transform.
 			transform2 = this.bike1.transform;
 			transform2.renderer.material = material;
-			this.bikeSkin1 = @int;
+			this.bikeSkin1 = selectedColor;
 		}
 	}
 
 	public virtual void OnGUI()
 	{
-		OnlineMenu that = this;
 		UnityEngine.GUI.skin = this.guiSkin;
 		if ((bool)this.loadingGame)
 		{
@@ -374,11 +368,11 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		else if ((bool)this.failedToConnect)
 		{
 			UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 150), (float)350, (float)100), "Connection Failed");
-			that.failedMessageTimeElapsed += UnityEngine.Time.deltaTime;
-			if (that.failedMessageTimeElapsed >= that.failedMessageTimeTotal)
+			this.failedMessageTimeElapsed += UnityEngine.Time.deltaTime;
+			if (this.failedMessageTimeElapsed >= this.failedMessageTimeTotal)
 			{
-				that.failedMessageTimeElapsed = 0f;
-				that.failedToConnect = false;
+				this.failedMessageTimeElapsed = 0f;
+				this.failedToConnect = false;
 			}
 		}
 		else
@@ -387,25 +381,25 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 			// registers only in the pass where GUI.Button returns true, and that coroutine then
 			// waits for the select sound to finish before it acts.
 			this.StartCoroutine_Auto(this.MenuButtons());
-			that.PlayerMenu1();
+			this.PlayerMenu1();
 			if (UnityEngine.GUI.tooltip != string.Empty)
 			{
 				// The hover sound plays only when the tooltip changes to a new non-empty value and
 				// no other sound is playing.
-				if (that.lastTooltip != UnityEngine.GUI.tooltip && !((UnityEngine.Component)that).audio.isPlaying)
+				if (this.lastTooltip != UnityEngine.GUI.tooltip && !this.audio.isPlaying)
 				{
-					((UnityEngine.Component)that).audio.PlayOneShot(that.hoverSound);
+					this.audio.PlayOneShot(this.hoverSound);
 				}
-				that.lastTooltip = UnityEngine.GUI.tooltip;
-				that.tooltipEmpty = false;
+				this.lastTooltip = UnityEngine.GUI.tooltip;
+				this.tooltipEmpty = false;
 			}
-			else if (that.tooltipEmpty)
+			else if (this.tooltipEmpty)
 			{
-				that.lastTooltip = string.Empty;
+				this.lastTooltip = string.Empty;
 			}
 			else
 			{
-				that.tooltipEmpty = true;
+				this.tooltipEmpty = true;
 			}
 			this.ShowGames();
 		}
@@ -413,56 +407,49 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 
 	public virtual void ShowGames()
 	{
-		OnlineMenu oM = this;
 		// PollHostList returns the most recently received list. Requesting again here refreshes it
 		// for later passes, so the first passes may show no hosts.
-		UnityEngine.HostData[] array = UnityEngine.MasterServer.PollHostList();
+		UnityEngine.HostData[] hosts = UnityEngine.MasterServer.PollHostList();
 		UnityEngine.MasterServer.RequestHostList(Constants.OnlineGameTypeName);
-		int num2 = 30;
-		int num3 = (int)(this.menuButton.xMax + this.halfButtonGap);
-		int num4 = (int)(this.playButton.yMax + this.halfButtonGap);
-		int num5 = UnityEngine.Screen.width - num3;
-		int num6 = (int)(this.hostButton.yMin - this.halfButtonGap - (float)num4);
-		int num7 = 0;
-		int num8 = 0;
+		int rowHeight = 30;
+		int viewX = (int)(this.menuButton.xMax + this.halfButtonGap);
+		int viewY = (int)(this.playButton.yMax + this.halfButtonGap);
+		int viewWidth = UnityEngine.Screen.width - viewX;
+		int viewHeight = (int)(this.hostButton.yMin - this.halfButtonGap - viewY);
 		// 16 pixels are left for the vertical scrollbar, which BeginScrollView is told always to
 		// show.
-		int num9 = num5 - 16;
+		int contentWidth = viewWidth - 16;
 		// Each row is 30 pixels high, and the content is never shorter than the view. With 5 hosts
 		// the content would be 150 pixels, so it is raised to the view height.
-		int num10 = num2 * array.Length;
-		if (num10 < num6)
+		int contentHeight = rowHeight * hosts.Length;
+		if (contentHeight < viewHeight)
 		{
-			num10 = num6;
+			contentHeight = viewHeight;
 		}
-		oM.scrollPosition = UnityEngine.GUI.BeginScrollView(new UnityEngine.Rect((float)num3, (float)num4, (float)num5, (float)num6), oM.scrollPosition, new UnityEngine.Rect((float)num7, (float)num8, (float)num9, (float)num10), false, true);
-		UnityEngine.GUI.skin = oM.extraSkin;
-		UnityEngine.GUI.skin.button.normal.background = oM.rightButton;
-		int num11 = 0;
-		int num12 = 0;
-		UnityEngine.HostData[] array8 = array;
-		for (int num13 = array8.Length; num12 < num13; num12++)
+		this.scrollPosition = UnityEngine.GUI.BeginScrollView(new UnityEngine.Rect(viewX, viewY, viewWidth, viewHeight), this.scrollPosition, new UnityEngine.Rect(0f, 0f, contentWidth, contentHeight), false, true);
+		UnityEngine.GUI.skin = this.extraSkin;
+		UnityEngine.GUI.skin.button.normal.background = this.rightButton;
+		for (int i = 0; i < hosts.Length; i++)
 		{
 			// Rows are placed in scroll-view coordinates. Subtracting the view's left edge keeps
 			// the labels under the address field and the Connect buttons under the play button.
-			UnityEngine.Rect rect = new UnityEngine.Rect((float)(oM.ipField.xMin - (float)num3), (float)(num2 * num11), (float)oM.ipField.width, (float)num2);
-			string text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(array[num12].gameName, (object)" ["), (object)array[num12].connectedPlayers), (object)" / "), (object)array[num12].playerLimit), (object)"]");
-			UnityEngine.GUI.Label(rect, text);
-			UnityEngine.Rect rect2 = new UnityEngine.Rect((float)(oM.playButton.xMin - (float)num3), (float)(num2 * num11), (float)oM.playButton.width, (float)num2);
-			if ((bool)UnityEngine.GUI.Button(rect2, "Connect"))
+			UnityEngine.Rect labelRect = new UnityEngine.Rect(this.ipField.xMin - viewX, rowHeight * i, this.ipField.width, rowHeight);
+			string label = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(hosts[i].gameName, " ["), hosts[i].connectedPlayers), " / "), hosts[i].playerLimit), "]");
+			UnityEngine.GUI.Label(labelRect, label);
+			UnityEngine.Rect connectRect = new UnityEngine.Rect(this.playButton.xMin - viewX, rowHeight * i, this.playButton.width, rowHeight);
+			if (UnityEngine.GUI.Button(connectRect, "Connect"))
 			{
-				oM.ApplySettingsToPlayerPrefs();
-				((OnlineHelper)UnityEngine.GameObject.Find("Online Helper").GetComponent(typeof(OnlineHelper))).Join(array[num12]);
+				this.ApplySettingsToPlayerPrefs();
+				((OnlineHelper)UnityEngine.GameObject.Find("Online Helper").GetComponent(typeof(OnlineHelper))).Join(hosts[i]);
 				// Settings are saved before joining, so the chosen colour and jump reach the prefs
 				// that are read after the connection.
-				oM.connectingToGame = true;
+				this.connectingToGame = true;
 			}
-			num11++;
 		}
 		// The skin is a shared asset, so the button background changed above is reset before the
 		// skin is swapped back.
-		UnityEngine.GUI.skin.button.normal.background = (UnityEngine.Texture2D)null;
-		UnityEngine.GUI.skin = oM.guiSkin;
+		UnityEngine.GUI.skin.button.normal.background = null;
+		UnityEngine.GUI.skin = this.guiSkin;
 		UnityEngine.GUI.EndScrollView();
 	}
 
@@ -523,8 +510,7 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 
 	private void PlayerMenu1()
 	{
-		OnlineMenu that = this;
-		that.PlayerMenu(this.bike1Prefs);
+		this.PlayerMenu(this.bike1Prefs);
 	}
 
 	private void SwitchBikeColour(global::System.Collections.Hashtable bikePrefs, int newIndex)
@@ -537,117 +523,116 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 
 	private void ApplySettingsToPlayerPrefs()
 	{
-		string text = BikeSkin.IndexToString(HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor"));
-		UnityEngine.PlayerPrefs.SetString("FirstPlayerColor", text);
-		int num = (int)RuntimeServices.UnboxInt32(this.bike1Prefs["jumpSetting"]);
+		string colorName = BikeSkin.IndexToString(HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor"));
+		UnityEngine.PlayerPrefs.SetString("FirstPlayerColor", colorName);
+		int jumpSetting = (int)RuntimeServices.UnboxInt32(this.bike1Prefs["jumpSetting"]);
 		// This stores the 0-based jump setting under "FirstPlayerSpeed", a key separate from the
 		// 1-based "FirstPlayerJump".
-		UnityEngine.PlayerPrefs.SetInt("FirstPlayerSpeed", num);
+		UnityEngine.PlayerPrefs.SetInt("FirstPlayerSpeed", jumpSetting);
 	}
 
 	private void PlayerMenu(global::System.Collections.Hashtable bikePrefs)
 	{
-		OnlineMenu oM = this;
 		if (RuntimeServices.EqualityOperator((object)bikePrefs, (object)null))
 		{
 			UnityEngine.Debug.Log((object)"THERE SEEMS TO BE A PORBLEM");
 		}
-		oM.bikeColorTextures = new UnityEngine.Texture2D[][] { new UnityEngine.Texture2D[] { oM.pinkOff, oM.pinkOn, oM.pinkHover }, new UnityEngine.Texture2D[] { oM.greenOff, oM.greenOn, oM.greenHover }, new UnityEngine.Texture2D[] { oM.yellowOff, oM.yellowOn, oM.yellowHover }, new UnityEngine.Texture2D[] { oM.blueOff, oM.blueOn, oM.blueHover } };
-		UnityEngine.GUI.skin = oM.otherGUI;
+		this.bikeColorTextures = new UnityEngine.Texture2D[][] { new UnityEngine.Texture2D[] { this.pinkOff, this.pinkOn, this.pinkHover }, new UnityEngine.Texture2D[] { this.greenOff, this.greenOn, this.greenHover }, new UnityEngine.Texture2D[] { this.yellowOff, this.yellowOn, this.yellowHover }, new UnityEngine.Texture2D[] { this.blueOff, this.blueOn, this.blueHover } };
+		UnityEngine.GUI.skin = this.otherGUI;
 		UnityEngine.GUI.skin.box.fontSize = (int)24;
-		if ((bool)oM.font24)
+		if ((bool)this.font24)
 		{
-			UnityEngine.GUI.skin.box.font = oM.font24;
+			UnityEngine.GUI.skin.box.font = this.font24;
 		}
 		// Both text fields are limited to 15 characters and written back to prefs on every GUI
 		// pass, so edits persist immediately.
-		UnityEngine.PlayerPrefs.SetString("RemoteIP", UnityEngine.GUI.TextField(oM.ipField, UnityEngine.PlayerPrefs.GetString("RemoteIP"), (int)15));
-		UnityEngine.PlayerPrefs.SetString("GameName", UnityEngine.GUI.TextField(oM.gameNameField, UnityEngine.PlayerPrefs.GetString("GameName"), (int)15));
-		UnityEngine.Texture2D[] array = new UnityEngine.Texture2D[4];
-		UnityEngine.Texture2D[] array2 = new UnityEngine.Texture2D[3];
-		int num = 0;
-		for (; num < oM.bikeColorTextures.Length; num++)
+		UnityEngine.PlayerPrefs.SetString("RemoteIP", UnityEngine.GUI.TextField(this.ipField, UnityEngine.PlayerPrefs.GetString("RemoteIP"), 15));
+		UnityEngine.PlayerPrefs.SetString("GameName", UnityEngine.GUI.TextField(this.gameNameField, UnityEngine.PlayerPrefs.GetString("GameName"), 15));
+		UnityEngine.Texture2D[] colorTextures = new UnityEngine.Texture2D[4];
+		UnityEngine.Texture2D[] jumpTextures = new UnityEngine.Texture2D[3];
+		int i = 0;
+		for (; i < this.bikeColorTextures.Length; i++)
 		{
 			// The priority is selected first (On), then hovered (Hover), then Off. A button counts
 			// as hovered when lastTooltip equals its tooltip text, so the strings in
 			// bikeColorStrings must stay identical to the tooltips given to the GUIContents below.
-			array[num] = ((!RuntimeServices.EqualityOperator(bikePrefs["selectedColor"], (object)num)) ? ((!(oM.lastTooltip == oM.bikeColorStrings[num])) ? oM.bikeColorTextures[num][0] : oM.bikeColorTextures[num][2]) : oM.bikeColorTextures[num][1]);
+			colorTextures[i] = ((!RuntimeServices.EqualityOperator(bikePrefs["selectedColor"], i)) ? ((!(this.lastTooltip == this.bikeColorStrings[i])) ? this.bikeColorTextures[i][0] : this.bikeColorTextures[i][2]) : this.bikeColorTextures[i][1]);
 		}
-		num = 0;
-		for (; num < 3; num++)
+		i = 0;
+		for (; i < 3; i++)
 		{
 			// The jump toggles reuse the blue colour textures, row 3, for their Off, On and Hover
 			// looks. Their hover test compares lastTooltip with bikeJumpStrings, which must match
 			// the "Jump1".."Jump3" tooltips.
-			array2[num] = ((!RuntimeServices.EqualityOperator(bikePrefs["jumpSetting"], (object)num)) ? ((!(oM.lastTooltip == oM.bikeJumpStrings[num])) ? oM.bikeColorTextures[3][0] : oM.bikeColorTextures[3][2]) : oM.bikeColorTextures[3][1]);
+			jumpTextures[i] = ((!RuntimeServices.EqualityOperator(bikePrefs["jumpSetting"], i)) ? ((!(this.lastTooltip == this.bikeJumpStrings[i])) ? this.bikeColorTextures[3][0] : this.bikeColorTextures[3][2]) : this.bikeColorTextures[3][1]);
 		}
-		UnityEngine.GUIContent gUIContent = new UnityEngine.GUIContent((UnityEngine.Texture)array[0], oM.bikeColorStrings[0]);
-		UnityEngine.GUIContent gUIContent2 = new UnityEngine.GUIContent((UnityEngine.Texture)array[1], oM.bikeColorStrings[1]);
-		UnityEngine.GUIContent gUIContent3 = new UnityEngine.GUIContent((UnityEngine.Texture)array[2], oM.bikeColorStrings[2]);
-		UnityEngine.GUIContent gUIContent4 = new UnityEngine.GUIContent((UnityEngine.Texture)array[3], oM.bikeColorStrings[3]);
-		UnityEngine.GUIContent gUIContent5 = new UnityEngine.GUIContent((UnityEngine.Texture)array2[0], "Jump1");
-		UnityEngine.GUIContent gUIContent6 = new UnityEngine.GUIContent((UnityEngine.Texture)array2[1], "Jump2");
-		UnityEngine.GUIContent gUIContent7 = new UnityEngine.GUIContent((UnityEngine.Texture)array2[2], "Jump3");
+		UnityEngine.GUIContent pinkContent = new UnityEngine.GUIContent(colorTextures[0], this.bikeColorStrings[0]);
+		UnityEngine.GUIContent greenContent = new UnityEngine.GUIContent(colorTextures[1], this.bikeColorStrings[1]);
+		UnityEngine.GUIContent yellowContent = new UnityEngine.GUIContent(colorTextures[2], this.bikeColorStrings[2]);
+		UnityEngine.GUIContent blueContent = new UnityEngine.GUIContent(colorTextures[3], this.bikeColorStrings[3]);
+		UnityEngine.GUIContent jump1Content = new UnityEngine.GUIContent(jumpTextures[0], "Jump1");
+		UnityEngine.GUIContent jump2Content = new UnityEngine.GUIContent(jumpTextures[1], "Jump2");
+		UnityEngine.GUIContent jump3Content = new UnityEngine.GUIContent(jumpTextures[2], "Jump3");
 		UnityEngine.GUI.BeginGroup(HashtableUtils.GetRect(bikePrefs, (object)"menuBox"));
 		UnityEngine.GUI.skin.label.fontSize = (int)24;
-		if ((bool)oM.font24)
+		if ((bool)this.font24)
 		{
-			UnityEngine.GUI.skin.label.font = oM.font24;
+			UnityEngine.GUI.skin.label.font = this.font24;
 		}
-		UnityEngine.PlayerPrefs.SetString("PlayerName", UnityEngine.GUI.TextField(oM.playerNameField, UnityEngine.PlayerPrefs.GetString("PlayerName"), (int)15));
-		UnityEngine.GUI.Label(oM.colorSelectionBox, "Colour");
-		if ((bool)UnityEngine.GUI.Button(oM.pinkRect, gUIContent))
+		UnityEngine.PlayerPrefs.SetString("PlayerName", UnityEngine.GUI.TextField(this.playerNameField, UnityEngine.PlayerPrefs.GetString("PlayerName"), 15));
+		UnityEngine.GUI.Label(this.colorSelectionBox, "Colour");
+		if (UnityEngine.GUI.Button(this.pinkRect, pinkContent))
 		{
-			oM.SwitchBikeColour(bikePrefs, 0);
+			this.SwitchBikeColour(bikePrefs, 0);
 		}
-		if ((bool)UnityEngine.GUI.Button(oM.greenRect, gUIContent2))
+		if (UnityEngine.GUI.Button(this.greenRect, greenContent))
 		{
-			oM.SwitchBikeColour(bikePrefs, 1);
+			this.SwitchBikeColour(bikePrefs, 1);
 		}
-		if ((bool)UnityEngine.GUI.Button(oM.yellowRect, gUIContent3))
+		if (UnityEngine.GUI.Button(this.yellowRect, yellowContent))
 		{
-			oM.SwitchBikeColour(bikePrefs, 2);
+			this.SwitchBikeColour(bikePrefs, 2);
 		}
-		if ((bool)UnityEngine.GUI.Button(oM.blueRect, gUIContent4))
+		if (UnityEngine.GUI.Button(this.blueRect, blueContent))
 		{
-			oM.SwitchBikeColour(bikePrefs, 3);
+			this.SwitchBikeColour(bikePrefs, 3);
 		}
-		global::System.Collections.Hashtable hashtable = bikePrefs["otherBike"] as global::System.Collections.Hashtable;
+		global::System.Collections.Hashtable otherBikePrefs = bikePrefs["otherBike"] as global::System.Collections.Hashtable;
 		// otherBike starts as an empty Hashtable, so its "selectedColor" is null and never equals
 		// the boxed int; the loop then does nothing. Once it holds an int, the loop steps it
 		// through 0..3, wrapping from 4 back to 0, until it differs from this bike's colour. With
 		// four colours it ends within three steps.
-		while (RuntimeServices.EqualityOperator(hashtable["selectedColor"], bikePrefs["selectedColor"]))
+		while (RuntimeServices.EqualityOperator(otherBikePrefs["selectedColor"], bikePrefs["selectedColor"]))
 		{
-			hashtable["selectedColor"] = (object)(HashtableUtils.GetInt(hashtable, (object)"selectedColor") + 1);
-			if (HashtableUtils.GetInt(hashtable, (object)"selectedColor") > 3)
+			otherBikePrefs["selectedColor"] = (object)(HashtableUtils.GetInt(otherBikePrefs, (object)"selectedColor") + 1);
+			if (HashtableUtils.GetInt(otherBikePrefs, (object)"selectedColor") > 3)
 			{
-				hashtable["selectedColor"] = (object)0;
+				otherBikePrefs["selectedColor"] = (object)0;
 			}
 		}
 		UnityEngine.GUI.skin.label.fontSize = (int)24;
-		if ((bool)oM.font24)
+		if ((bool)this.font24)
 		{
-			UnityEngine.GUI.skin.label.font = oM.font24;
+			UnityEngine.GUI.skin.label.font = this.font24;
 		}
-		UnityEngine.GUI.Label(oM.jumpBox, "Jump Speed");
+		UnityEngine.GUI.Label(this.jumpBox, "Jump Speed");
 		UnityEngine.GUI.skin.box.fontSize = (int)18;
-		if ((bool)oM.font18)
+		if ((bool)this.font18)
 		{
-			UnityEngine.GUI.skin.box.font = oM.font18;
+			UnityEngine.GUI.skin.box.font = this.font18;
 		}
-		UnityEngine.GUI.Box(oM.jumpText1, "1");
-		UnityEngine.GUI.Box(oM.jumpText2, "2");
-		UnityEngine.GUI.Box(oM.jumpText3, "3");
-		if ((bool)UnityEngine.GUI.Button(oM.jumpToggle1, gUIContent5))
+		UnityEngine.GUI.Box(this.jumpText1, "1");
+		UnityEngine.GUI.Box(this.jumpText2, "2");
+		UnityEngine.GUI.Box(this.jumpText3, "3");
+		if (UnityEngine.GUI.Button(this.jumpToggle1, jump1Content))
 		{
 			bikePrefs["jumpSetting"] = (object)0;
 		}
-		if ((bool)UnityEngine.GUI.Button(oM.jumpToggle2, gUIContent6))
+		if (UnityEngine.GUI.Button(this.jumpToggle2, jump2Content))
 		{
 			bikePrefs["jumpSetting"] = (object)1;
 		}
-		if ((bool)UnityEngine.GUI.Button(oM.jumpToggle3, gUIContent7))
+		if (UnityEngine.GUI.Button(this.jumpToggle3, jump3Content))
 		{
 			bikePrefs["jumpSetting"] = (object)2;
 		}
