@@ -309,7 +309,7 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		SwipeDetector swipeDetector = null;
 		if ((UnityEngine.Object)this.bike1 != (UnityEngine.Object)null)
 		{
-			swipeDetector = (object)(SwipeDetector)this.bike1.GetComponent(typeof(SwipeDetector)) as SwipeDetector;
+			swipeDetector = this.bike1.GetComponent(typeof(SwipeDetector)) as SwipeDetector;
 			swipeDetector.swipeArea = this.playerSwipeBox1;
 			UnityEngine.Debug.Log((object)swipeDetector.swipeArea);
 			swipeDetector.swipeFuncX = (UnityEngine.Vector2 v) => 
@@ -331,25 +331,24 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		if (UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") != HashtableUtils.GetInt(this.bike1Prefs, (object)"jumpSetting") + 1)
 		{
 			UnityEngine.PlayerPrefs.SetInt("FirstPlayerJump", HashtableUtils.GetInt(this.bike1Prefs, (object)"jumpSetting") + 1);
-			((object)(BikeSelectionShow)this.bike1.GetComponent(typeof(BikeSelectionShow)) as BikeSelectionShow).SetJumpSpeed(HashtableUtils.GetInt(this.bike1Prefs, (object)"jumpSetting") + 1);
-			((object)(BikeSelectionShow)this.bike1.GetComponent(typeof(BikeSelectionShow)) as BikeSelectionShow).Jump();
+			(this.bike1.GetComponent(typeof(BikeSelectionShow)) as BikeSelectionShow).SetJumpSpeed(HashtableUtils.GetInt(this.bike1Prefs, "jumpSetting") + 1);
+			(this.bike1.GetComponent(typeof(BikeSelectionShow)) as BikeSelectionShow).Jump();
 		}
 		// This writes the colour name to prefs on every frame, so the saved colour always follows
 		// the current selection.
-		UnityEngine.PlayerPrefs.SetString("FirstPlayerColor", OnlineMenu.colorSelection[HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor")] as string);
+		UnityEngine.PlayerPrefs.SetString("FirstPlayerColor", OnlineMenu.colorSelection[HashtableUtils.GetInt(this.bike1Prefs, "selectedColor")]);
 		if (this.bikeSkin1 != HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor"))
 		{
-			UnityEngine.Transform transform = this.bike1.transform.Find("Light_Wheel_Main_Body_GEO");
+			UnityEngine.Transform bodyTransform = this.bike1.transform.Find("Light_Wheel_Main_Body_GEO");
 			int selectedColor = HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor");
-			transform.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]);
-			transform.renderer.material.SetTexture("_MainTex", (UnityEngine.Texture)this.textureMap[selectedColor]);
-			transform.renderer.material.SetTexture("_Illum", (UnityEngine.Texture)this.luminousTextureMap[selectedColor]);
-			UnityEngine.Transform transform2 = this.bike1.transform.Find("Light_Wheel_Lights_GEO");
-			transform2.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]));
-			UnityEngine.Material material = transform2.renderer.material;
+			bodyTransform.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]);
+			bodyTransform.renderer.material.SetTexture("_MainTex", (UnityEngine.Texture)this.textureMap[selectedColor]);
+			bodyTransform.renderer.material.SetTexture("_Illum", (UnityEngine.Texture)this.luminousTextureMap[selectedColor]);
+			UnityEngine.Transform lightsTransform = this.bike1.transform.Find("Light_Wheel_Lights_GEO");
+			lightsTransform.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]));
+			UnityEngine.Material material = lightsTransform.renderer.material;
 			// The lights material is also assigned to the renderer on the bike's root transform.
-			transform2 = this.bike1.transform;
-			transform2.renderer.material = material;
+			this.bike1.transform.renderer.material = material;
 			this.bikeSkin1 = selectedColor;
 		}
 	}
