@@ -23,11 +23,10 @@ public class BikeSelectionShow : MonoBehaviour
     }
     public virtual void Update()
     {
-        BikeSelectionShow show = this;
         this.transform.Rotate(0.0f, this.rotationSpeed * Time.deltaTime, 0.0f);
         if (this.jumping)
         {
-            show.JumpUpdate();
+            this.JumpUpdate();
         }
     }
     public virtual void Jump()
@@ -52,29 +51,25 @@ public class BikeSelectionShow : MonoBehaviour
             this.jumping = false;
             this.jumpingHeight = 0;
             this.verticalSpeed = 0;
-            float groundHeight;
             Vector3 groundPosition = this.transform.position;
-            groundPosition.y = groundHeight = this.originalHeight;
-            Vector3 landedPosition;
-            this.transform.position = landedPosition = groundPosition;
+            groundPosition.y = this.originalHeight;
+            this.transform.position = groundPosition;
         }
         else
         {
             this.verticalSpeed += this.bikeGravity * deltaTime;
             float height = this.originalHeight + this.jumpingHeight;
             Vector3 airPosition = this.transform.position;
-            float newHeight;
-            airPosition.y = newHeight = height;
-            Vector3 jumpPosition;
-            this.transform.position = jumpPosition = airPosition;
+            airPosition.y = height;
+            this.transform.position = airPosition;
         }
     }
     public virtual void SetJumpSpeed(int jumpLevel)
     {
-        float num = (float)jumpLevel;
+        float jumpFactor = (float)jumpLevel;
         // jumpLevel is scaled by one third, so level 3 gives the full stored JumpSpeed.
-        num *= 0.33333334f;
-        this.jumpingSpeed = PlayerPrefs.GetFloat("JumpSpeed") * num;
+        jumpFactor *= 0.33333334f;
+        this.jumpingSpeed = PlayerPrefs.GetFloat("JumpSpeed") * jumpFactor;
         // Gravity is tied to speed so peak height, v^2/(2|g|), always equals 3.528/2 = 1.764
         // whatever the jump level.
         this.bikeGravity = -(this.jumpingSpeed * this.jumpingSpeed) / 3.528f;

@@ -348,7 +348,7 @@ public class NewMenu : MonoBehaviour
             Debug.Log(audio.isPlaying);
             while (audio.isPlaying)
                 yield return null;
-            Application.LoadLevel(4);
+            Application.LoadLevel(Constants.OnlineMenu);
         }
     }
 

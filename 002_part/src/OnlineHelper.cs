@@ -118,11 +118,10 @@ PlayerPrefs.GetInt("FirstPlayerJump"));
   }
   
   public virtual void DisconnectFromNetworkGame(){
-    OnlineHelper self = this;
     if(Network.isServer)
-      self.UnHost();
+      UnHost();
     else
-      self.UnJoin();
+      UnJoin();
   }
   
   private void UnHost(){
