@@ -354,10 +354,10 @@ public class ColorSelection : MonoBehaviour
 			Debug.Log(swipeDetector.swipeArea);
 			swipeDetector.swipeFuncX = delegate(Vector2 v)
 			{
-				int num = RuntimeServices.UnboxInt32(bike1Prefs["selectedColor"]);
+				int selectedColor = RuntimeServices.UnboxInt32(bike1Prefs["selectedColor"]);
 				// A swipe to the left (negative x) steps to the next colour and a swipe to the
 				// right steps back; SwitchBikeColour wraps the result.
-				SwitchBikeColour(bike1Prefs, num + ((!(v.x >= 0f)) ? 1 : (-1)));
+				SwitchBikeColour(bike1Prefs, selectedColor + ((!(v.x >= 0f)) ? 1 : (-1)));
 			};
 		}
 		if (bike2 != null)
@@ -366,8 +366,8 @@ public class ColorSelection : MonoBehaviour
 			swipeDetector.swipeArea = playerSwipeBox2;
 			swipeDetector.swipeFuncX = delegate(Vector2 v)
 			{
-				int num = RuntimeServices.UnboxInt32(bike2Prefs["selectedColor"]);
-				SwitchBikeColour(bike2Prefs, num + ((!(v.x >= 0f)) ? 1 : (-1)));
+				int selectedColor = RuntimeServices.UnboxInt32(bike2Prefs["selectedColor"]);
+				SwitchBikeColour(bike2Prefs, selectedColor + ((!(v.x >= 0f)) ? 1 : (-1)));
 			};
 		}
 	}
@@ -394,18 +394,17 @@ public class ColorSelection : MonoBehaviour
 		// starts at -1 in Start, so the first Update always paints.
 		if (bikeSkin1 != HashtableUtils.GetInt(bike1Prefs, "selectedColor"))
 		{
-			Transform transform = bike1.transform.Find("Light_Wheel_Main_Body_GEO");
+			Transform bodyTransform = bike1.transform.Find("Light_Wheel_Main_Body_GEO");
 			int selectedColor = HashtableUtils.GetInt(bike1Prefs, "selectedColor");
-			((Component)transform).renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]);
-			((Component)transform).renderer.material.SetTexture("_MainTex", textureMap[selectedColor]);
-			((Component)transform).renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor]);
+			((Component)bodyTransform).renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]);
+			((Component)bodyTransform).renderer.material.SetTexture("_MainTex", textureMap[selectedColor]);
+			((Component)bodyTransform).renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor]);
 			// The lights material is also assigned to the root renderer, so the root takes on the
 			// emission colour set on the lights.
-			Transform transform2 = bike1.transform.Find("Light_Wheel_Lights_GEO");
-			((Component)transform2).renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]));
-			Material material = ((Component)transform2).renderer.material;
-			transform = bike1.transform;
-			((Component)transform).renderer.material = material;
+			Transform lightsTransform = bike1.transform.Find("Light_Wheel_Lights_GEO");
+			((Component)lightsTransform).renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]));
+			Material material = ((Component)lightsTransform).renderer.material;
+			bike1.transform.renderer.material = material;
 			bikeSkin1 = selectedColor;
 		}
 		// Compares the cached int against the boxed Hashtable value, so a fresh -1 skin always
@@ -413,15 +412,14 @@ public class ColorSelection : MonoBehaviour
 		if (twoPlayers && !RuntimeServices.EqualityOperator(bikeSkin2, bike2Prefs["selectedColor"]))
 		{
 			int selectedColor2 = HashtableUtils.GetInt(bike2Prefs, "selectedColor");
-			Transform transform3 = bike2.transform.Find("Light_Wheel_Main_Body_GEO");
-			((Component)transform3).renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]);
-			((Component)transform3).renderer.material.SetTexture("_MainTex", textureMap[selectedColor2]);
-			((Component)transform3).renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor2]);
-			Transform transform4 = bike2.transform.Find("Light_Wheel_Lights_GEO");
-			((Component)transform4).renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]));
-			Material material2 = ((Component)transform4).renderer.material;
-			transform3 = bike2.transform;
-			((Component)transform3).renderer.material = material2;
+			Transform bodyTransform2 = bike2.transform.Find("Light_Wheel_Main_Body_GEO");
+			((Component)bodyTransform2).renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]);
+			((Component)bodyTransform2).renderer.material.SetTexture("_MainTex", textureMap[selectedColor2]);
+			((Component)bodyTransform2).renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor2]);
+			Transform lightsTransform2 = bike2.transform.Find("Light_Wheel_Lights_GEO");
+			((Component)lightsTransform2).renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]));
+			Material material2 = ((Component)lightsTransform2).renderer.material;
+			bike2.transform.renderer.material = material2;
 			bikeSkin2 = selectedColor2;
 		}
 		// Runs in single player as well. bike2Prefs is still built in InitBikes, so its colour
@@ -464,19 +462,19 @@ public class ColorSelection : MonoBehaviour
 		{
 			PlayerMenu2();
 			GUI.skin = otherGUI;
-			GUIContent content = null;
-			GUIContent content2 = null;
+			GUIContent aiOnContent = null;
+			GUIContent aiOffContent = null;
 			if (aiToggled)
 			{
 				// In two-player mode the AI on/off buttons reuse the blue colour textures as the
 				// highlighted and normal images.
-				content = new GUIContent(bikeColorTextures[3][1], "aiOn");
-				content2 = new GUIContent(bikeColorTextures[3][0], "aiOff");
+				aiOnContent = new GUIContent(bikeColorTextures[3][1], "aiOn");
+				aiOffContent = new GUIContent(bikeColorTextures[3][0], "aiOff");
 			}
 			else
 			{
-				content = new GUIContent(bikeColorTextures[3][0], "aiOn");
-				content2 = new GUIContent(bikeColorTextures[3][1], "aiOff");
+				aiOnContent = new GUIContent(bikeColorTextures[3][0], "aiOn");
+				aiOffContent = new GUIContent(bikeColorTextures[3][1], "aiOff");
 			}
 			if ((bool)font24)
 			{
@@ -490,11 +488,11 @@ public class ColorSelection : MonoBehaviour
 			}
 			GUI.Box(aiOnText, "On");
 			GUI.Box(aiOffText, "Off");
-			if (GUI.Button(aiOnRect, content))
+			if (GUI.Button(aiOnRect, aiOnContent))
 			{
 				aiToggled = true;
 			}
-			if (GUI.Button(aiOffRect, content2))
+			if (GUI.Button(aiOffRect, aiOffContent))
 			{
 				aiToggled = false;
 			}
@@ -604,53 +602,53 @@ public class ColorSelection : MonoBehaviour
 		}
 		// Chooses each button image by priority: selected, then hovered (the tooltip matches its
 		// name), then normal.
-		Texture2D[] array = new Texture2D[4];
-		Texture2D[] array2 = new Texture2D[3];
-		int num = 0;
-		while (num < bikeColorTextures.Length)
+		Texture2D[] colorTextures = new Texture2D[4];
+		Texture2D[] jumpTextures = new Texture2D[3];
+		int i = 0;
+		while (i < bikeColorTextures.Length)
 		{
-			if (RuntimeServices.EqualityOperator(bikePrefs["selectedColor"], num))
+			if (RuntimeServices.EqualityOperator(bikePrefs["selectedColor"], i))
 			{
-				array[num] = bikeColorTextures[num][1];
+				colorTextures[i] = bikeColorTextures[i][1];
 			}
-			else if (lastTooltip == bikeColorStrings[num])
+			else if (lastTooltip == bikeColorStrings[i])
 			{
-				array[num] = bikeColorTextures[num][2];
+				colorTextures[i] = bikeColorTextures[i][2];
 			}
 			else
 			{
-				array[num] = bikeColorTextures[num][0];
+				colorTextures[i] = bikeColorTextures[i][0];
 			}
-			num++;
+			i++;
 		}
-		num = 0;
-		while (num < 3)
+		i = 0;
+		while (i < 3)
 		{
-			if (RuntimeServices.EqualityOperator(bikePrefs["jumpSetting"], num))
+			if (RuntimeServices.EqualityOperator(bikePrefs["jumpSetting"], i))
 			{
 				// The jump buttons reuse the blue colour images for their selected, hover and
 				// normal states.
-				array2[num] = bikeColorTextures[3][1];
+				jumpTextures[i] = bikeColorTextures[3][1];
 			}
-			else if (lastTooltip == bikeJumpStrings[num])
+			else if (lastTooltip == bikeJumpStrings[i])
 			{
-				array2[num] = bikeColorTextures[3][2];
+				jumpTextures[i] = bikeColorTextures[3][2];
 			}
 			else
 			{
-				array2[num] = bikeColorTextures[3][0];
+				jumpTextures[i] = bikeColorTextures[3][0];
 			}
-			num++;
+			i++;
 		}
 		// Each tooltip string must equal the matching bikeColorStrings or bikeJumpStrings entry,
 		// or the hover image never shows.
-		GUIContent content = new GUIContent(array[0], bikeColorStrings[0]);
-		GUIContent content2 = new GUIContent(array[1], bikeColorStrings[1]);
-		GUIContent content3 = new GUIContent(array[2], bikeColorStrings[2]);
-		GUIContent content4 = new GUIContent(array[3], bikeColorStrings[3]);
-		GUIContent content5 = new GUIContent(array2[0], "Jump1");
-		GUIContent content6 = new GUIContent(array2[1], "Jump2");
-		GUIContent content7 = new GUIContent(array2[2], "Jump3");
+		GUIContent pinkContent = new GUIContent(colorTextures[0], bikeColorStrings[0]);
+		GUIContent greenContent = new GUIContent(colorTextures[1], bikeColorStrings[1]);
+		GUIContent yellowContent = new GUIContent(colorTextures[2], bikeColorStrings[2]);
+		GUIContent blueContent = new GUIContent(colorTextures[3], bikeColorStrings[3]);
+		GUIContent jump1Content = new GUIContent(jumpTextures[0], "Jump1");
+		GUIContent jump2Content = new GUIContent(jumpTextures[1], "Jump2");
+		GUIContent jump3Content = new GUIContent(jumpTextures[2], "Jump3");
 		// All the button rectangles are relative to this group, which is why the same rectangles
 		// serve both player panels.
 		GUI.BeginGroup(HashtableUtils.GetRect(bikePrefs, "menuBox"));
@@ -660,33 +658,33 @@ public class ColorSelection : MonoBehaviour
 			GUI.skin.label.font = font24;
 		}
 		GUI.Label(colorSelectionBox, "Colour");
-		if (GUI.Button(pinkRect, content))
+		if (GUI.Button(pinkRect, pinkContent))
 		{
 			SwitchBikeColour(bikePrefs, 0);
 		}
-		if (GUI.Button(greenRect, content2))
+		if (GUI.Button(greenRect, greenContent))
 		{
 			SwitchBikeColour(bikePrefs, 1);
 		}
-		if (GUI.Button(yellowRect, content3))
+		if (GUI.Button(yellowRect, yellowContent))
 		{
 			SwitchBikeColour(bikePrefs, 2);
 		}
-		if (GUI.Button(blueRect, content4))
+		if (GUI.Button(blueRect, blueContent))
 		{
 			SwitchBikeColour(bikePrefs, 3);
 		}
-		System.Collections.Hashtable hashtable = bikePrefs["otherBike"] as System.Collections.Hashtable;
+		System.Collections.Hashtable otherBikePrefs = bikePrefs["otherBike"] as System.Collections.Hashtable;
 		// Nudges the other bike's colour forward (wrapping 3 to 0) until it differs, so the two
 		// players never share a colour. With four colours and two bikes this loop ends after at
 		// most one step. It also runs in single player, where the hidden second bike's entry is
 		// still moved off the first bike's colour.
-		while (RuntimeServices.EqualityOperator(hashtable["selectedColor"], bikePrefs["selectedColor"]))
+		while (RuntimeServices.EqualityOperator(otherBikePrefs["selectedColor"], bikePrefs["selectedColor"]))
 		{
-			hashtable["selectedColor"] = HashtableUtils.GetInt(hashtable, "selectedColor") + 1;
-			if (HashtableUtils.GetInt(hashtable, "selectedColor") > 3)
+			otherBikePrefs["selectedColor"] = HashtableUtils.GetInt(otherBikePrefs, "selectedColor") + 1;
+			if (HashtableUtils.GetInt(otherBikePrefs, "selectedColor") > 3)
 			{
-				hashtable["selectedColor"] = 0;
+				otherBikePrefs["selectedColor"] = 0;
 			}
 		}
 		GUI.skin.label.fontSize = 24;
@@ -703,15 +701,15 @@ public class ColorSelection : MonoBehaviour
 		GUI.Box(jumpText1, "1");
 		GUI.Box(jumpText2, "2");
 		GUI.Box(jumpText3, "3");
-		if (GUI.Button(jumpToggle1, content5))
+		if (GUI.Button(jumpToggle1, jump1Content))
 		{
 			bikePrefs["jumpSetting"] = 0;
 		}
-		if (GUI.Button(jumpToggle2, content6))
+		if (GUI.Button(jumpToggle2, jump2Content))
 		{
 			bikePrefs["jumpSetting"] = 1;
 		}
-		if (GUI.Button(jumpToggle3, content7))
+		if (GUI.Button(jumpToggle3, jump3Content))
 		{
 			bikePrefs["jumpSetting"] = 2;
 		}
