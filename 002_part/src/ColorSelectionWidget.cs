@@ -128,7 +128,7 @@ public class ColorSelectionWidget : MonoBehaviour
 	{
 		// With 64-pixel buttons spaced 40 apart the group spans 3*40 + 64 = 184 pixels;
 		// widthAdjust then centres it in the 220 width: (220 - 184)/2 - 10 = 8.
-		int colorOfset = colorButtonWidth / 2;
+		int colorOffset = colorButtonWidth / 2;
 		int colorButtonY = 28;
 		int colorSpacingX = 40;
 		int colorGroupWidth = 3*colorSpacingX + colorButtonWidth;
@@ -143,15 +143,15 @@ public class ColorSelectionWidget : MonoBehaviour
 		SetPos(xPosition, yPosition);
 		
 		// create colors
-		Rect cRect = new Rect(widthAdjust, colorButtonY, colorButtonWidth, colorButtonHeight);
-		Rect yRect = new Rect(widthAdjust + colorSpacingX, colorButtonY, colorButtonWidth, colorButtonHeight);
-		Rect gRect = new Rect(widthAdjust + 2*colorSpacingX, colorButtonY, colorButtonWidth, colorButtonHeight);
-		Rect bRect = new Rect(widthAdjust + 3*colorSpacingX, colorButtonY, colorButtonWidth, colorButtonHeight);
+		Rect pinkRect = new Rect(widthAdjust, colorButtonY, colorButtonWidth, colorButtonHeight);
+		Rect greenRect = new Rect(widthAdjust + colorSpacingX, colorButtonY, colorButtonWidth, colorButtonHeight);
+		Rect yellowRect = new Rect(widthAdjust + 2*colorSpacingX, colorButtonY, colorButtonWidth, colorButtonHeight);
+		Rect blueRect = new Rect(widthAdjust + 3*colorSpacingX, colorButtonY, colorButtonWidth, colorButtonHeight);
 		
-		pinkButton = new ColorRadioButton(BikeSkin.PINK, cRect, groupRect, "Pink", pinkOffTexture, pinkOverTexture, pinkOnTexture);
-		greenButton = new ColorRadioButton(BikeSkin.GREEN, yRect, groupRect, "Green", greenOffTexture, greenOverTexture, greenOnTexture);
-		yellowButton = new ColorRadioButton(BikeSkin.YELLOW, gRect, groupRect, "Yellow", yellowOffTexture, yellowOverTexture, yellowOnTexture);
-		blueButton = new ColorRadioButton(BikeSkin.BLUE, bRect, groupRect, "Blue", blueOffTexture, blueOverTexture, blueOnTexture);
+		pinkButton = new ColorRadioButton(BikeSkin.PINK, pinkRect, groupRect, "Pink", pinkOffTexture, pinkOverTexture, pinkOnTexture);
+		greenButton = new ColorRadioButton(BikeSkin.GREEN, greenRect, groupRect, "Green", greenOffTexture, greenOverTexture, greenOnTexture);
+		yellowButton = new ColorRadioButton(BikeSkin.YELLOW, yellowRect, groupRect, "Yellow", yellowOffTexture, yellowOverTexture, yellowOnTexture);
+		blueButton = new ColorRadioButton(BikeSkin.BLUE, blueRect, groupRect, "Blue", blueOffTexture, blueOverTexture, blueOnTexture);
 
 		buttons = new ColorRadioButton[4];
 		buttons[0] = pinkButton;

@@ -119,17 +119,17 @@ public class JumpSelectionWidget : MonoBehaviour
 		_jumpButtons = new JumpRadioButton[3];
 
 		double jumpSpacingX = 50;
-		double jumpOfsetX = 30;
-		double jumpOfsetY = 30;
+		double jumpOffsetX = 30;
+		double jumpOffsetY = 30;
 		double buttonOffsetY = 30;
 
 		double buttonDim = 30;
 		
-		double jumpTextOfsetX = -20;
+		double jumpTextOffsetX = -20;
 		
 		// Text sits 10 pixels right of the button's x: 30 + (-20). Example: button 1 at x 80, its
 		// text at x 60.
-		double textOffsetX = buttonDim + jumpTextOfsetX;
+		double textOffsetX = buttonDim + jumpTextOffsetX;
 		
 		double textOffsetY = 20;
 		
@@ -140,7 +140,7 @@ public class JumpSelectionWidget : MonoBehaviour
 		Rect jumpTextRect = new Rect();
 		for (int i = 0; i < 3; ++i)
 		{
-			jumpButtonRect = new Rect((float)(jumpOfsetX + (i * jumpSpacingX)), (float)(buttonOffsetY), (float)(buttonDim), (float)(buttonDim));
+			jumpButtonRect = new Rect((float)(jumpOffsetX + (i * jumpSpacingX)), (float)(buttonOffsetY), (float)(buttonDim), (float)(buttonDim));
 			
 			jumpTextRect = new Rect((float)(textOffsetX + (i * jumpSpacingX)), (float)(textOffsetY), (float)(textDim), (float)textDim);
 			

@@ -32,11 +32,11 @@ public class NetworkPlayerInfo
     {
         // The colour and jump speed are the last two fields, so a colon inside the name stays in
         // it.
-        string[] array = playerString.Split (
+        string[] fields = playerString.Split (
                 new char[] { ':' }
         );
-        playerName = string.Join(":", array, 0, array.Length - 2);
-        bikeColor = array[array.Length - 2];
-        jumpSpeed = int.Parse(array[array.Length - 1]);
+        playerName = string.Join(":", fields, 0, fields.Length - 2);
+        bikeColor = fields[fields.Length - 2];
+        jumpSpeed = int.Parse(fields[fields.Length - 1]);
     }
 }

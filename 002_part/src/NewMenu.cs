@@ -185,13 +185,13 @@ public class NewMenu : MonoBehaviour
         else
         {
             var newX = xDelta / 2;
-            var tempRect2Return = backgroundImage.pixelInset;
-            tempRect2Return.x = newX;
-            backgroundImage.pixelInset = tempRect2Return;
+            var insetWithX = backgroundImage.pixelInset;
+            insetWithX.x = newX;
+            backgroundImage.pixelInset = insetWithX;
             var newY = yDelta / 2;
-            var tempRect2Return2 = backgroundImage.pixelInset;
-            tempRect2Return2.y = newY;
-            backgroundImage.pixelInset = tempRect2Return2;
+            var insetWithY = backgroundImage.pixelInset;
+            insetWithY.y = newY;
+            backgroundImage.pixelInset = insetWithY;
         }
     }
 
@@ -510,7 +510,7 @@ public class NewMenu : MonoBehaviour
     {
         var settingsLabel = new Rect(Screen.width / 2 - headingWidth / 2, Screen.height / 5 - mainButtonHeight / 2,
             headingWidth, headingHeight);
-        var soundsBox = new Rect(Screen.width / 2 - 70, Screen.height / 5 + 4 * halfButtonGap, 32, 32);
+        var musicButton = new Rect(Screen.width / 2 - 70, Screen.height / 5 + 4 * halfButtonGap, 32, 32);
         var soundsButton = new Rect(Screen.width / 2 - 70, Screen.height / 5 + mainButtonHeight + 5 * halfButtonGap, 32,
             32);
         var screamsButton = new Rect(Screen.width / 2 - 70, Screen.height / 5 + 2 * mainButtonHeight + 6 * halfButtonGap,
@@ -522,10 +522,9 @@ public class NewMenu : MonoBehaviour
         var doneButton = new Rect(Screen.width / 2 - smallButtonWidth / 2,
             Screen.height / 5 + 5 * mainButtonHeight + 9 * halfButtonGap, smallButtonWidth, smallButtonHeight);
         GUI.Label(settingsLabel, "Settings");
-        // The Sound toggle is drawn in the second row and Music in the first; the rectangle names
-        // do not match their labels.
+        // The Sound toggle is drawn in the second row and Music in the first.
         soundsOn = GUI.Toggle(soundsButton, soundsOn, new GUIContent("Sound", "Button Sound"));
-        musicOn = GUI.Toggle(soundsBox, musicOn, new GUIContent("Music", "Button Music"));
+        musicOn = GUI.Toggle(musicButton, musicOn, new GUIContent("Music", "Button Music"));
         screamsOn = GUI.Toggle(screamsButton, screamsOn, new GUIContent("Screams", "Button Screams"));
         // Powerups and Randoms are read from and written to PlayerPrefs directly on each GUI pass
         // rather than kept in fields.

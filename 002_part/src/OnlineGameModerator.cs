@@ -120,11 +120,11 @@ public class OnlineGameModerator : GameModerator
 	}
 	
 	[RPC]
-	public override void LoadLevel(int i)
+	public override void LoadLevel(int arenaIndex)
 	{
 		OnlineHelper helper =
 			GameObject.Find("Online Helper").GetComponent(typeof(OnlineHelper)) as OnlineHelper;
-		helper.StartCoroutine(helper.LoadLevel(i));
+		helper.StartCoroutine(helper.LoadLevel(arenaIndex));
 	}
 
 	[RPC]

@@ -286,11 +286,11 @@ public class TutorialControl : MonoBehaviour {
     yield return null;
   }
   
-  public virtual void OnTriggerEnter(Collider obj)
+  public virtual void OnTriggerEnter(Collider other)
 	{
 		// Each "Objective" trigger moves the stage on by one, in any stage, not only in the wall
 		// and maze stages.
-		if (obj.tag == "Objective")
+		if (other.tag == "Objective")
 			tutorial_stage++;
     
 	}
@@ -438,9 +438,9 @@ public class TutorialControl : MonoBehaviour {
     Color orgColor = GUI.color;    
     GUI.color = bikeScript.bikeColor;
     
-    float a = 1f;
+    float alpha = 1f;
     Color color = GUI.color;    
-    color.a = a;
+    color.a = alpha;
     GUI.color = color;
     
     // Pause is drawn before the early return, so it stays visible after the bike is blown up or
