@@ -195,10 +195,10 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 	public virtual void Awake()
 	{
 		OnlineMenu.colorSelectionMap = new global::System.Collections.Hashtable();
-		OnlineMenu.colorSelectionMap.Add((object)GameModerator.playerOneString, (object)0);
-		OnlineMenu.colorSelectionMap.Add((object)GameModerator.playerTwoString, (object)1);
-		OnlineMenu.colorSelectionMap.Add((object)GameModerator.playerThreeString, (object)2);
-		OnlineMenu.colorSelectionMap.Add((object)GameModerator.playerFourString, (object)3);
+		OnlineMenu.colorSelectionMap.Add(GameModerator.playerOneString, 0);
+		OnlineMenu.colorSelectionMap.Add(GameModerator.playerTwoString, 1);
+		OnlineMenu.colorSelectionMap.Add(GameModerator.playerThreeString, 2);
+		OnlineMenu.colorSelectionMap.Add(GameModerator.playerFourString, 3);
 	}
 
 	private void SetDefaultValues()
@@ -206,11 +206,11 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		// A missing jump value or one outside 1..3 is reset to 2, the middle setting.
 		if (!UnityEngine.PlayerPrefs.HasKey("FirstPlayerJump") || UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") < 1 || UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") > 3)
 		{
-			UnityEngine.PlayerPrefs.SetInt("FirstPlayerJump", (int)2);
+			UnityEngine.PlayerPrefs.SetInt("FirstPlayerJump", 2);
 		}
 		// A missing colour, or one whose mapped index is outside 0..3, falls back to the
 		// player-one colour.
-		if (!UnityEngine.PlayerPrefs.HasKey("FirstPlayerColor") || HashtableUtils.GetInt(OnlineMenu.colorSelectionMap, (object)UnityEngine.PlayerPrefs.GetString("FirstPlayerColor")) < 0 || HashtableUtils.GetInt(OnlineMenu.colorSelectionMap, (object)UnityEngine.PlayerPrefs.GetString("FirstPlayerColor")) > 3)
+		if (!UnityEngine.PlayerPrefs.HasKey("FirstPlayerColor") || HashtableUtils.GetInt(OnlineMenu.colorSelectionMap, UnityEngine.PlayerPrefs.GetString("FirstPlayerColor")) < 0 || HashtableUtils.GetInt(OnlineMenu.colorSelectionMap, UnityEngine.PlayerPrefs.GetString("FirstPlayerColor")) > 3)
 		{
 			UnityEngine.PlayerPrefs.SetString("FirstPlayerColor", GameModerator.playerOneString);
 		}
@@ -290,28 +290,28 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		// -1 matches no colour index, so the first Update always applies the material and textures
 		// to the preview bike.
 		this.bikeSkin1 = -1;
-		UnityEngine.Debug.Log((object)"Online Menu Start");
+		UnityEngine.Debug.Log("Online Menu Start");
 	}
 
 	private void InitBikes()
 	{
-		UnityEngine.Debug.Log((object)"Initializing bikes");
+		UnityEngine.Debug.Log("Initializing bikes");
 		this.bike1Prefs = new global::System.Collections.Hashtable();
 		global::System.Collections.Hashtable otherBikePrefs = new global::System.Collections.Hashtable();
-		this.bike1Prefs.Add((object)"menuBox", (object)this.playerMenuBox1);
+		this.bike1Prefs.Add("menuBox", this.playerMenuBox1);
 		// This needs colorSelectionMap, which Awake fills before Start runs, and a colour name
 		// that SetDefaultValues has already validated.
-		this.bike1Prefs.Add((object)"selectedColor", OnlineMenu.colorSelectionMap[(object)UnityEngine.PlayerPrefs.GetString("FirstPlayerColor")]);
-		this.bike1Prefs.Add((object)"otherBike", (object)otherBikePrefs);
+		this.bike1Prefs.Add("selectedColor", OnlineMenu.colorSelectionMap[UnityEngine.PlayerPrefs.GetString("FirstPlayerColor")]);
+		this.bike1Prefs.Add("otherBike", otherBikePrefs);
 		// The pref is 1..3, and it is stored here as 0..2.
-		this.bike1Prefs.Add((object)"jumpSetting", (object)(UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") - 1));
-		this.bike1Prefs.Add((object)"controls", (object)"Z/X and SPACE");
+		this.bike1Prefs.Add("jumpSetting", UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") - 1);
+		this.bike1Prefs.Add("controls", "Z/X and SPACE");
 		SwipeDetector swipeDetector = null;
-		if ((UnityEngine.Object)this.bike1 != (UnityEngine.Object)null)
+		if (this.bike1 != null)
 		{
 			swipeDetector = this.bike1.GetComponent(typeof(SwipeDetector)) as SwipeDetector;
 			swipeDetector.swipeArea = this.playerSwipeBox1;
-			UnityEngine.Debug.Log((object)swipeDetector.swipeArea);
+			UnityEngine.Debug.Log(swipeDetector.swipeArea);
 			swipeDetector.swipeFuncX = (UnityEngine.Vector2 v) => 
 			{
 				int selectedColor = RuntimeServices.UnboxInt32(this.bike1Prefs["selectedColor"]);
@@ -328,24 +328,24 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		// jumpSetting is 0-based (0..2) while the "FirstPlayerJump" pref is 1-based (1..3), so
 		// jumpSetting 2 is stored as 3. The preview bike is only updated and made to jump when the
 		// two disagree, which happens once per change.
-		if (UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") != HashtableUtils.GetInt(this.bike1Prefs, (object)"jumpSetting") + 1)
+		if (UnityEngine.PlayerPrefs.GetInt("FirstPlayerJump") != HashtableUtils.GetInt(this.bike1Prefs, "jumpSetting") + 1)
 		{
-			UnityEngine.PlayerPrefs.SetInt("FirstPlayerJump", HashtableUtils.GetInt(this.bike1Prefs, (object)"jumpSetting") + 1);
+			UnityEngine.PlayerPrefs.SetInt("FirstPlayerJump", HashtableUtils.GetInt(this.bike1Prefs, "jumpSetting") + 1);
 			(this.bike1.GetComponent(typeof(BikeSelectionShow)) as BikeSelectionShow).SetJumpSpeed(HashtableUtils.GetInt(this.bike1Prefs, "jumpSetting") + 1);
 			(this.bike1.GetComponent(typeof(BikeSelectionShow)) as BikeSelectionShow).Jump();
 		}
 		// This writes the colour name to prefs on every frame, so the saved colour always follows
 		// the current selection.
 		UnityEngine.PlayerPrefs.SetString("FirstPlayerColor", OnlineMenu.colorSelection[HashtableUtils.GetInt(this.bike1Prefs, "selectedColor")]);
-		if (this.bikeSkin1 != HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor"))
+		if (this.bikeSkin1 != HashtableUtils.GetInt(this.bike1Prefs, "selectedColor"))
 		{
 			UnityEngine.Transform bodyTransform = this.bike1.transform.Find("Light_Wheel_Main_Body_GEO");
-			int selectedColor = HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor");
-			bodyTransform.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]);
-			bodyTransform.renderer.material.SetTexture("_MainTex", (UnityEngine.Texture)this.textureMap[selectedColor]);
-			bodyTransform.renderer.material.SetTexture("_Illum", (UnityEngine.Texture)this.luminousTextureMap[selectedColor]);
+			int selectedColor = HashtableUtils.GetInt(this.bike1Prefs, "selectedColor");
+			bodyTransform.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, OnlineMenu.colorSelection[selectedColor]);
+			bodyTransform.renderer.material.SetTexture("_MainTex", this.textureMap[selectedColor]);
+			bodyTransform.renderer.material.SetTexture("_Illum", this.luminousTextureMap[selectedColor]);
 			UnityEngine.Transform lightsTransform = this.bike1.transform.Find("Light_Wheel_Lights_GEO");
-			lightsTransform.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, (object)OnlineMenu.colorSelection[selectedColor]));
+			lightsTransform.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, OnlineMenu.colorSelection[selectedColor]));
 			UnityEngine.Material material = lightsTransform.renderer.material;
 			// The lights material is also assigned to the renderer on the bike's root transform.
 			this.bike1.transform.renderer.material = material;
@@ -356,15 +356,15 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 	public virtual void OnGUI()
 	{
 		UnityEngine.GUI.skin = this.guiSkin;
-		if ((bool)this.loadingGame)
+		if (this.loadingGame)
 		{
 			UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 150), (float)300, (float)100), "Loading...");
 		}
-		else if ((bool)this.connectingToGame)
+		else if (this.connectingToGame)
 		{
 			UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 150), (float)350, (float)100), "Connecting...");
 		}
-		else if ((bool)this.failedToConnect)
+		else if (this.failedToConnect)
 		{
 			UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 150), (float)350, (float)100), "Connection Failed");
 			this.failedMessageTimeElapsed += UnityEngine.Time.deltaTime;
@@ -455,13 +455,13 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 	public virtual System.Collections.IEnumerator MenuButtons()
 	{
 		UnityEngine.GUI.skin = this.extraSkin;
-		UnityEngine.GUI.skin.button.fontSize = (int)24;
+		UnityEngine.GUI.skin.button.fontSize = 24;
 		if ((bool)this.font24)
 		{
 			UnityEngine.GUI.skin.button.font = this.font24;
 		}
 		UnityEngine.GUI.skin.button.normal.background = this.leftButton;
-		if ((bool)UnityEngine.GUI.Button(this.menuButton, "Menu"))
+		if (UnityEngine.GUI.Button(this.menuButton, "Menu"))
 		{
 			((UnityEngine.Component)this).audio.clip = this.selectSound;
 			((UnityEngine.Component)this).audio.Play();
@@ -470,12 +470,12 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 				yield return null;
 			}
 			// The "Online Helper" object is destroyed before the menu scene loads.
-			UnityEngine.Object.Destroy((UnityEngine.Object)UnityEngine.GameObject.Find("Online Helper"));
+			UnityEngine.Object.Destroy(UnityEngine.GameObject.Find("Online Helper"));
 			UnityEngine.Application.LoadLevel(Constants.MenuScene);
 			yield break;
 		}
 		UnityEngine.GUI.skin.button.normal.background = this.rightButton;
-		if ((bool)UnityEngine.GUI.Button(this.hostButton, "Host"))
+		if (UnityEngine.GUI.Button(this.hostButton, "Host"))
 		{
 			((UnityEngine.Component)this).audio.clip = this.selectSound;
 			((UnityEngine.Component)this).audio.Play();
@@ -491,7 +491,7 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 			UnityEngine.Application.LoadLevel(Constants.OnlineLobby);
 			yield break;
 		}
-		if ((bool)UnityEngine.GUI.Button(this.playButton, "Connect"))
+		if (UnityEngine.GUI.Button(this.playButton, "Connect"))
 		{
 			((UnityEngine.Component)this).audio.clip = this.selectSound;
 			((UnityEngine.Component)this).audio.Play();
@@ -517,14 +517,14 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		// Negative indices always map to 3 and larger ones wrap modulo 4, so -1 gives 3, 4 gives 0
 		// and 5 gives 1. The stored colour therefore stays within 0..3, the range that
 		// colorSelection and textureMap are indexed by.
-		bikePrefs["selectedColor"] = (object)((newIndex >= 0) ? (newIndex % 4) : 3);
+		bikePrefs["selectedColor"] = ((newIndex >= 0) ? (newIndex % 4) : 3);
 	}
 
 	private void ApplySettingsToPlayerPrefs()
 	{
-		string colorName = BikeSkin.IndexToString(HashtableUtils.GetInt(this.bike1Prefs, (object)"selectedColor"));
+		string colorName = BikeSkin.IndexToString(HashtableUtils.GetInt(this.bike1Prefs, "selectedColor"));
 		UnityEngine.PlayerPrefs.SetString("FirstPlayerColor", colorName);
-		int jumpSetting = (int)RuntimeServices.UnboxInt32(this.bike1Prefs["jumpSetting"]);
+		int jumpSetting = RuntimeServices.UnboxInt32(this.bike1Prefs["jumpSetting"]);
 		// This stores the 0-based jump setting under "FirstPlayerSpeed", a key separate from the
 		// 1-based "FirstPlayerJump".
 		UnityEngine.PlayerPrefs.SetInt("FirstPlayerSpeed", jumpSetting);
@@ -532,13 +532,13 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 
 	private void PlayerMenu(global::System.Collections.Hashtable bikePrefs)
 	{
-		if (RuntimeServices.EqualityOperator((object)bikePrefs, (object)null))
+		if (RuntimeServices.EqualityOperator(bikePrefs, null))
 		{
-			UnityEngine.Debug.Log((object)"THERE SEEMS TO BE A PORBLEM");
+			UnityEngine.Debug.Log("THERE SEEMS TO BE A PORBLEM");
 		}
 		this.bikeColorTextures = new UnityEngine.Texture2D[][] { new UnityEngine.Texture2D[] { this.pinkOff, this.pinkOn, this.pinkHover }, new UnityEngine.Texture2D[] { this.greenOff, this.greenOn, this.greenHover }, new UnityEngine.Texture2D[] { this.yellowOff, this.yellowOn, this.yellowHover }, new UnityEngine.Texture2D[] { this.blueOff, this.blueOn, this.blueHover } };
 		UnityEngine.GUI.skin = this.otherGUI;
-		UnityEngine.GUI.skin.box.fontSize = (int)24;
+		UnityEngine.GUI.skin.box.fontSize = 24;
 		if ((bool)this.font24)
 		{
 			UnityEngine.GUI.skin.box.font = this.font24;
@@ -572,8 +572,8 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		UnityEngine.GUIContent jump1Content = new UnityEngine.GUIContent(jumpTextures[0], "Jump1");
 		UnityEngine.GUIContent jump2Content = new UnityEngine.GUIContent(jumpTextures[1], "Jump2");
 		UnityEngine.GUIContent jump3Content = new UnityEngine.GUIContent(jumpTextures[2], "Jump3");
-		UnityEngine.GUI.BeginGroup(HashtableUtils.GetRect(bikePrefs, (object)"menuBox"));
-		UnityEngine.GUI.skin.label.fontSize = (int)24;
+		UnityEngine.GUI.BeginGroup(HashtableUtils.GetRect(bikePrefs, "menuBox"));
+		UnityEngine.GUI.skin.label.fontSize = 24;
 		if ((bool)this.font24)
 		{
 			UnityEngine.GUI.skin.label.font = this.font24;
@@ -603,19 +603,19 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		// four colours it ends within three steps.
 		while (RuntimeServices.EqualityOperator(otherBikePrefs["selectedColor"], bikePrefs["selectedColor"]))
 		{
-			otherBikePrefs["selectedColor"] = (object)(HashtableUtils.GetInt(otherBikePrefs, (object)"selectedColor") + 1);
-			if (HashtableUtils.GetInt(otherBikePrefs, (object)"selectedColor") > 3)
+			otherBikePrefs["selectedColor"] = HashtableUtils.GetInt(otherBikePrefs, "selectedColor") + 1;
+			if (HashtableUtils.GetInt(otherBikePrefs, "selectedColor") > 3)
 			{
-				otherBikePrefs["selectedColor"] = (object)0;
+				otherBikePrefs["selectedColor"] = 0;
 			}
 		}
-		UnityEngine.GUI.skin.label.fontSize = (int)24;
+		UnityEngine.GUI.skin.label.fontSize = 24;
 		if ((bool)this.font24)
 		{
 			UnityEngine.GUI.skin.label.font = this.font24;
 		}
 		UnityEngine.GUI.Label(this.jumpBox, "Jump Speed");
-		UnityEngine.GUI.skin.box.fontSize = (int)18;
+		UnityEngine.GUI.skin.box.fontSize = 18;
 		if ((bool)this.font18)
 		{
 			UnityEngine.GUI.skin.box.font = this.font18;
@@ -625,15 +625,15 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		UnityEngine.GUI.Box(this.jumpText3, "3");
 		if (UnityEngine.GUI.Button(this.jumpToggle1, jump1Content))
 		{
-			bikePrefs["jumpSetting"] = (object)0;
+			bikePrefs["jumpSetting"] = 0;
 		}
 		if (UnityEngine.GUI.Button(this.jumpToggle2, jump2Content))
 		{
-			bikePrefs["jumpSetting"] = (object)1;
+			bikePrefs["jumpSetting"] = 1;
 		}
 		if (UnityEngine.GUI.Button(this.jumpToggle3, jump3Content))
 		{
-			bikePrefs["jumpSetting"] = (object)2;
+			bikePrefs["jumpSetting"] = 2;
 		}
 		UnityEngine.GUI.EndGroup();
 	}
