@@ -23,8 +23,8 @@ public class ArenaDesc : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// A random whole-unit point on the floor within the arena size its PowerupFactory gives, as the
-	/// 002 factory placed its powerups.
+	/// A random whole-unit point on the floor within the arena size its PowerupFactory gives, as
+	/// PowerupFactory.Spawn places its own powerups.
 	/// </summary>
 	public Vector3 CalculatePowerupSpawnPoint()
 	{
