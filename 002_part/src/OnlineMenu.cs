@@ -272,7 +272,7 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		position.x = 0f;
 		this.bike1.transform.position = position;
 		this.aiToggled = true;
-		this.playerSwipeBox1 = new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 160), (float)128, (float)320, (float)400);
+		this.playerSwipeBox1 = new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 160, 128f, 320f, 400f);
 		this.bikeColorTextures = new UnityEngine.Texture2D[][] { new UnityEngine.Texture2D[] { this.pinkOff, this.pinkOn }, new UnityEngine.Texture2D[] { this.greenOff, this.greenOn }, new UnityEngine.Texture2D[] { this.yellowOff, this.yellowOn }, new UnityEngine.Texture2D[] { this.blueOff, this.blueOn } };
 		this.textureMap = new UnityEngine.Texture2D[4];
 		this.textureMap[0] = this.playerOneTexture;
