@@ -396,14 +396,14 @@ public class ColorSelection : MonoBehaviour
 		{
 			Transform bodyTransform = bike1.transform.Find("Light_Wheel_Main_Body_GEO");
 			int selectedColor = HashtableUtils.GetInt(bike1Prefs, "selectedColor");
-			((Component)bodyTransform).renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]);
-			((Component)bodyTransform).renderer.material.SetTexture("_MainTex", textureMap[selectedColor]);
-			((Component)bodyTransform).renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor]);
+			bodyTransform.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]);
+			bodyTransform.renderer.material.SetTexture("_MainTex", textureMap[selectedColor]);
+			bodyTransform.renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor]);
 			// The lights material is also assigned to the root renderer, so the root takes on the
 			// emission colour set on the lights.
 			Transform lightsTransform = bike1.transform.Find("Light_Wheel_Lights_GEO");
-			((Component)lightsTransform).renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]));
-			Material material = ((Component)lightsTransform).renderer.material;
+			lightsTransform.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor]));
+			Material material = lightsTransform.renderer.material;
 			bike1.transform.renderer.material = material;
 			bikeSkin1 = selectedColor;
 		}
@@ -413,12 +413,12 @@ public class ColorSelection : MonoBehaviour
 		{
 			int selectedColor2 = HashtableUtils.GetInt(bike2Prefs, "selectedColor");
 			Transform bodyTransform2 = bike2.transform.Find("Light_Wheel_Main_Body_GEO");
-			((Component)bodyTransform2).renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]);
-			((Component)bodyTransform2).renderer.material.SetTexture("_MainTex", textureMap[selectedColor2]);
-			((Component)bodyTransform2).renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor2]);
+			bodyTransform2.renderer.material.color = HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]);
+			bodyTransform2.renderer.material.SetTexture("_MainTex", textureMap[selectedColor2]);
+			bodyTransform2.renderer.material.SetTexture("_Illum", luminousTextureMap[selectedColor2]);
 			Transform lightsTransform2 = bike2.transform.Find("Light_Wheel_Lights_GEO");
-			((Component)lightsTransform2).renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]));
-			Material material2 = ((Component)lightsTransform2).renderer.material;
+			lightsTransform2.renderer.material.SetColor("_Emission", HashtableUtils.GetColor(GameModerator.colorMap, colorSelection[selectedColor2]));
+			Material material2 = lightsTransform2.renderer.material;
 			bike2.transform.renderer.material = material2;
 			bikeSkin2 = selectedColor2;
 		}
@@ -476,13 +476,13 @@ public class ColorSelection : MonoBehaviour
 				aiOnContent = new GUIContent(bikeColorTextures[3][0], "aiOn");
 				aiOffContent = new GUIContent(bikeColorTextures[3][1], "aiOff");
 			}
-			if ((bool)font24)
+			if (font24)
 			{
 				GUI.skin.label.font = font24;
 			}
 			GUI.Label(aiToggleRect, "AI Bots");
 			GUI.skin.box.fontSize = 16;
-			if ((bool)font16)
+			if (font16)
 			{
 				GUI.skin.box.font = font16;
 			}
@@ -502,9 +502,9 @@ public class ColorSelection : MonoBehaviour
 		// cleared only after two empty passes in a row.
 		if (GUI.tooltip != string.Empty)
 		{
-			if (lastTooltip != GUI.tooltip && !((Component)this).audio.isPlaying)
+			if (lastTooltip != GUI.tooltip && !audio.isPlaying)
 			{
-				((Component)this).audio.PlayOneShot(hoverSound);
+				audio.PlayOneShot(hoverSound);
 			}
 			lastTooltip = GUI.tooltip;
 			tooltipEmpty = false;
@@ -523,16 +523,16 @@ public class ColorSelection : MonoBehaviour
 	{
 		GUI.skin = extraSkin;
 		GUI.skin.button.fontSize = 24;
-		if ((bool)font24)
+		if (font24)
 		{
 			GUI.skin.button.font = font24;
 		}
 		GUI.skin.button.normal.background = leftButton;
 		if (GUI.Button(menuButton, "Menu"))
 		{
-			((Component)this).audio.clip = selectSound;
-			((Component)this).audio.Play();
-			while (((Component)this).audio.isPlaying)
+			audio.clip = selectSound;
+			audio.Play();
+			while (audio.isPlaying)
 			{
 				yield return null;
 			}
@@ -544,9 +544,9 @@ public class ColorSelection : MonoBehaviour
 		// the arena scene.
 		if (GUI.Button(playButton, (PlayerPrefs.GetInt("DeathMatch") != 0) ? "Play" : "Next"))
 		{
-			((Component)this).audio.clip = selectSound;
-			((Component)this).audio.Play();
-			while (((Component)this).audio.isPlaying)
+			audio.clip = selectSound;
+			audio.Play();
+			while (audio.isPlaying)
 			{
 				yield return null;
 			}
@@ -596,7 +596,7 @@ public class ColorSelection : MonoBehaviour
 		};
 		GUI.skin = otherGUI;
 		GUI.skin.box.fontSize = 24;
-		if ((bool)font24)
+		if (font24)
 		{
 			GUI.skin.box.font = font24;
 		}
@@ -653,7 +653,7 @@ public class ColorSelection : MonoBehaviour
 		// serve both player panels.
 		GUI.BeginGroup(HashtableUtils.GetRect(bikePrefs, "menuBox"));
 		GUI.skin.label.fontSize = 24;
-		if ((bool)font24)
+		if (font24)
 		{
 			GUI.skin.label.font = font24;
 		}
@@ -688,13 +688,13 @@ public class ColorSelection : MonoBehaviour
 			}
 		}
 		GUI.skin.label.fontSize = 24;
-		if ((bool)font24)
+		if (font24)
 		{
 			GUI.skin.label.font = font24;
 		}
 		GUI.Label(jumpBox, "Jump Speed");
 		GUI.skin.box.fontSize = 18;
-		if ((bool)font18)
+		if (font18)
 		{
 			GUI.skin.box.font = font18;
 		}

@@ -231,37 +231,37 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 	private void InitializeButtonRectangles()
 	{
 		// The top buttons sit at height/6 - 50. On a 600-pixel-high screen that is y 50.
-		this.playButton = new UnityEngine.Rect((float)(UnityEngine.Screen.width - 300), UnityEngine.Screen.height / 6 - OnlineMenu.buttonWidth / 6f, (float)300, (float)42);
-		this.menuButton = new UnityEngine.Rect((float)0, UnityEngine.Screen.height / 6 - OnlineMenu.buttonWidth / 6f, (float)300, (float)42);
+		this.playButton = new UnityEngine.Rect(UnityEngine.Screen.width - 300, UnityEngine.Screen.height / 6 - OnlineMenu.buttonWidth / 6f, 300, 42);
+		this.menuButton = new UnityEngine.Rect(0, UnityEngine.Screen.height / 6 - OnlineMenu.buttonWidth / 6f, 300, 42);
 		// With buttonWidth 300, this is 50 pixels above the bottom edge. The 42-pixel-high button
 		// then ends 8 pixels above it.
-		this.hostButton = new UnityEngine.Rect((float)(UnityEngine.Screen.width - 300), UnityEngine.Screen.height - OnlineMenu.buttonWidth / 6f, (float)300, (float)42);
-		this.aiToggleRect = new UnityEngine.Rect((float)(UnityEngine.Screen.width * 0.5f - 100f), (float)(0.25f * UnityEngine.Screen.height - 31f), (float)200, (float)62);
-		this.aiOnRect = new UnityEngine.Rect((float)(UnityEngine.Screen.width * 0.5f - 65f - 16f), (float)(0.25f * UnityEngine.Screen.height), (float)32, (float)32);
-		this.aiOnText = new UnityEngine.Rect((float)(UnityEngine.Screen.width * 0.5f - 65f), (float)(0.25f * UnityEngine.Screen.height - 16f), (float)64, (float)64);
-		this.aiOffRect = new UnityEngine.Rect((float)(UnityEngine.Screen.width * 0.5f + 35f - 16f), (float)(0.25f * UnityEngine.Screen.height), (float)32, (float)32);
-		this.aiOffText = new UnityEngine.Rect((float)(UnityEngine.Screen.width * 0.5f + 35f), (float)(0.25f * UnityEngine.Screen.height - 16f), (float)64, (float)64);
-		this.ipField = new UnityEngine.Rect((float)UnityEngine.Screen.width - 300f - OnlineMenu.buttonWidth, UnityEngine.Screen.height / 6 - OnlineMenu.buttonWidth / 6f, (float)300, (float)42);
-		this.gameNameField = new UnityEngine.Rect((float)UnityEngine.Screen.width - 300f - OnlineMenu.buttonWidth, UnityEngine.Screen.height - OnlineMenu.buttonWidth / 6f, (float)300, (float)42);
+		this.hostButton = new UnityEngine.Rect(UnityEngine.Screen.width - 300, UnityEngine.Screen.height - OnlineMenu.buttonWidth / 6f, 300, 42);
+		this.aiToggleRect = new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 100f, 0.25f * UnityEngine.Screen.height - 31f, 200, 62);
+		this.aiOnRect = new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 65f - 16f, 0.25f * UnityEngine.Screen.height, 32, 32);
+		this.aiOnText = new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 65f, 0.25f * UnityEngine.Screen.height - 16f, 64, 64);
+		this.aiOffRect = new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 35f - 16f, 0.25f * UnityEngine.Screen.height, 32, 32);
+		this.aiOffText = new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 35f, 0.25f * UnityEngine.Screen.height - 16f, 64, 64);
+		this.ipField = new UnityEngine.Rect(UnityEngine.Screen.width - 300f - OnlineMenu.buttonWidth, UnityEngine.Screen.height / 6 - OnlineMenu.buttonWidth / 6f, 300, 42);
+		this.gameNameField = new UnityEngine.Rect(UnityEngine.Screen.width - 300f - OnlineMenu.buttonWidth, UnityEngine.Screen.height - OnlineMenu.buttonWidth / 6f, 300, 42);
 		// The box's x is the negative of the inner x offset used below. Inner controls at that
 		// offset therefore land at screen x 0, in the same 300-wide column as the Menu button.
 		// Colour buttons are spread around the column centre, 150: pink at 150 - 112.5 - 35 = 2.5.
-		this.playerMenuBox1 = new UnityEngine.Rect((float)(-0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth)), (float)0f, (float)(UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap), (float)UnityEngine.Screen.height);
-		this.playerNameField = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth)), (float)(-3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap)), (float)300, (float)42);
-		this.colorSelectionBox = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth)), (float)(2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap)), OnlineMenu.buttonWidth, OnlineMenu.buttonHeight);
-		this.jumpBox = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth)), (float)(3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap), OnlineMenu.buttonWidth, OnlineMenu.buttonHeight);
-		this.controlsBox = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth)), (float)(6f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 2f * OnlineMenu.buttonHeight + 2f * this.halfButtonGap), OnlineMenu.buttonWidth, OnlineMenu.buttonHeight);
-		this.controlsBoxText = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth)), (float)(6f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 2.5f * OnlineMenu.buttonHeight + 2f * this.halfButtonGap), OnlineMenu.buttonWidth, 0.5f * OnlineMenu.buttonHeight);
-		this.pinkRect = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.375f * OnlineMenu.buttonWidth - 35f), (float)(2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight), (float)64, (float)64);
-		this.greenRect = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.125f * OnlineMenu.buttonWidth - 35f), (float)(2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight), (float)64, (float)64);
-		this.yellowRect = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.125f * OnlineMenu.buttonWidth - 35f), (float)(2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight), (float)64, (float)64);
-		this.blueRect = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.375f * OnlineMenu.buttonWidth - 35f), (float)(2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight), (float)64, (float)64);
-		this.jumpToggle1 = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.33333334f * OnlineMenu.buttonWidth - 21f), (float)(3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight), (float)32, (float)32);
-		this.jumpText1 = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.33333334f * OnlineMenu.buttonWidth + 3f), (float)(3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight), (float)32, (float)32);
-		this.jumpToggle2 = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 21f), (float)(3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight), (float)32, (float)32);
-		this.jumpText2 = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 3f), (float)(3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight), (float)32, (float)32);
-		this.jumpToggle3 = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.33333334f * OnlineMenu.buttonWidth - 21f), (float)(3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight), (float)32, (float)32);
-		this.jumpText3 = new UnityEngine.Rect((float)(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.33333334f * OnlineMenu.buttonWidth + 3f), (float)(3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight), (float)32, (float)32);
+		this.playerMenuBox1 = new UnityEngine.Rect(-0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth), 0f, UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap, UnityEngine.Screen.height);
+		this.playerNameField = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth), -3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap), 300, 42);
+		this.colorSelectionBox = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth), 2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap), OnlineMenu.buttonWidth, OnlineMenu.buttonHeight);
+		this.jumpBox = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth), 3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap, OnlineMenu.buttonWidth, OnlineMenu.buttonHeight);
+		this.controlsBox = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth), 6f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 2f * OnlineMenu.buttonHeight + 2f * this.halfButtonGap, OnlineMenu.buttonWidth, OnlineMenu.buttonHeight);
+		this.controlsBoxText = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap - OnlineMenu.buttonWidth), 6f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 2.5f * OnlineMenu.buttonHeight + 2f * this.halfButtonGap, OnlineMenu.buttonWidth, 0.5f * OnlineMenu.buttonHeight);
+		this.pinkRect = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.375f * OnlineMenu.buttonWidth - 35f, 2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight, 64, 64);
+		this.greenRect = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.125f * OnlineMenu.buttonWidth - 35f, 2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight, 64, 64);
+		this.yellowRect = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.125f * OnlineMenu.buttonWidth - 35f, 2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight, 64, 64);
+		this.blueRect = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.375f * OnlineMenu.buttonWidth - 35f, 2f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + 0.45f * OnlineMenu.buttonHeight, 64, 64);
+		this.jumpToggle1 = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.33333334f * OnlineMenu.buttonWidth - 21f, 3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight, 32, 32);
+		this.jumpText1 = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 0.33333334f * OnlineMenu.buttonWidth + 3f, 3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight, 32, 32);
+		this.jumpToggle2 = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) - 21f, 3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight, 32, 32);
+		this.jumpText2 = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 3f, 3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight, 32, 32);
+		this.jumpToggle3 = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.33333334f * OnlineMenu.buttonWidth - 21f, 3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight, 32, 32);
+		this.jumpText3 = new UnityEngine.Rect(0.5f * (UnityEngine.Screen.width * 0.45f + 2f * this.halfButtonGap) + 0.33333334f * OnlineMenu.buttonWidth + 3f, 3f * this.halfButtonGap + 0.4f * (UnityEngine.Screen.height * 0.75f - this.halfButtonGap) + OnlineMenu.buttonHeight + 2f * this.halfButtonGap + 0.5f * OnlineMenu.buttonHeight, 32, 32);
 	}
 
 	public virtual void Start()
@@ -358,15 +358,15 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		UnityEngine.GUI.skin = this.guiSkin;
 		if (this.loadingGame)
 		{
-			UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 150), (float)300, (float)100), "Loading...");
+			UnityEngine.GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 150, UnityEngine.Screen.height / 2 - 150, 300, 100), "Loading...");
 		}
 		else if (this.connectingToGame)
 		{
-			UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 150), (float)350, (float)100), "Connecting...");
+			UnityEngine.GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 150, UnityEngine.Screen.height / 2 - 150, 350, 100), "Connecting...");
 		}
 		else if (this.failedToConnect)
 		{
-			UnityEngine.GUI.Label(new UnityEngine.Rect((float)(UnityEngine.Screen.width / 2 - 150), (float)(UnityEngine.Screen.height / 2 - 150), (float)350, (float)100), "Connection Failed");
+			UnityEngine.GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width / 2 - 150, UnityEngine.Screen.height / 2 - 150, 350, 100), "Connection Failed");
 			this.failedMessageTimeElapsed += UnityEngine.Time.deltaTime;
 			if (this.failedMessageTimeElapsed >= this.failedMessageTimeTotal)
 			{
@@ -456,16 +456,16 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 	{
 		UnityEngine.GUI.skin = this.extraSkin;
 		UnityEngine.GUI.skin.button.fontSize = 24;
-		if ((bool)this.font24)
+		if (this.font24)
 		{
 			UnityEngine.GUI.skin.button.font = this.font24;
 		}
 		UnityEngine.GUI.skin.button.normal.background = this.leftButton;
 		if (UnityEngine.GUI.Button(this.menuButton, "Menu"))
 		{
-			((UnityEngine.Component)this).audio.clip = this.selectSound;
-			((UnityEngine.Component)this).audio.Play();
-			while (((UnityEngine.Component)this).audio.isPlaying)
+			this.audio.clip = this.selectSound;
+			this.audio.Play();
+			while (this.audio.isPlaying)
 			{
 				yield return null;
 			}
@@ -477,9 +477,9 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		UnityEngine.GUI.skin.button.normal.background = this.rightButton;
 		if (UnityEngine.GUI.Button(this.hostButton, "Host"))
 		{
-			((UnityEngine.Component)this).audio.clip = this.selectSound;
-			((UnityEngine.Component)this).audio.Play();
-			while (((UnityEngine.Component)this).audio.isPlaying)
+			this.audio.clip = this.selectSound;
+			this.audio.Play();
+			while (this.audio.isPlaying)
 			{
 				yield return null;
 			}
@@ -493,9 +493,9 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		}
 		if (UnityEngine.GUI.Button(this.playButton, "Connect"))
 		{
-			((UnityEngine.Component)this).audio.clip = this.selectSound;
-			((UnityEngine.Component)this).audio.Play();
-			while (((UnityEngine.Component)this).audio.isPlaying)
+			this.audio.clip = this.selectSound;
+			this.audio.Play();
+			while (this.audio.isPlaying)
 			{
 				yield return null;
 			}
@@ -539,7 +539,7 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		this.bikeColorTextures = new UnityEngine.Texture2D[][] { new UnityEngine.Texture2D[] { this.pinkOff, this.pinkOn, this.pinkHover }, new UnityEngine.Texture2D[] { this.greenOff, this.greenOn, this.greenHover }, new UnityEngine.Texture2D[] { this.yellowOff, this.yellowOn, this.yellowHover }, new UnityEngine.Texture2D[] { this.blueOff, this.blueOn, this.blueHover } };
 		UnityEngine.GUI.skin = this.otherGUI;
 		UnityEngine.GUI.skin.box.fontSize = 24;
-		if ((bool)this.font24)
+		if (this.font24)
 		{
 			UnityEngine.GUI.skin.box.font = this.font24;
 		}
@@ -574,7 +574,7 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 		UnityEngine.GUIContent jump3Content = new UnityEngine.GUIContent(jumpTextures[2], "Jump3");
 		UnityEngine.GUI.BeginGroup(HashtableUtils.GetRect(bikePrefs, "menuBox"));
 		UnityEngine.GUI.skin.label.fontSize = 24;
-		if ((bool)this.font24)
+		if (this.font24)
 		{
 			UnityEngine.GUI.skin.label.font = this.font24;
 		}
@@ -610,13 +610,13 @@ public class OnlineMenu : UnityEngine.MonoBehaviour
 			}
 		}
 		UnityEngine.GUI.skin.label.fontSize = 24;
-		if ((bool)this.font24)
+		if (this.font24)
 		{
 			UnityEngine.GUI.skin.label.font = this.font24;
 		}
 		UnityEngine.GUI.Label(this.jumpBox, "Jump Speed");
 		UnityEngine.GUI.skin.box.fontSize = 18;
-		if ((bool)this.font18)
+		if (this.font18)
 		{
 			UnityEngine.GUI.skin.box.font = this.font18;
 		}
