@@ -6,6 +6,8 @@ using UnityEngine;
 /// in a circular pattern, following the interpolation described in
 /// <link xlink:href="http://en.wikipedia.org/wiki/Slerp">
 /// http://en.wikipedia.org/wiki/Slerp</link>.
+/// Menu camera orbiting the Y axis at a fixed height while turning toward the moderator's center of
+/// attention.
 /// </summary>
 [Serializable]
 public partial class HoveringCamera : MonoBehaviour

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Keyboard input for player two; mirrors P1Control with layer 16 and no fire button.
+/// </summary>
 [System.Serializable]
 public partial class P2Control : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+[System.Serializable]
 public partial class AudioSwitch : MonoBehaviour {
 	public void Update() {
 

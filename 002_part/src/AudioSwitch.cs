@@ -1,5 +1,0 @@
-using UnityEngine;
-
-[System.Serializable]
-public partial class AudioSwitch : MonoBehaviour {
-}
