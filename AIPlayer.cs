@@ -39,7 +39,7 @@ public class AIPlayer : MonoBehaviour {
 	public AudioSource scream;
 	
 	public enum DifficultySetting { EASY, MEDIUM }
-	// MEDIUM is the AI as the 002 game plays it; an EASY bike never jumps, so it cannot leap out of a
+	// MEDIUM is the AI as NewMenu's game plays it; an EASY bike never jumps, so it cannot leap out of a
 	// box it is caught in.
 	public DifficultySetting difficulty = DifficultySetting.MEDIUM;
 	private float timeSinceLastScream;

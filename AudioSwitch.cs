@@ -6,8 +6,8 @@ public partial class AudioSwitch : MonoBehaviour {
 
 		// Sound on or off is applied as a global listener volume, so it mutes everything, not just
 		// one source.
-		// 002's scenes run without LSApplication; there the setting is read from PlayerPrefs as 002
-		// read it.
+		// NewMenu's scenes run without LSApplication; there the setting is read from PlayerPrefs, as
+		// NewMenu stores it.
 		float targetVolume = (LSApplication.instance != null ? LSApplication.instance.soundsEnabled : PlayerPrefs.GetInt("Sounds") != 0) ? 1.0f : 0.0f;
 
 		if (AudioListener.volume != targetVolume) {

@@ -8,7 +8,7 @@ public partial class BikeSound : MonoBehaviour {
 		// The BikeScript has to be on the parent object; without a parent this throws.
 		bikeScript = transform.parent.GetComponent(typeof(BikeScript)) as BikeScript;
 
-		// 002's scenes run without LSApplication and leave the source to play as it was set up.
+		// NewMenu's scenes run without LSApplication and leave the source to play as it was set up.
 		if (LSApplication.instance != null && LSApplication.instance.soundsEnabled) {
 			audioSource.Play();
 		}

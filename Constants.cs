@@ -2,13 +2,13 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Scene indices and tuning values of the 002 game. The values are choices where no caller fixes
+/// Scene indices and tuning values of NewMenu's game. The values are choices where no caller fixes
 /// them; each says so.
 /// </summary>
 [Serializable]
 public class Constants
 {
-	// Scene 0 is the 003 main scene. OnlineMenu is 4 because NewMenu loads 4 for "Online"; the
+	// Scene 0 is the app's main scene (LSApplication). OnlineMenu is 4 because NewMenu loads 4 for "Online"; the
 	// rest are a choice: the single-player flow first, then the online flow, then the game.
 	public static int MenuScene = 1;
 	public static int BikeScene = 2;

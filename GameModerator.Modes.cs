@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// What the 003 game modes ask of the moderator: a round started by GameFactory for a
+// What the app's game modes ask of the moderator: a round started by GameFactory for a
 // TelvetroGameMode ends when the mode's rules say so, and the rules then show the results panels.
 public partial class GameModerator
 {
@@ -22,7 +22,7 @@ public partial class GameModerator
 		}
 	}
 	
-	// The mode whose rules end this round; null in the 002 flow, which keeps its own end of round.
+	// The mode whose rules end this round; null in NewMenu's game, which keeps its own end of round.
 	[System.NonSerialized]
 	public TelvetroGameMode gameMode;
 	

@@ -178,7 +178,7 @@ public partial class GameModerator : MonoBehaviour
 	// Update is called once per frame
 	public void Update ()
 	{
-		// A round of a 003 game mode ends by the mode's rules instead (GameModerator.Modes.cs).
+		// A round of the app's game mode ends by the mode's rules instead (GameModerator.Modes.cs).
 		if(gameMode != null) { ModeUpdate(); return; }
 		// Re-read every frame so the label in OnGUI shows the decremented count written by
 		// DeathMatchGameOver.
@@ -566,7 +566,7 @@ public partial class GameModerator : MonoBehaviour
 	
 	public virtual void LoadMenu()
 	{
-		// The 003 flow's menu is the main menu panel of its own scene.
+		// The app's menu is the main menu panel of its own scene.
 		if(gameMode != null) { AySingleton<LSApplication>.instance.GoBackToMainMenu(true); return; }
 		Loader.tutorialMode = false;
 		Destroy(GameObject.FindWithTag("Music Player"));

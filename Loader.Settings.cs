@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The 003 flow's game: GameFactory hands the loader the Settings its game mode's rules build, and the
+// The app's game: GameFactory hands the loader the Settings its game mode's rules build, and the
 // game takes its values from them instead of from PlayerPrefs.
 public partial class Loader
 {
@@ -26,20 +26,20 @@ public partial class Loader
         }
     }
 
-    // Null for a game started from the 002 scenes.
+    // Null for a game started from NewMenu's scenes.
     [System.NonSerialized]
     public Settings settings;
     // Spawns bits capsules (objects tagged "Coin") in the arena during a round.
     public GameObject bitsFactory;
-    // The base values the 002 menu stores in PlayerPrefs (NewMenu.InitializeBaseValues); the 003
-    // flow has no such menu.
+    // The base values NewMenu stores in PlayerPrefs (NewMenu.InitializeBaseValues); the app has no
+    // such menu.
     public float baseMaximumSpeed = 55.5f;
     public float baseAcceleration = 3.8f;
     public float baseJumpSpeed = 27.2f;
 
     /// <summary>
     /// The arena, the player's bike with camera, score and controls, the bits factory, the spawning
-    /// obstacles and the AI bikes; the moderator is told the arena and the player. The 003 rules all
+    /// obstacles and the AI bikes; the moderator is told the arena and the player. The app's rules all
     /// play one human.
     /// </summary>
     public virtual void StartGame(Settings gameSettings)
@@ -66,7 +66,7 @@ public partial class Loader
     }
 
     /// <summary>
-    /// Adds player 1's control (any other number adds nothing), as the 002 online game does.
+    /// Adds player 1's control (any other number adds nothing), as the online game does.
     /// </summary>
     public virtual void AppendPlayerControl(GameObject bike, int controlNumber, bool touchControls, bool twoPlayer)
     {
@@ -95,7 +95,7 @@ public partial class Loader
         bikeScript.bikeCam = playerCam.camera;
         camScript.target = playerBike;
         camScript.minimap = minimapCamera1;
-        // The game panel's DisplayHUD is the 003 game's HUD, so the 002 camera HUD is not drawn.
+        // The game panel's DisplayHUD is the app's HUD, so the camera's own HUD is not drawn.
         camScript.drawHud = false;
         camScript.SetSpeedometerOffset(singlePlayerCameraOffset);
         AySingleton<GameObjectFactory>.instance.BuildScoreManager(bikeScript, camScript);

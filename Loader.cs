@@ -65,7 +65,7 @@ public partial class Loader : MonoBehaviour
     
     public new virtual void Awake()
     {
-        // A loader given Settings before it woke (the 003 flow, see GameFactory) builds from them.
+        // A loader given Settings before it woke (the app's game, see GameFactory) builds from them.
         if (settings != null)
             StartGame(settings);
         // The first load of this scene goes to the menu instead and sets the flag, so the game
@@ -308,7 +308,7 @@ public partial class Loader : MonoBehaviour
     public new virtual void Update()
     {
         // The scene is built in Awake, so this loader is removed after one frame. A loader of the
-        // 003 flow stays for the tutorial, which has it spawn an AI bike later.
+        // app's game stays for the tutorial, which has it spawn an AI bike later.
         if (settings == null)
             Destroy(gameObject);
     }

@@ -31,8 +31,8 @@ public partial class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.Panel
 		this.audioSource = this.audio;
 		this.auxListener = GetComponent<AudioListener>();
 
-		// 002's scenes run without LSApplication: there one of the race tracks plays, as 002 chose
-		// it.
+		// NewMenu's scenes run without LSApplication: there ChooseTrack plays one of the race
+		// tracks.
 		if (LSApplication.instance == null) {
 			ChooseTrack();
 			return;
@@ -65,7 +65,7 @@ public partial class MusicPlayer : AySingleton<MusicPlayer>, LSApplication.Panel
 	}
 
 	public void Update() {
-		// Without LSApplication (002's scenes) the setting is read from PlayerPrefs as 002 read it;
+		// Without LSApplication (NewMenu's scenes) the setting is read from PlayerPrefs, as NewMenu stores it;
 		// a paused game plays none.
 		bool musicCurrEnabled = !_gamePaused && (LSApplication.instance != null ? LSApplication.instance.musicEnabled : PlayerPrefs.GetInt("Music") != 0);
 

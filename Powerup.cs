@@ -22,7 +22,7 @@ public partial class Powerup : MonoBehaviour {
   /// type. Clients wait for SetType.
   /// </summary>
   public virtual void Start () {
-    // The 003 app types its powerups through SetType(PowerupType) as GameObjectFactory builds them.
+    // The app types its powerups through SetType(PowerupType) as GameObjectFactory builds them.
     if(AySingleton<GameObjectFactory>.instance != null)
       return;
     bikes = GameObject.FindGameObjectsWithTag("Player");
@@ -79,7 +79,7 @@ public partial class Powerup : MonoBehaviour {
         Debug.Log("Explosion is null");
       explosionClone.renderer.material.SetColor("_TintColor", explosionColor);
     }
-    // A powerup the 003 app built carries its data from GameObjectFactory.
+    // A powerup the app built carries its data from GameObjectFactory.
     bike.powerups.acceptPowerUp(myData != null ? myData : data[(int)pType]);
     
     parentFactory.Despawn(gameObject);

@@ -19,8 +19,8 @@ public partial class PowerupData : MonoBehaviour
 	{
 
 		
-		// Shields, ghosting, acceleration and jumps all show a following effect object; 002's scenes
-		// have no GameObjectFactory to build one.
+		// Shields, ghosting, acceleration and jumps all show a following effect object; NewMenu's
+		// scenes have no GameObjectFactory to build one.
 		if(AySingleton<GameObjectFactory>.instance != null
 			&& (this.juggernauted || this.ghosted || this.accelerationBonus > 0.0f || this.jumpBonus > 0.0f))
 		{

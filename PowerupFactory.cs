@@ -34,7 +34,7 @@ public partial class PowerupFactory : MonoBehaviour {
     // A saved preference wins only when present, and 1 means enabled.
     if(PlayerPrefs.HasKey("PowerupsEnabled"))
       powerupsEnabled = PlayerPrefs.GetInt("PowerupsEnabled") == 1;
-    // The 003 app's factories sit in their arena, which gives the spawn points.
+    // The app's factories sit in their arena, which gives the spawn points.
     if(transform.parent != null)
       this.arena = this.transform.parent.GetComponent<ArenaDesc>();
     if(spawnOnStart)
@@ -54,7 +54,7 @@ public partial class PowerupFactory : MonoBehaviour {
   
   // Spawns a random powerup in a location determined randomly as well
   public virtual void Spawn(){
-    // The 003 app's game mode picks the type and the arena the spot.
+    // The app's game mode picks the type and the arena the spot.
     if(AySingleton<GameMode>.instance != null){
       SpawnOnArena();
       return;

@@ -18,7 +18,7 @@ public partial class UsesPowerups : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		// 003's InitializePowerups may have filled the slots before this runs.
+		// InitializePowerups may have filled the slots before this runs.
 		if(holdingPowerups != null)
 			return;
 		// Inventory has a fixed size; a zero slot means nothing held. Only human deathmatch

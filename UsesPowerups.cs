@@ -42,7 +42,7 @@ public partial class UsesPowerups : MonoBehaviour
 				|| GetComponent(typeof(P2Control)) as P2Control != null)
 			{
 				Debug.Log("Picked up a oneup!");
-				// In 002's scenes (no LSApplication) a oneup is one more tournament attempt, as in 002.
+				// In NewMenu's scenes (no LSApplication) a oneup is one more tournament attempt.
 				if(LSApplication.instance == null)
 				{
 					PlayerPrefs.SetInt("AttemptsLeft",PlayerPrefs.GetInt("AttemptsLeft")+1);
@@ -75,14 +75,14 @@ public partial class UsesPowerups : MonoBehaviour
 					break;
 				}
 			}
-			// 002's scenes (no LSApplication) use a pickup at once as well as keeping it, as 002 did.
+			// NewMenu's scenes (no LSApplication) use a pickup at once as well as keeping it.
 			if(LSApplication.instance == null)
 			{
 				triggerPowerUp(data);
 			}
 		}
 
-		// Only the 003 app has a HUD with a powerup indicator.
+		// Only the app has a HUD with a powerup indicator.
 		if(LSApplication.instance != null)
 		{
 			GameModerator.PlayerInfo info = GameModerator.GetInstance().firstPlayerInfo;
