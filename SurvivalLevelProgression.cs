@@ -80,8 +80,8 @@ public class SurvivalLevelProgression : LevelProgression {
 			}
 		}else{
 			
-			TelvetroHighscores craighi = TelvetroHighscores.GetInstance();			
-			craighi.SurvivalGameOverScore();
+			TelvetroHighscores highscores = TelvetroHighscores.GetInstance();			
+			highscores.SurvivalGameOverScore();
 			
 			// A finished run, won or lost, resets to the first round of the first level.
 			curRoundIndex = 0;
@@ -162,13 +162,13 @@ public class SurvivalLevelProgression : LevelProgression {
 			panelManager.SetPanel(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
 			
 		} else if (theOutcome == Outcome.LEVEL_WON) {
-			TelvetroHighscores craighi = TelvetroHighscores.GetInstance();
+			TelvetroHighscores highscores = TelvetroHighscores.GetInstance();
 
 			GameObject levelWinPanel = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
 			LevelWinScreen levelWinScreen = levelWinPanel.GetComponent<LevelWinScreen>();
 			
-			int currentScore = craighi.GetCurrentScore();
-			int survivalHighScore = craighi.GetSurvivalHighScore(); 
+			int currentScore = highscores.GetCurrentScore();
+			int survivalHighScore = highscores.GetSurvivalHighScore(); 
 			//set the scores to be text that the level win screen will display
 			roundSettings.topGraphicButton.active = true;
 			roundSettings.topGraphicButton.message = (0).ToString();
